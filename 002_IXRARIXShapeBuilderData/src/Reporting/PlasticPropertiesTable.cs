@@ -1,0 +1,29 @@
+using IXRARIX.ShapeBuilder.Data.Materials;
+using IXRARIX.Core;
+using IXRARIX.Core.Interfaces.Reporting;
+using IXRARIX.Core.Utility;
+using IXRARIX.Core.Utility.Reporting;
+using IXRARIX.Core.Units;
+using IXRARIX.Data;
+using IXRARIX.Data.Materials;
+using IXRARIX.Data.Report;
+
+namespace IXRARIX.ShapeBuilder.Data.Reporting
+{
+	/// <summary>
+	/// Shows the sub-category whose heading contains "Plastic"; the group name is matched as a
+	/// substring.
+	/// </summary>
+	public class PlasticPropertiesTable : BaseSimpleTable
+	{
+		public const string TitleString = "Plastic Properties";
+		public PlasticPropertiesTable()
+			: base("Plastic", "Plastic Properties")
+		{
+		}
+		public override ReportTable CloneDefault()
+		{
+			return new PlasticPropertiesTable();
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace IXRARIX.ShapeBuilder.Data.Model
+{
+    public enum AlignmentMethod
+    {
+        Top,
+        Bottom,
+        Left,
+        Right,
+        Horizontal,
+        Vertical
+    }
+}

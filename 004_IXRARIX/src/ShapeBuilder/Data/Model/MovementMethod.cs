@@ -1,0 +1,10 @@
+namespace IXRARIX.ShapeBuilder.Data.Model
+{
+    public enum MovementMethod
+    {
+        Up,
+        Down,
+        Left,
+        Right
+    }
+}

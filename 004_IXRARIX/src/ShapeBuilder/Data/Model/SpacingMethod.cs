@@ -1,0 +1,8 @@
+namespace IXRARIX.ShapeBuilder.Data.Model
+{
+    public enum SpacingMethod
+    {
+        Horizontal,
+        Vertical
+    }
+}
