@@ -1,0 +1,23 @@
+using System;
+
+namespace IXRARIX.Core.Utility.Reflection
+{
+    [AttributeUsage(AttributeTargets.Property)]
+    public sealed class IntValueRangeAttribute : Attribute
+    {
+        public IntValueRange Range { get; }
+
+        public IntValueRangeAttribute(int maximum, int minimum)
+        {
+            Range = new IntValueRange(minimum, maximum);
+        }
+
+        /// <summary>
+        /// A lower bound only: without a maximum the range runs to int.MaxValue.
+        /// </summary>
+        public IntValueRangeAttribute(int minimum, bool hasMaximum = false)
+        {
+            Range = new IntValueRange(minimum, hasMaximum ? minimum : int.MaxValue);
+        }
+    }
+}
