@@ -1,5 +1,4 @@
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Core.Interfaces.Geometry;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility.Reflection;
 using System.Linq.Expressions;

@@ -1,6 +1,5 @@
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Geometry;
-using IXRARIX.Core.Interfaces.Geometry;
 
 namespace IXRARIX.FEA.LoadGeneration
 {

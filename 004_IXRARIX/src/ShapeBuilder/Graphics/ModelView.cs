@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Media3D;
 using IXRARIX.Core.Geometry;
-using IXRARIX.Core.Geometry.Polygon;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Processing;
 using IXRARIX.Core.Utility;
@@ -22,6 +21,7 @@ using IXRARIX.ShapeBuilder.Properties;
 using IXRARIX.UI.Graphics;
 using IXRARIX.UI.Utilities;
 using Point3D = System.Windows.Media.Media3D.Point3D;
+using Vector3D = System.Windows.Media.Media3D.Vector3D;
 
 namespace IXRARIX.ShapeBuilder.Graphics
 {
