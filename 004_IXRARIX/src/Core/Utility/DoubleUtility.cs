@@ -17,7 +17,7 @@ namespace IXRARIX.Core.Utility
 
         public static bool Equals(double a, double b) => EqualsWithTolerance(a, b, Tolerance);
 
-        public static bool EqualsWithTolerance(double a, double b, double tolerance)
+        public static bool EqualsWithTolerance(this double a, double b, double tolerance)
         {
             if (a == b)
                 return true;
@@ -30,11 +30,11 @@ namespace IXRARIX.Core.Utility
         /// </summary>
         public static bool EngineeringEquals(double a, double b) => EqualsWithTolerance(a, b, ENGINEERING_TOLERANCE);
 
-        public static bool IsZero(double value) => Math.Abs(value) <= Tolerance;
+        public static bool IsZero(this double value) => Math.Abs(value) <= Tolerance;
 
-        public static bool NotZero(double value) => !IsZero(value);
+        public static bool NotZero(this double value) => !IsZero(value);
 
-        public static bool NotZeroWithTolerance(double value, double tolerance) => Math.Abs(value) > tolerance;
+        public static bool NotZeroWithTolerance(this double value, double tolerance) => Math.Abs(value) > tolerance;
 
         public static double Bound(double value, double minimum, double maximum) => Math.Min(maximum, Math.Max(minimum, value));
 
