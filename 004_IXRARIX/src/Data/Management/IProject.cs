@@ -1,5 +1,4 @@
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Data.Load.Building_Codes.ASCE7;
 using IXRARIX.Data.Materials;
 using System.Collections.Generic;
 using System.IO;

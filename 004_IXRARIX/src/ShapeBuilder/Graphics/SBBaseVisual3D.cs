@@ -1,5 +1,6 @@
 using IXRARIX.Core.Geometrics;
 using IXRARIX.Core.Mesher;
+using IXRARIX.Core.Utility;
 using IXRARIX.Core.Solver;
 using IXRARIX.Data;
 using IXRARIX.HE;

@@ -1,0 +1,15 @@
+namespace IXRARIX.Core.Utility
+{
+    /// <summary>
+    /// Messages and questions for the user, whatever front end shows them.
+    /// </summary>
+    public interface IMessenger
+    {
+        void BroadcastMessage(string format, params object[] args);
+
+        /// <summary>
+        /// True when the user answers yes.
+        /// </summary>
+        bool AskQuestion(string format, params object[] args);
+    }
+}
