@@ -1,4 +1,3 @@
-using IXRARIX.FEA.Local;
 
 namespace IXRARIX.FEA.LoadGeneration
 {

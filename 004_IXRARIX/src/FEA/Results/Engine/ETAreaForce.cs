@@ -1,5 +1,4 @@
 using IXRARIX.Core.Units;
-using IXRARIX.FEA.Local;
 using IXRARIX.FEA.LoadGeneration;
 using IXRARIX.FEA.Results.Engine;
 using IXRARIX.FEA.Model;
