@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using IXRARIX.Core.Utility;
+
+namespace IXRARIX.Data.Report
+{
+    /// <summary>
+    /// The kinds of table the program offers, one default table of each, in the order registered.
+    /// Reports include copies of these, never these themselves.
+    /// </summary>
+    public sealed class TableFactory
+    {
+        private TableFactory(IEnumerable<Type> tableTypes)
+        {
+            Tables = tableTypes.Select(Create).ToList();
+        }
+
+        public static TableFactory Instance { get; private set; } = new TableFactory(Type.EmptyTypes);
+
+        public IReadOnlyList<ReportTable> Tables { get; }
+
+        public static void InitializeTableFactory(Type[] tableTypes)
+        {
+            Debugging.AssertObject(tableTypes, "tableTypes sent to InitializeTableFactory");
+            Instance = new TableFactory(tableTypes);
+        }
+
+        /// <summary>
+        /// The default table of the given kind, or null if the kind is not registered.
+        /// </summary>
+        public ReportTable Find(string typeName) => Tables.FirstOrDefault(t => t.GetType().FullName == typeName);
+
+        private static ReportTable Create(Type type)
+        {
+            Debugging.AssertCondition(typeof(ReportTable).IsAssignableFrom(type), type.Name + " is not a report table");
+            return (ReportTable)Activator.CreateInstance(type, true);
+        }
+    }
+}
