@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using IXRARIX.Core.Geometry;
+
+namespace IXRARIX.Data.Shapes.Database
+{
+    /// <summary>
+    /// A cold-formed shape of an imported library: a blob that names the .scl or .cfsl file
+    /// holding its design information.
+    /// </summary>
+    public class DB_CFS : DB_AnalysisBlob
+    {
+        public DB_CFS(string name, bool isSectionLibrary, string database, string category, string material,
+            double area, double I1, double I2, double J, double S1Plus, double S1Minus, double S2Plus, double S2Minus,
+            double ShearArea1, double ShearArea2, double angle, List<Arc2D[]> polygonOutlines, List<Arc2D[]> polygonHoles,
+            string cfsPath)
+            : base(name, isSectionLibrary, database, category, material, area, I1, I2, J, S1Plus, S1Minus, S2Plus, S2Minus,
+                  ShearArea1, ShearArea2, angle, polygonOutlines, polygonHoles, new object[] { cfsPath })
+        {
+            CFSPath = cfsPath;
+        }
+
+        public string CFSPath { get; }
+    }
+}
