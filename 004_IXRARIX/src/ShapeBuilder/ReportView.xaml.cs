@@ -16,18 +16,16 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 
-using Xute;
-using PLUS.Math;
 using IXRARIX.Core.Licensing;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
 using IXRARIX.Data.Report;
 using IXRARIX.UI.Utilities;
+using IXRARIX.UI.Utilities.Printers;
 using IXRARIX.Data.Management;
 using IXRARIX.ShapeBuilder.Data;
 using IXRARIX.ShapeBuilder.Data.Reporting;
 using IXRARIX.ShapeBuilder.Management;
-using Stimulsoft.Report.Styles;
 using System.Linq;
 using System.ComponentModel;
 

@@ -8,13 +8,10 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Media.Media3D;
 using System.Windows.Shapes;
-using Ab3d.Shapes;
 using Ab3d.Visuals;
 using IXRARIX.Core.Geometry;
-using IXRARIX.Math;
 using IXRARIX.ShapeBuilder.Data;
 using IXRARIX.ShapeBuilder.Management;
-using IXRARIX.ShapeBuilder.Management.Preferences;
 using IXRARIX.ShapeBuilder.Management.ViewModels;
 using IXRARIX.UI.Graphics;
 using IXRARIX.UI.Utilities.Printers;
@@ -48,7 +45,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
                 // axis from the press point, so a plain click never opens a graph.
                 if (mStartDragPoint != null && (System.Math.Abs(moveTo.X - mMouseDownPoint.X) > 5.0 || System.Math.Abs(moveTo.Y - mMouseDownPoint.Y) > 5.0))
                 {
-                    mRubberBanding.StartDraggingLine((Point3D)mStartDragPoint, constraintPlane: null);
+                    mRubberBanding.StartDraggingLine((Point3D)mStartDragPoint, null);
                     UpdateCursor();
                 }
             }
@@ -98,13 +95,13 @@ namespace IXRARIX.ShapeBuilder.Graphics
             {
                 pt = new Point3D(mHitTestResult[0].PointHit.X, mHitTestResult[0].PointHit.Y, mHitTestResult[0].PointHit.Z);
             }
-            else if (mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.Viewport)
+            else if (mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.Grid)
             {
                 pt = new Point3D(mHitTestResult[0].SnappedPointHit.X, mHitTestResult[0].SnappedPointHit.Y, mHitTestResult[0].SnappedPointHit.Z);
             }
             else
             {
-                Point3D? d = WorldFromScreen(Mouse.GetPosition(this), constrain: false);
+                Point3D? d = WorldFromScreen(Mouse.GetPosition(this), false);
                 if (d != null)
                 {
                     Point3D tmp = d.Value;
@@ -141,14 +138,14 @@ namespace IXRARIX.ShapeBuilder.Graphics
                 var tmp = snap.Value;
                 mStartDragPoint = new Point3D(tmp.X, tmp.Y, tmp.Z);
             }
-            else if (mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.Viewport)
+            else if (mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.Grid)
             {
                 var tmp = mHitTestResult[0].SnappedPointHit;
                 mStartDragPoint = new Point3D(tmp.X, tmp.Y, tmp.Z);
             }
             else
             {
-                Point3D? tmp = WorldFromScreen(mouseDownPoint, constrain: false);
+                Point3D? tmp = WorldFromScreen(mouseDownPoint, false);
                 mStartDragPoint = tmp;
             }
             bool extendSelection = Keyboard.IsKeyDown(Key.LeftShift)
@@ -157,7 +154,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
             // Ctrl is held.
             if (mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.Shape)
             {
-                SBShape3D shape = mHitTestResult[0].Shape;
+                SBBaseVisual3D shape = mHitTestResult[0].Shape;
                 return;
             }
             else if (!Keyboard.IsKeyDown(Key.LeftCtrl) && !Keyboard.IsKeyDown(Key.RightCtrl))
@@ -176,7 +173,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
             {
                 var tmp = snapped.Value;
             }
-            else if (mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.Viewport)
+            else if (mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.Grid)
             {
                 var tmp = mHitTestResult[0].SnappedPointHit;
                 if (mView.mGrids.HasVisibleGrids)
@@ -184,7 +181,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
             }
             else
             {
-                Point3D? tmp = WorldFromScreen(mouseUpPoint, constrain: false);
+                Point3D? tmp = WorldFromScreen(mouseUpPoint, false);
                 if (tmp != null&& mView.mGrids.HasVisibleGrids)
                     mView.mGrids.NearestGridPoint(tmp.Value.X, tmp.Value.Y, tmp.Value.Z);
                 else if (tmp != null)
@@ -229,7 +226,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
         {
             base.AdoptView();
             // Grid lines are hidden whenever this view is adopted.
-            mView?.ShowGridLines(on: false);
+            mView?.ShowGridLines(false);
         }
 
         private void ResetView(Change change)
@@ -266,13 +263,9 @@ namespace IXRARIX.ShapeBuilder.Graphics
             RenderTargetBitmap bitmap = new RenderTargetBitmap((int)(control.ActualWidth * mFineness + .5), (int)(control.ActualHeight * mFineness + 0.5), 96 * mFineness, 96 * mFineness, PixelFormats.Pbgra32);
             bitmap.Render(control);
 
-            PrintPreview.ShowPreview(bitmap, true);
+            UI.Utilities.PrintPreview.ShowPreview(bitmap, true);
         }
 
-        private double GetVisibleResult(Core.Engineering.Results.IBasicPlateResultLocation ptResult, Core.Engineering.Plate.ImmutableTransformation tran, double thickness)
-        {
-            return 0;
-        }
 
         private void GetResultInformation(out string name, out Core.Units.ETUnit unit)
         {
