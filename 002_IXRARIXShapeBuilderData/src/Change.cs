@@ -1,17 +1,9 @@
 using IXRARIX.Core;
-using IXRARIX.Core.Undo;
 using IXRARIX.Data.Annotations;
-using IXRARIX.Data.Basic;
 using IXRARIX.Data.Management;
 using IXRARIX.Data.Materials;
-using IXRARIX.Data.Members;
 using IXRARIX.Data.View;
-using IXRARIX.Data.View.GraphicObjects;
-using IXRARIX.Data.Views;
-using IXRARIX.Data.Views.Graph;
 using IXRARIX.ShapeBuilder.Data.Model;
-using IXRARIX.ShapeBuilder.Data.SBView;
-using IXRARIX.ShapeBuilder.Data.View;
 
 namespace IXRARIX.ShapeBuilder.Data
 {

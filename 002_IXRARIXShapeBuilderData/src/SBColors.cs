@@ -2,7 +2,6 @@
 using IXRARIX.Core.Utility;
 using IXRARIX.Data.Preferences;
 
-using IXRARIX.Data.View.GraphicObjects;
 #endregion
 
 namespace IXRARIX.ShapeBuilder.Data

@@ -100,9 +100,9 @@ namespace IXRARIX.ShapeBuilder.Data
         private readonly IntPreference mVertexSize =
             new IntPreference("Vertex Size", 4, 2, 8);
         private readonly FontPreference mDimensionFont =
-            new FontPreference("Dimensions", new IXRARIXFont("Arial", 16, IXRARIXFontStyle.Normal), false);
+            new FontPreference("Dimensions", new IXRARIXFont("Arial", 16, IXRARIXFontStyle.Regular), false);
         private readonly FontPreference mAnnotationFont =
-            new FontPreference("Annotations", new IXRARIXFont("Arial", 12, IXRARIXFontStyle.Normal), false);
+            new FontPreference("Annotations", new IXRARIXFont("Arial", 12, IXRARIXFontStyle.Regular), false);
         /// <summary>
         /// Default 300, limited to the range 96 to 600.
         /// </summary>

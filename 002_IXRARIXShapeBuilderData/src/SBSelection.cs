@@ -2,8 +2,6 @@ using System;
 
 using IXRARIX.Data;
 using IXRARIX.Data.Management;
-using IXRARIX.Core.Maths;
-using IXRARIX.Data.View.GraphicObjects;
 using IXRARIX.Data.View;
 
 namespace IXRARIX.ShapeBuilder.Data

@@ -1,15 +1,13 @@
 #region +    Using Statements    +
-using IXRARIX.Core.Extensions.BinaryIO;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Mesher;
 using IXRARIX.Core.Pipeline;
 using IXRARIX.Core.ShapeCalculator;
 using IXRARIX.Core.Utility;
+using IXRARIX.Data;
 using IXRARIX.Data.Annotations;
 using IXRARIX.Data.Management;
-using IXRARIX.Data.Management.Extensions;
-using IXRARIX.Data.Materials.Extensions;
 using IXRARIX.ShapeBuilder.Data.Loads;
 using IXRARIX.ShapeBuilder.Data.Model;
 using IXRARIX.ShapeBuilder.Data.Pipeline;
@@ -325,7 +323,7 @@ namespace IXRARIX.ShapeBuilder.Data
         /// </summary>
         public IReadOnlyList<BaseData> SelectableItems =>
             mShapeModel.ShapeParts
-                       .Concat(this.AllProjectDimensionTargets)
+                       .Concat<BaseData>(this.AllProjectDimensionTargets)
                        .Concat(mAnnotations)
                        .Concat(mDimensions)
                        .ToList();
@@ -744,7 +742,7 @@ namespace IXRARIX.ShapeBuilder.Data
             // The copy holds references to the live parts, not clones, so later edits to those
             // parts change what gets pasted.
             mCopyPasteShapes = null;
-            if (Model.HaveSelectedShapes())
+            if (this.HaveSelectedShapes())
             {
                 mCopyPasteShapes = new List<StructuralSectionPart>();
                 foreach( var part in Model.ShapeParts)

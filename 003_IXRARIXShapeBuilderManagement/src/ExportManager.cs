@@ -1,4 +1,3 @@
-using IXRARIX.Controller;
 using IXRARIX.Core.Mesher;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data.Materials;
@@ -9,7 +8,6 @@ using IXRARIX.ShapeBuilder.Data.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static IXRARIX.ShapeBuilder.Data.SectionProperties.SimpleSectionProperties;
 using TT = IXRARIX.Core.Utility.ReflectionUtility<IXRARIX.Data.Shapes.Database.DB_Base>;
 
 namespace IXRARIX.ShapeBuilder.Management
@@ -102,7 +100,7 @@ namespace IXRARIX.ShapeBuilder.Management
 		private static string ValidateModel_Warnings()
 		{
 			Debugging.AssertCondition(ValidateModel_Errors() == null, "check for errors first");
-			if (SB.Controller.Project.AdvSectionProperties == null && Pipeline.AdvancedThread.QualifiesForAnalysis(SB.Controller.Project.FlattenedModel))
+			if (SB.Controller.Project.AdvSectionProperties == null && Data.Pipeline.AdvancedThread.QualifiesForAnalysis(SB.Controller.Project.FlattenedModel))
 			{
 				return "Shapes may require properties that are only calculated by Advanced Analysis. "
 					+ "You may enter missing values manually or run the advaced analysis before exporting.";

@@ -10,7 +10,7 @@ using IXRARIX.Core.Mesher;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data.Annotations;
-using IXRARIX.Data.Annotations.Dimension;
+using static IXRARIX.Data.Annotations.Dimension;
 using IXRARIX.Data.Materials;
 using IXRARIX.Data.Preferences;
 using IXRARIX.Data.Report;
@@ -19,7 +19,6 @@ using IXRARIX.Data.Shapes.Database;
 using IXRARIX.ShapeBuilder.Data;
 using IXRARIX.ShapeBuilder.Data.Reporting;
 using IXRARIX.ShapeBuilder.Data.Model;
-using IXRARIX.ShapeBuilder.UI;
 using IXRARIX.Data;
 using IXRARIX.Data.Shapes.Parametric;
 using IXRARIX.Data.Management;
@@ -50,17 +49,17 @@ namespace IXRARIX.ShapeBuilder.Management
 
         protected override Change MakeProjectChange()
         {
-            return new Change(ChangeType.ProjectChanged);
+            return new Change(ChangeType.Project);
         }
 
         protected override Change MakeDataChange()
         {
-            return new Change(ChangeType.DataChanged);
+            return new Change(ChangeType.Data);
         }
 
         protected override Change MakeSaveChange()
         {
-            return new Change(ChangeType.ProjectChanged);
+            return new Change(ChangeType.Project);
         }
 
         /// <summary>
@@ -87,7 +86,7 @@ namespace IXRARIX.ShapeBuilder.Management
                 {
                     NewProject();
                 }
-                return LaunchAction.Continue;
+                return LaunchAction.Normal;
             }
 
             // see if recovery files exists first
@@ -99,7 +98,7 @@ namespace IXRARIX.ShapeBuilder.Management
             {
                 if (OpenProject(recoveryPath, false, false, true))
                 {
-                    return LaunchAction.Continue;
+                    return LaunchAction.Normal;
                 }
 
                 // maybe it actually crashed while saving? Let's continue and give startup a chance anyway
@@ -117,7 +116,7 @@ namespace IXRARIX.ShapeBuilder.Management
             {
                 mVAPath = args[1];
                 NewProject();
-                return LaunchAction.Continue;
+                return LaunchAction.Normal;
             }
 
             if (args.Length == 1)
@@ -129,7 +128,7 @@ namespace IXRARIX.ShapeBuilder.Management
                 {
                     if (OpenProject(arg, false, true))
                     {
-                        return LaunchAction.Continue;
+                        return LaunchAction.Normal;
                     }
                 }
             }
@@ -322,13 +321,13 @@ namespace IXRARIX.ShapeBuilder.Management
 
         public bool MoveShape(StructuralSectionPart original, double dx, double dy)
         {
-            return Command(UndoRedoLevel.TwoWay, "Move Shape " + original?.Name, mCurrentProject.MoveShape, original, dx,
+            return Command(UndoRedoLevel.Analysis, "Move Shape " + original?.Name, mCurrentProject.MoveShape, original, dx,
                 dy);
         }
 
         public bool MoveShapes(IEnumerable<StructuralSectionPart> parts, double dx, double dy)
         {
-            return Command(UndoRedoLevel.TwoWay, "Move Shapes", mCurrentProject.MoveShapes, parts, dx, dy);
+            return Command(UndoRedoLevel.Analysis, "Move Shapes", mCurrentProject.MoveShapes, parts, dx, dy);
         }
 
         public bool SnapSelected(SnapMethod snapMethod)
@@ -343,7 +342,7 @@ namespace IXRARIX.ShapeBuilder.Management
 
         public bool MoveSelected(MovementMethod movementMethod, bool large)
         {
-            return Command(UndoRedoLevel.TwoWay, $"Move Selected {movementMethod}", mCurrentProject.MoveSelected,
+            return Command(UndoRedoLevel.Analysis, $"Move Selected {movementMethod}", mCurrentProject.MoveSelected,
                 movementMethod, large, Preferences.MoveDistance);
         }
 
@@ -354,7 +353,7 @@ namespace IXRARIX.ShapeBuilder.Management
 
         public bool RotateShape(StructuralSectionPart original, double alpha, IPoint3D pointOfRotation)
         {
-            return Command(UndoRedoLevel.TwoWay, "Rotate Shape " + original?.Name, mCurrentProject.RotateShape,
+            return Command(UndoRedoLevel.Analysis, "Rotate Shape " + original?.Name, mCurrentProject.RotateShape,
                 original, alpha, pointOfRotation);
         }
 
@@ -620,7 +619,7 @@ namespace IXRARIX.ShapeBuilder.Management
                 return false;
             }
 
-            BroadcastChangeMessage(new Change(ChangeType.DataChanged) { DatabaseChange = true });
+            BroadcastChangeMessage(new Change(ChangeType.Data) { DatabaseChange = true });
             return true;
         }
         public void ImportSCL(string sclPath)
@@ -679,79 +678,79 @@ namespace IXRARIX.ShapeBuilder.Management
         {
             // Dimension, annotation and report edits use NoUndo, so they cannot be undone through
             // the undo history.
-            return Command(UndoRedoLevel.NoUndo, "Generate Dimensions", mCurrentProject.GenerateTypicalDimensions);
+            return Command(UndoRedoLevel.Reporting, "Generate Dimensions", mCurrentProject.GenerateTypicalDimensions);
         }
 
         public bool CreateDimensionFromSelectedTargets(Measure measure)
         {
-            return Command(UndoRedoLevel.NoUndo, $"Create {measure} Dimension", mCurrentProject.CreateDimensionFromSelectedTargets, measure);
+            return Command(UndoRedoLevel.Reporting, $"Create {measure} Dimension", mCurrentProject.CreateDimensionFromSelectedTargets, measure);
         }
 
         public bool AddDimension(DimensionTarget start, DimensionTarget center, DimensionTarget end)
         {
-            return Command(UndoRedoLevel.NoUndo, "Create Angular Dimension", mCurrentProject.AddDimension, start, center, end);
+            return Command(UndoRedoLevel.Reporting, "Create Angular Dimension", mCurrentProject.AddDimension, start, center, end);
         }
 
         public bool AddAnnotation(IPoint3D location)
         {
-            return Command(UndoRedoLevel.NoUndo, "Add Text Label", mCurrentProject.AddAnnotation, location);
+            return Command(UndoRedoLevel.Reporting, "Add Text Label", mCurrentProject.AddAnnotation, location);
         }
 
         public bool ModifyAnnotation(TextAnnotation original, TextAnnotation template)
         {
-            return Command(UndoRedoLevel.NoUndo, $"Modify Annotation Properties {original?.Name}", mCurrentProject.ModifyAnnotation, original, template);
+            return Command(UndoRedoLevel.Reporting, $"Modify Annotation Properties {original?.Name}", mCurrentProject.ModifyAnnotation, original, template);
         }
 
         public IProgramTextReport ActiveTextReport => mCurrentProject.ActiveTextReport;
 
         public bool CreateFullProjectReport()
         {
-            return Command(UndoRedoLevel.NoUndo, "Create Full Report", mCurrentProject.CreateFullProjectReport, true);
+            return Command(UndoRedoLevel.Reporting, "Create Full Report", mCurrentProject.CreateFullProjectReport, true);
         }
 
         public bool CreateBasicProjectReport(ResultDisplay? result)
         {
-            return Command(UndoRedoLevel.NoUndo, "Create Basic Report", () => mCurrentProject.CreateBasicProjectReport(result), true);
+            return Command(UndoRedoLevel.Reporting, "Create Basic Report", () => mCurrentProject.CreateBasicProjectReport(result), true);
         }
 
         public bool SetActiveReportTable(string tableName)
         {
-            return Command(UndoRedoLevel.NoUndo, "Set Active Report Table", () => mCurrentProject.SetActiveReportTable(tableName));
+            return Command(UndoRedoLevel.Reporting, "Set Active Report Table", () => mCurrentProject.SetActiveReportTable(tableName));
         }
 
         public bool ActiveReportRenameSelectedTable(string tableName)
         {
-            return Command(UndoRedoLevel.NoUndo, "Rename Selected Table", mCurrentProject.ActiveReportRenameSelectedTable, tableName);
+            return Command(UndoRedoLevel.Reporting, "Rename Selected Table", mCurrentProject.ActiveReportRenameSelectedTable, tableName);
         }
 
         public bool ActiveReportRearrangeTables(IReadOnlyList<IReportTable> includedTables)
         {
-            return Command(UndoRedoLevel.NoUndo, "Rearrange Tables", mCurrentProject.ActiveReportRearrangeTables, includedTables);
+            return Command(UndoRedoLevel.Reporting, "Rearrange Tables", mCurrentProject.ActiveReportRearrangeTables, includedTables);
         }
 
         public bool ActiveReportAddTable(IReportTable table)
         {
-            return Command(UndoRedoLevel.NoUndo, "Add Table", mCurrentProject.ActiveReportAddTable, table);
+            return Command(UndoRedoLevel.Reporting, "Add Table", mCurrentProject.ActiveReportAddTable, table);
         }
 
         public bool ActiveReportRemoveTable(IReportTable table)
         {
-            return Command(UndoRedoLevel.NoUndo, "Remove Table", mCurrentProject.ActiveReportRemoveTable, table);
+            return Command(UndoRedoLevel.Reporting, "Remove Table", mCurrentProject.ActiveReportRemoveTable, table);
         }
 
         public bool ActiveReportWidthType(TableWidthType value)
         {
-            return Command(UndoRedoLevel.NoUndo, "Width Type", mCurrentProject.ActiveReportWidthType, value);
+            return Command(UndoRedoLevel.Reporting, "Width Type", mCurrentProject.ActiveReportWidthType, value);
         }
 
         public bool ActiveReportGroupID(int value)
         {
-            return Command(UndoRedoLevel.NoUndo, "Set Table Group ID", mCurrentProject.ActiveReportGroupID, value);
+            return Command(UndoRedoLevel.Reporting, "Set Table Group ID", mCurrentProject.ActiveReportGroupID, value);
         }
 
         public bool ActiveReportShowDescriptions(bool showDescriptions)
         {
-            return Command(UndoRedoLevel.NoUndo, "Show Table Descriptions", mCurrentProject.ActiveReportShowDescriptions, showDescriptions);
+            return Command(UndoRedoLevel.Reporting, "Show Table Descriptions", mCurrentProject.ActiveReportShowDescriptions, showDescriptions);
         }
 
         public void UnitsChange()
@@ -759,7 +758,7 @@ namespace IXRARIX.ShapeBuilder.Management
             Log.Information("Start Command: Change Units");
             // With no project open, a plain unit change is still broadcast so the UI refreshes its
             // units.
-            BroadcastChangeMessage(mCurrentProject?.UnitsChange() ?? new Change(ChangeType.UnitChanged));
+            BroadcastChangeMessage(mCurrentProject?.UnitsChange() ?? new Change(ChangeType.Window));
         }
     }
 }

@@ -8,8 +8,6 @@ using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data.Materials;
 using IXRARIX.ShapeBuilder.Data;
-using IXRARIX.ShapeBuilder.Data.Database;
-using IXRARIX.ShapeBuilder.Data.Interfaces;
 using IXRARIX.ShapeBuilder.Data.Model;
 
 namespace IXRARIX.ShapeBuilder.Management

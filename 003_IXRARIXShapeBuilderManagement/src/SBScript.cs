@@ -959,7 +959,7 @@ namespace IXRARIX.ShapeBuilder.Management
         /// </summary>
         public string ApplyCentroidLoad(double p, double va, double vb, double ma, double mb, double t)
         {
-            return ApplyLoad(ShapeLoadCoordinates.ShapeCentroidGlobalAxis, p, va, vb, ma, mb, t);
+            return ApplyLoad(ShapeLoadCoordinates.CentroidalAxes, p, va, vb, ma, mb, t);
         }
 
         /// <summary>
@@ -967,7 +967,7 @@ namespace IXRARIX.ShapeBuilder.Management
         /// </summary>
         public string ApplyShearCenterLoad(double p, double va, double vb, double ma, double mb, double t)
         {
-            return ApplyLoad(ShapeLoadCoordinates.ShearCenterGlobalAxes, p, va, vb, ma, mb, t);
+            return ApplyLoad(ShapeLoadCoordinates.ShearCenter, p, va, vb, ma, mb, t);
         }
 
         /// <summary>
@@ -975,7 +975,7 @@ namespace IXRARIX.ShapeBuilder.Management
         /// </summary>
         public string ApplyPrincipalLoad(double p, double va, double vb, double ma, double mb, double t)
         {
-            return ApplyLoad(ShapeLoadCoordinates.ShapeCentroidPrincipalAxis, p, va, vb, ma, mb, t);
+            return ApplyLoad(ShapeLoadCoordinates.PrincipalAxes, p, va, vb, ma, mb, t);
         }
 
         /// <summary>
@@ -983,7 +983,7 @@ namespace IXRARIX.ShapeBuilder.Management
         /// </summary>
         public string ApplyGlobalLoad(double p, double va, double vb, double ma, double mb, double t)
         {
-            return ApplyLoad(ShapeLoadCoordinates.GlobalCoordinates, p, va, vb, ma, mb, t);
+            return ApplyLoad(ShapeLoadCoordinates.GlobalAxes, p, va, vb, ma, mb, t);
         }
 
         /// <summary>
@@ -991,7 +991,7 @@ namespace IXRARIX.ShapeBuilder.Management
         /// </summary>
         public string ApplyCustomLoad(double p, double va, double vb, double ma, double mb, double t, double x, double y, double angle)
         {
-            return ApplyLoad(ShapeLoadCoordinates.UserDefinedLocation, p, va, vb, ma, mb, t, x, y, angle);
+            return ApplyLoad(ShapeLoadCoordinates.Other, p, va, vb, ma, mb, t, x, y, angle);
         }
 
         private string ApplyLoad(ShapeLoadCoordinates system, double p, double va, double vb, double ma, double mb, double t)
@@ -1210,7 +1210,7 @@ namespace IXRARIX.ShapeBuilder.Management
         /// </summary>
         public double StVenantXZ(bool max)
         {
-            return MeshResult(AdvResult.StXZ, max);
+            return MeshResult(AdvResult.StVenantTauXZ, max);
         }
 
         /// <summary>
@@ -1218,7 +1218,7 @@ namespace IXRARIX.ShapeBuilder.Management
         /// </summary>
         public double StVenantYZ(bool max)
         {
-            return MeshResult(AdvResult.StYZ, max);
+            return MeshResult(AdvResult.StVenantTauYZ, max);
         }
 
         /// <summary>
@@ -1226,7 +1226,7 @@ namespace IXRARIX.ShapeBuilder.Management
         /// </summary>
         public double WarpingFunction(bool max)
         {
-            return MeshResult(AdvResult.WF, max);
+            return MeshResult(AdvResult.WarpingFunction, max);
         }
 
         /// <summary>
@@ -1234,7 +1234,7 @@ namespace IXRARIX.ShapeBuilder.Management
         /// </summary>
         public double FlexuralShearXZ(bool max)
         {
-            return MeshResult(AdvResult.FSxz, max);
+            return MeshResult(AdvResult.FlexuralShearStressXZ, max);
         }
 
         /// <summary>
@@ -1242,7 +1242,7 @@ namespace IXRARIX.ShapeBuilder.Management
         /// </summary>
         public double FlexuralShearYZ(bool max)
         {
-            return MeshResult(AdvResult.FSyz, max);
+            return MeshResult(AdvResult.FlexuralShearStressYZ, max);
         }
 
         /// <summary>
@@ -1250,7 +1250,7 @@ namespace IXRARIX.ShapeBuilder.Management
         /// </summary>
         public double CombinedShearXZ(bool max)
         {
-            return MeshResult(AdvResult.C_xz, max);
+            return MeshResult(AdvResult.TotalCombinedShearStressXZ, max);
         }
 
         /// <summary>
@@ -1258,7 +1258,7 @@ namespace IXRARIX.ShapeBuilder.Management
         /// </summary>
         public double CombinedShearYZ(bool max)
         {
-            return MeshResult(AdvResult.C_yz, max);
+            return MeshResult(AdvResult.TotalCombinedShearStressYZ, max);
         }
 
         /// <summary>
@@ -1266,7 +1266,7 @@ namespace IXRARIX.ShapeBuilder.Management
         /// </summary>
         public double ResultantShear(bool max)
         {
-            return MeshResult(AdvResult.VresXY, max);
+            return MeshResult(AdvResult.ResultantShearStress, max);
         }
 
         // Return the min/max value in the indicated mesh result.
@@ -1413,7 +1413,7 @@ namespace IXRARIX.ShapeBuilder.Management
             // Only double and nullable double properties are included. Advanced properties that
             // duplicate simple ones are filtered out by UniqueAdvProp, so header order and row
             // order come from the same sequence.
-            return (simple ? typeof(SimpleProperties) : typeof(AdvancedShapeProperties)).BrowsableProperties().Where(prop => prop.PropertyType==typeof(double) || prop.PropertyType==typeof(double?)).Where(prop => simple || prop.UniqueAdvProp());
+            return (simple ? typeof(SimpleProperties) : typeof(AdvancedShapeProperties)).BrowsableProperties().Where(prop => prop.PropertyType==typeof(double) || prop.PropertyType==typeof(double?)).Where(prop => simple || ProjectExtensions.UniqueAdvProp(prop));
         }
 
         // Return the display name of a table property.

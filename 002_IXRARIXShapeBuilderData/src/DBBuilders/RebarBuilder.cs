@@ -1,8 +1,6 @@
 using System;
 using IXRARIX.Core.ShapeCalculator;
 using IXRARIX.Data.Shapes.Database;
-using IXRARIX.Data.Shapes.Base;
-using IXRARIX.SteelDesign.Steel;
 
 namespace IXRARIX.ShapeBuilder.Data.DBBuilders
 {

@@ -843,7 +843,7 @@ public class AutoFlattener
     /// Materials are equal when E, Nu and FyMin all match. Other material properties are not
     /// compared.
     /// </summary>
-    static bool IsSameMaterial(IMeshArea area1, IMeshArea area2)
+    internal static bool IsSameMaterial(IMeshArea area1, IMeshArea area2)
     {
         Debugging.AssertObject(area1, $"area1 sent to ShapeFlattener.{nameof(IsSameMaterial)}");
         Debugging.AssertObject(area2, $"area1 sent to ShapeFlattener.{nameof(IsSameMaterial)}");

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Immutable;
 using System.Linq;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Mesher;
+using IXRARIX.Core.Utility;
 using IXRARIX.ShapeBuilder.Data.Model;
 using IXRARIX.Core.Geometry;
 
@@ -10,6 +12,59 @@ namespace IXRARIX.ShapeBuilder.Data.Flattening
 {
     public class ManualFlattener
     {
+        /// <summary>
+        /// Uses the parts as the user placed them: hole parts are cut from the smallest area holding
+        /// them, a part lying wholly inside a part of another material is embedded in it, and any
+        /// other overlap is an error the user must resolve (or switch to auto flattening).
+        /// </summary>
+        public static Return<IReadOnlyList<IMeshArea>> Flatten(IReadOnlyList<IStructuralSectionPart> parts, TaskProgress reportProgress = null, Action checkForCancel = null)
+        {
+            checkForCancel ??= () => { };
+            reportProgress ??= new TaskProgress();
+            reportProgress.Cycle = true;
+            reportProgress.ProgressMessage = "Manual Flattener: using the parts as placed";
+
+            var areas = Shapes(parts).SelectMany(ToMeshArea).ToList();
+            if (areas.Count == 0)
+                return AutoFlattener.EMPTY_ERROR;
+
+            foreach (var hole in HoleShapes(parts).SelectMany(Boundaries))
+            {
+                checkForCancel();
+                if (!EmbedHole(areas, hole))
+                    return "A hole does not lie inside any part; with manual flattening every hole must be inside one part.";
+            }
+
+            // Smallest first, so an embedded part goes into the tightest part of another material.
+            foreach (var sub in areas.OrderBy(a => a.Boundary.Area).ToList())
+            {
+                checkForCancel();
+                var parent = areas
+                    .Where(a => a != sub && !AutoFlattener.IsSameMaterial(a, sub) && !InAHole(a, sub.Boundary)
+                                && Polygon3DClipper.Default.IsPolygonContained(a.Boundary, sub.Boundary, false))
+                    .OrderBy(a => a.Boundary.Area).FirstOrDefault();
+                if (parent != null && !sub.EmbeddedAreas.Any() && !sub.Holes.Any())
+                {
+                    parent.AddEmbed(new SubMeshArea(sub.Boundary, sub.OwnerID, sub.Name, sub.Material, sub.Thickness, true), true, false);
+                    areas.Remove(sub);
+                }
+            }
+
+            for (int ii = 0; ii < areas.Count; ++ii)
+            {
+                for (int jj = ii + 1; jj < areas.Count; ++jj)
+                {
+                    checkForCancel();
+                    if (HaveIntersection(areas[ii], areas[jj]))
+                        return $"Parts '{areas[ii].Name}' and '{areas[jj].Name}' overlap; with manual flattening remove the overlap or merge them.";
+                }
+            }
+
+            reportProgress.ProgressMessage = "Done flattening shapes";
+            reportProgress.ProgressFraction = 1.0;
+            reportProgress.Cycle = false;
+            return areas.ToImmutableList<IMeshArea>();
+        }
 
         static bool HaveIntersection(IMeshArea a, IMeshArea b)
         {

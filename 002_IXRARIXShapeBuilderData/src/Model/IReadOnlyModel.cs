@@ -1,13 +1,10 @@
 using IXRARIX.Core.Engineering.MeshResults;
-using IXRARIX.Core.Impl.MeshResults;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
 using IXRARIX.Data.Materials;
 using IXRARIX.FEA;
 using IXRARIX.FEA.ShapeAnalysis;
-using IXRARIX.ShapeBuilder.ApplicationFunctions.BuilderTab;
-using IXRARIX.ShapeBuilder.Data.Patterns;
 using IXRARIX.ShapeBuilder.Data.Pipeline;
 using System.Collections.Generic;
 using System.Collections.Immutable;

@@ -591,7 +591,7 @@ namespace IXRARIX.ShapeBuilder.Data.Model
         public string IntersectSelectedShapes()
         {
             List<StructuralSectionPart> selectedParts = new List<StructuralSectionPart>();
-            IMaterial commonMaterial = null;
+            Material commonMaterial = null;
             foreach (var sp in mSectionParts)
             {
                 if (!sp.IsSelected)
@@ -957,7 +957,7 @@ namespace IXRARIX.ShapeBuilder.Data.Model
                 // the Y component is ever set, so the move is along a single axis.
                 Point3D snapPoint = new Point3D();
                 double direction = 1;
-                if (SnapMethod.Horizontal == snapMethod)
+                if (SnapMethod.LeftRight == snapMethod)
                 {
                     if (part1.GeometricCenterX < part2.GeometricCenterX)
                     {

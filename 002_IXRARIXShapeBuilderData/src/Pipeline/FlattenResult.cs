@@ -6,7 +6,6 @@ using IXRARIX.Core.Mesher;
 using IXRARIX.Core.Pipeline;
 using IXRARIX.Core.Utility;
 using IXRARIX.FEA.ShapeAnalysis;
-using IXRARIX.FEA.ShapeAnalysis.Primitives;
 using IXRARIX.Data.Materials;
 
 namespace IXRARIX.ShapeBuilder.Data.Pipeline

@@ -1,7 +1,5 @@
 using System;
-using IXRARIX.ShapeBuilder.Data.Materials;
 using IXRARIX.Core;
-using IXRARIX.Core.Interfaces.Reporting;
 using IXRARIX.Core.ShapeCalculator;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reporting;
@@ -24,7 +22,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
 		private string mFootnote;
 
 		protected BaseSimpleTable(string groupName, string tableTitle)
-			: base(tableTitle, TableGroup.BasicGroup)
+			: base(tableTitle, TableGroup.Results)
 		{
 			mGroupName = groupName;
 			AddTableColumn("Property");
@@ -33,7 +31,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
 			AddTableColumn("Definition", enableDisable: false);
 			ResetTableDefaults();
 			ShowColumnHeaders = false;
-			WidthType = TableWidthType.Constrained;
+			WidthType = TableWidthType.Third;
 			GroupingID = 1;
 		}
 

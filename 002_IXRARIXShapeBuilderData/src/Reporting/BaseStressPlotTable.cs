@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Media.Imaging;
 using IXRARIX.Core;
-using IXRARIX.Core.Interfaces.Reporting;
 using IXRARIX.Core.ShapeCalculator;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reporting;
@@ -27,10 +26,10 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
 		public static PlottingFunc Plotter { get; set; }
 
 		protected BaseStressPlotTable(string title, ResultDisplay type)
-			: base(title, TableGroup.VisualsGroup)
+			: base(title, TableGroup.Graphic)
 		{
 			mType = type;
-			WidthType = TableWidthType.Default;
+			WidthType = TableWidthType.Full;
 			GroupingID = 5;
 		    // Plotted once on first access; the image is cached for the life of the table.
 		    mBitMap = new Lazy<Bitmap>(() => GetFromSource(Plotter(mType)));

@@ -59,15 +59,15 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
 
             if (renderedImage != null)
             {
-                    var tableA = new GraphicTable("Sketch View", renderedImage, TableWidthType.Normal)
+                    var tableA = new GraphicTable("Sketch View", renderedImage, TableWidthType.Full)
                     {
                         GroupingID = 1,
-                        WidthType = TableWidthType.HalfPage
+                        WidthType = TableWidthType.TwoThirds
                     };
                     // Dividing Width by Height gives the aspect ratio, e.g. 800 by 400 gives 2.0,
                     // which gets full width; ratios up to 1.33 stay half page.
                     var aspectRatio = renderedImage.Width / renderedImage.Height;
-                    tableA.WidthType = aspectRatio > 1.33 ? TableWidthType.Normal : TableWidthType.HalfPage;
+                    tableA.WidthType = aspectRatio > 1.33 ? TableWidthType.Full : TableWidthType.Half;
                     AddTable(tableA);
             }
         }

@@ -20,12 +20,12 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
         #endregion // Fields
 
         public ClipboardGraphics()
-            : base(mName, TableGroup.Custom)
+            : base(mName, TableGroup.Graphic)
         {
         }
 
         public ClipboardGraphics(string name, BitmapSource source)
-            : base(name, TableGroup.Custom)
+            : base(name, TableGroup.Graphic)
         {
             // This assigns the static name, so every later default clone takes this title.
             mName = name;

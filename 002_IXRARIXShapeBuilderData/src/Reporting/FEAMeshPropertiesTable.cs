@@ -8,7 +8,6 @@ using IXRARIX.Data.Report;
 
 using IXRARIX.Core.Interfaces;
 
-using IXRARIX.FEA.ColoredMesh;
 
 using IXRARIX.ShapeBuilder.Data.Model;
 
@@ -21,7 +20,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
         public const string TitleString = "FEA Mesh Properties";
 
         public FEAMeshPropertiesTable()
-            : base(TitleString, TableGroup.Analysis, false)
+            : base(TitleString, TableGroup.Results, false)
         {
             AddTableColumn("Property", true);
             AddTableColumn("Value", MetricEnglish.English, true);
@@ -29,7 +28,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
             AddTableColumn("Definition", false);
             ResetTableDefaults();
             ShowColumnHeaders = false;
-            WidthType = TableWidthType.SkinnyPage;
+            WidthType = TableWidthType.Third;
             GroupingID = 3;
         }
 

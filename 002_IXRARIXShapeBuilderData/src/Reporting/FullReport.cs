@@ -41,10 +41,10 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
             if (src == null)
                 return;
 
-            var table = new GraphicTable(title, src, TableWidthType.Normal)
+            var table = new GraphicTable(title, src, TableWidthType.Full)
             {
                 GroupingID = id,
-                WidthType = TableWidthType.Normal
+                WidthType = TableWidthType.Full
             };
             
             AddTable(table);

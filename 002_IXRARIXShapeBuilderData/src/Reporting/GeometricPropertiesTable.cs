@@ -1,6 +1,4 @@
-using IXRARIX.ShapeBuilder.Data.Materials;
 using IXRARIX.Core;
-using IXRARIX.Core.Interfaces.Reporting;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reporting;
 using IXRARIX.Core.Units;

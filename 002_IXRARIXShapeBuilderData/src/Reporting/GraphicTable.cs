@@ -1,7 +1,5 @@
 using System;
-using IXRARIX.ShapeBuilder.Data.Materials;
 using IXRARIX.Core;
-using IXRARIX.Core.Interfaces.Reporting;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reporting;
 using IXRARIX.Core.Units;
@@ -32,8 +30,8 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
 			ResetTableDefaults();
 			ShowColumnHeaders = false;
 		}
-		public GraphicTable(string title, BitmapSource source, TableWidthType width = TableWidthType.Default)
-			:base(title, TableGroup.VisualsGroup)
+		public GraphicTable(string title, BitmapSource source, TableWidthType width = TableWidthType.Full)
+			:base(title, TableGroup.Graphic)
 		{
 			// Keeps a copy of the current value, so later changes to the caller's source do not
 			// change the report image.

@@ -1,8 +1,7 @@
 using System;
 using IXRARIX.ShapeBuilder.Data;
-using IXRARIX.ShapeBuilder.Data.Materials;
+using IXRARIX.ShapeBuilder.Data.Loads;
 using IXRARIX.Core;
-using IXRARIX.Core.Interfaces.Reporting;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reporting;
 using IXRARIX.Core.Units;
@@ -23,7 +22,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
 		private string mFootnote;
 		public const string TitleString = "Applied Loads";
 		public LoadsTable()
-			: base(TitleString, TableGroup.InputGroup, movable: false)
+			: base(TitleString, TableGroup.Loads, false)
 		{
 			AddTableColumn("Property", enableDisable:true, invisible:false);
 			AddTableColumn("Value", ETUnit.unitless, enableDisable:true, invisible:false);
@@ -31,7 +30,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
 			AddTableColumn("Definition", enableDisable: false, invisible: false);
 			ResetTableDefaults();
 			ShowColumnHeaders = false;
-			WidthType = TableWidthType.Constrained;
+			WidthType = TableWidthType.Third;
 			GroupingID = 2;
 		}
 

@@ -24,7 +24,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
         #region Class Overrides
 
         public MaximumResultsTable()
-            : base(TitleString, TableGroup.Analysis, false)
+            : base(TitleString, TableGroup.Results, false)
         {
             AddTableColumn("Property", true);
             AddTableColumn("Value", MetricEnglish.English, true);
@@ -32,7 +32,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
             AddTableColumn("Definition", false);
             ResetTableDefaults();
             ShowColumnHeaders = false;
-            WidthType = TableWidthType.SkinnyPage;
+            WidthType = TableWidthType.Third;
             GroupingID = 3;
         }
 

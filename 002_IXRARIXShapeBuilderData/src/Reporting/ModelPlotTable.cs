@@ -1,6 +1,4 @@
-using IXRARIX.ShapeBuilder.Data.Materials;
 using IXRARIX.Core;
-using IXRARIX.Core.Interfaces.Reporting;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reporting;
 using IXRARIX.Core.Units;
@@ -26,9 +24,9 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
 		readonly Lazy<Bitmap> mBitMap;
 
 		public ModelPlotTable()
-			: base("Sketch View", TableGroup.VisualsGroup)
+			: base("Sketch View", TableGroup.Graphic)
 		{
-			WidthType = TableWidthType.Default;
+			WidthType = TableWidthType.Full;
 			GroupingID = 0;
 			// The bitmap is plotted once, on first access, and is not refreshed afterwards even
 			// when the model changes.

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 
 using IXRARIX.Core.Geometry;
+using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reporting;
 using IXRARIX.Core.Units;
 
@@ -10,8 +11,6 @@ using IXRARIX.Data.Materials;
 
 using IXRARIX.Core.Interfaces;
 
-using IXRARIX.FEA.ColoredMesh;
-using IXRARIX.FEA.StressContour;
 
 using IXRARIX.ShapeBuilder.Data.Model;
 using IXRARIX.ShapeBuilder.Data.Pipeline;
@@ -29,14 +28,14 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
         #region Class Overrides
 
         public NormalStressByMaterialTable()
-            : base(TitleString, TableGroup.Analysis, false)
+            : base(TitleString, TableGroup.Results, false)
         {
             AddTableColumn("Material", true);
             AddTableColumn("\u03C3z Max", Stress.Units.Megapascal, true);
             AddTableColumn("\u03C3z Min", Stress.Units.Megapascal, true);
             ResetTableDefaults();
             ShowColumnHeaders = true;
-            WidthType = TableWidthType.Normal;
+            WidthType = TableWidthType.Full;
             GroupingID = 3;
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using IXRARIX.ShapeBuilder.Data;
 using IXRARIX.Core;
-using IXRARIX.Core.Interfaces.Reporting;
 using IXRARIX.Core.Engineering;
 using IXRARIX.Core.ShapeCalculator;
 using IXRARIX.Core.Utility;
@@ -22,7 +21,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
 	{
 		public const string TitleString = "Individual Part Properties";
 		public PartPropertiesTable()
-			: base(TitleString, TableGroup.BasicGroup)
+			: base(TitleString, TableGroup.Results)
 		{
 			AddTableColumn("Name");
 			AddTableColumn("Material");
@@ -37,7 +36,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
 			AddTableColumn("IY", ETUnit.AreaSquared);
 			ResetTableDefaults();
 			ShowColumnHeaders = true;
-			WidthType = TableWidthType.Default;
+			WidthType = TableWidthType.Full;
 			GroupingID = 4;
 		}
 

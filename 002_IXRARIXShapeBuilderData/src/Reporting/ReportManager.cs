@@ -5,19 +5,14 @@ using System.IO;
 using System.Linq;
 using IXRARIX.Core;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Core.Interfaces.Reporting;
 using IXRARIX.Core.ShapeCalculator;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reporting;
 using IXRARIX.Data.Materials;
 using IXRARIX.Data;
-using IXRARIX.Data.Model;
 using IXRARIX.Core.Units;
 using IXRARIX.Data.Report;
-using IXRARIX.ShapeBuilder.Data.FEA;
-using IXRARIX.Data.Sections;
 using System.Windows;
-using IXRARIX.Data.Materials.MaterialSet.Dataset;
 
 namespace IXRARIX.ShapeBuilder.Data.Reporting
 {
@@ -37,7 +32,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
 		{
 			Debugging.AssertObject(project, "project must be defined");
 			mProject = project;
-			mActiveTextReport = new TextReport(project, ReportStatus.Active);
+			mActiveTextReport = new TextReport(project, ReportStatus.ProjectReport);
 			mProjectReports = new List<TextReport>();
 		}
 
@@ -52,7 +47,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
 
 		public ChangeType CreateEmptyReport(ChangeType change)
 		{
-			mActiveTextReport = new TextReport(mProject, ReportStatus.Active);
+			mActiveTextReport = new TextReport(mProject, ReportStatus.ProjectReport);
 			return change;
 		}
 
@@ -129,10 +124,10 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
 		{
 			// Showing descriptions turns on every available column at default width; hiding them
 			// keeps only the default columns and constrains the width.
-			foreach (ReportTable tble in mActiveTextReport.IncludedTables.Where(x=>x.Group!=TableGroup.VisualsGroup))
+			foreach (ReportTable tble in mActiveTextReport.IncludedTables.Where(x=>x.Group!=TableGroup.Graphic))
 			{ // visual tables are left untouched
 				tble.IncludedColumns = showDescriptions ? tble.AvailableColumns : (tble.AvailableColumns.Where(x => x.IsDefaultColumn).ToList());
-				tble.WidthType = showDescriptions ? TableWidthType.Default : TableWidthType.Constrained;
+				tble.WidthType = showDescriptions ? TableWidthType.Full : TableWidthType.Third;
 			}
 			FinishChange();
 		}
@@ -177,7 +172,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
 			var count = stream.ReadInt32();
 			for (var xx = 1; xx <= count; xx++)
 			{
-				var added = new TextReport(mProject, ReportStatus.None);
+				var added = new TextReport(mProject, ReportStatus.IXRARIXStyle);
 				added.Read(stream);
 				mProjectReports.Add(added);
 			}

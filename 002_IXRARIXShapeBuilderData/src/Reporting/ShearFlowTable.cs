@@ -1,6 +1,4 @@
-using IXRARIX.ShapeBuilder.Data.Materials;
 using IXRARIX.Core;
-using IXRARIX.Core.Interfaces.Reporting;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reporting;
 using IXRARIX.Core.Units;
@@ -19,7 +17,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
 	{
 		public const string TitleString = "Shear Flow";
 		public ShearFlowTable()
-			: base(TitleString, TableGroup.BasicGroup)
+			: base(TitleString, TableGroup.Results)
 		{
 			AddTableColumn("Name");
 			AddTableColumn("Qx", ETUnit.AreaCubed);
@@ -28,7 +26,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
 			AddTableColumn("f(Vy)", ETUnit.InverseLength);
 			ResetTableDefaults();
 			ShowColumnHeaders = true;
-			WidthType = TableWidthType.Default;
+			WidthType = TableWidthType.Full;
 			GroupingID = 4;
 		}
 

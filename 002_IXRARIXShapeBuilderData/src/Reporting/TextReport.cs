@@ -21,7 +21,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
         /// <summary>
         /// Create a basic report with a given status.
         /// </summary>
-        public TextReport(IReadOnlyProject project, ReportStatus status = ReportStatus.Valid) : base(status)
+        public TextReport(IReadOnlyProject project, ReportStatus status = ReportStatus.SystemReport) : base(status)
         {
             Project = project;
         }
@@ -37,7 +37,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
             Debugging.AssertObject(style, "must not be null");
 
             // Stub and None reports may have no project; every other status needs one.
-            if (status != ReportStatus.Stub && status != ReportStatus.None)
+            if (status != ReportStatus.CustomerStyle && status != ReportStatus.IXRARIXStyle)
             {
                 Debugging.AssertObject(project, "project must be defined");
             }
@@ -53,7 +53,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
         /// </summary>
         /// <param name="project"></param>
         /// <param name="selectedModelItems"></param>
-        public TextReport(IReadOnlyProject project, IEnumerable<IBaseData> selectedModelItems) : base(ReportStatus.Valid)
+        public TextReport(IReadOnlyProject project, IEnumerable<IBaseData> selectedModelItems) : base(ReportStatus.SystemReport)
         {
             Project = project;
             AddTablesForTypes(selectedModelItems);
@@ -63,7 +63,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
         /// Create a report that only shows results tables.  Will do a max/min report.
         /// </summary>
         /// <param name="project"></param>
-        public TextReport(IReadOnlyProject project) : base(ReportStatus.Valid)
+        public TextReport(IReadOnlyProject project) : base(ReportStatus.SystemReport)
         {
             Project = project;
             AddResultTables();
@@ -119,7 +119,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
                         {
                             // Result and stress tables are left out of this report; the
                             // result-only constructor adds those with a max/min filter.
-                            if (table.WouldGenerateRows(this) == true && table.Group != TableGroup.Result && table.Group != TableGroup.Stress)
+                            if (table.WouldGenerateRows(this) == true && table.Group != TableGroup.Results && table.Group != TableGroup.Design)
                             {
                                 AddTable(table);
 
@@ -131,7 +131,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
                                     // The table already shows every item of this type, so the
                                     // per-type filter is switched off to avoid a second filter on
                                     // the same table.
-                                    mFilters[type].FilterSetting = ModelObjectFilter.FilterOff;
+                                    mFilters[type].FilterSetting = ModelObjectFilter.ShowAll;
                                 }
                             }
 
@@ -144,7 +144,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
         private void AddResultTables()
         {
             var tables = from table in this.AvailableTables
-                         where table.WouldGenerateRows(this) == true && table.Group == TableGroup.Result && table.IsPrimary
+                         where table.WouldGenerateRows(this) == true && table.Group == TableGroup.Results && table.IsPrimary
                          select table;
 
             // Sorted descending with ResultTableComparer, so tables whose DataType is string come

@@ -23,7 +23,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
         #region Class Overrides
 
         public TorsionPropertiesTable()
-            : base(TitleString, TableGroup.Analysis, false)
+            : base(TitleString, TableGroup.Results, false)
         {
             AddTableColumn("Property", true);
             AddTableColumn("Value", MetricEnglish.English, true);
@@ -31,7 +31,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
             AddTableColumn("Definition", false);
             ResetTableDefaults();
             ShowColumnHeaders = false;
-            WidthType = TableWidthType.SkinnyPage;
+            WidthType = TableWidthType.Third;
             GroupingID = 3;
         }
 

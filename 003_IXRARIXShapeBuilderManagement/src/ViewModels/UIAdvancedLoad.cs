@@ -38,15 +38,15 @@ namespace IXRARIX.ShapeBuilder.Management.ViewModels
 				IPoint3D loc = null;
 				switch (mWrappedLoad.CoordinateSystem)
 				{
-					case ShapeLoadCoordinates.ON_Model_BaseOrigin:
+					case ShapeLoadCoordinates.GlobalAxes:
 						{
 							loc = new Point(0, 0);
 							break;
 						}
-					case ShapeLoadCoordinates.ON_Model_Centroid:
+					case ShapeLoadCoordinates.CentroidalAxes:
 					// Centroid and principal-centroid systems share an origin and differ only in
 					// angle, given by LoadSystemAngle.
-					case ShapeLoadCoordinates.ON_Model_PrincipalCentroid:
+					case ShapeLoadCoordinates.PrincipalAxes:
 						{
 							if (SB.Controller.IsProjectOpen)
 							{
@@ -58,7 +58,7 @@ namespace IXRARIX.ShapeBuilder.Management.ViewModels
 							}
 							break;
 						}
-					case ShapeLoadCoordinates.ON_Model_ShearCenter:
+					case ShapeLoadCoordinates.ShearCenter:
 						{
 							if (SB.Controller.IsProjectOpen)
 							{
@@ -70,7 +70,7 @@ namespace IXRARIX.ShapeBuilder.Management.ViewModels
 							}
 							break;
 						}
-					case ShapeLoadCoordinates.ON_Model_OtherLoc:
+					case ShapeLoadCoordinates.Other:
 						{
 							loc = new Point(mWrappedLoad.OtherLocationX, mWrappedLoad.OtherLocationY);
 							break;
@@ -95,14 +95,14 @@ namespace IXRARIX.ShapeBuilder.Management.ViewModels
 				double angle = 0;
 				switch (mWrappedLoad.CoordinateSystem)
 				{
-					case ShapeLoadCoordinates.ON_Model_BaseOrigin:
-					case ShapeLoadCoordinates.ON_Model_Centroid:
-					case ShapeLoadCoordinates.ON_Model_ShearCenter:
+					case ShapeLoadCoordinates.GlobalAxes:
+					case ShapeLoadCoordinates.CentroidalAxes:
+					case ShapeLoadCoordinates.ShearCenter:
 						{
 							angle = 0;
 							break;
 						}
-					case ShapeLoadCoordinates.ON_Model_PrincipalCentroid:
+					case ShapeLoadCoordinates.PrincipalAxes:
 						{
 							if (SB.Controller.IsProjectOpen)
 							{
@@ -115,7 +115,7 @@ namespace IXRARIX.ShapeBuilder.Management.ViewModels
 							
 							break;
 						}
-					case ShapeLoadCoordinates.ON_Model_OtherLoc:
+					case ShapeLoadCoordinates.Other:
 						{
 							angle = mWrappedLoad.OtherAngle;
 							break;
@@ -398,12 +398,12 @@ namespace IXRARIX.ShapeBuilder.Management.ViewModels
 			bool visible = true;
 			if (propertyName == "OtherLocationX" || propertyName == "OtherLocationY" || propertyName == "OtherAngle")
 			{
-				visible = mWrappedLoad.CoordinateSystem == ShapeLoadCoordinates.ON_Model_OtherLoc;
+				visible = mWrappedLoad.CoordinateSystem == ShapeLoadCoordinates.Other;
 			}
 
 			if (propertyName == "ReadOnlyX" || propertyName == "ReadOnlyY" || propertyName == "ReadOnlyAngle")
 			{
-				visible = mWrappedLoad.CoordinateSystem != ShapeLoadCoordinates.ON_Model_OtherLoc;
+				visible = mWrappedLoad.CoordinateSystem != ShapeLoadCoordinates.Other;
 			}
 
 			return visible;

@@ -7,9 +7,8 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Data;
 using IXRARIX.ShapeBuilder.Data;
 using IXRARIX.ShapeBuilder.Data.Model;
-using IXRARIX.ShapeBuilder.Management.SB;
+using static IXRARIX.ShapeBuilder.Management.SB;
 using IXRARIX.UI.Utilities;
-using PLUS.Interface;
 
 namespace IXRARIX.ShapeBuilder
 {
@@ -31,7 +30,7 @@ namespace IXRARIX.ShapeBuilder
                 // the import dialog.
                 if (options == null)
                 {
-                    (layers, options) = Dialogs.ImportCadFile.ShowDlg(System.Windows.Application.Current.MainWindow, cadFileProcessor.ModelBounds(), cadFileProcessor.Layers);
+                    (layers, options) = AskImportOptions(cadFileProcessor);
                 }
 
                 if ((layers == null) || (options == null))
@@ -54,6 +53,14 @@ namespace IXRARIX.ShapeBuilder
                 // rather than thrown to the caller.
                 return ex.Message;
             }
+        }
+
+        /// <summary>
+        /// The import dialog, kept out of ImportDxf so that an import with options given runs without WPF.
+        /// </summary>
+        private static (IEnumerable<string>, CadImportOptions) AskImportOptions(CadFileProcessor cadFileProcessor)
+        {
+            return Dialogs.ImportCadFile.ShowDlg(System.Windows.Application.Current.MainWindow, cadFileProcessor.ModelBounds(), cadFileProcessor.Layers);
         }
 
         /// <summary>

@@ -10,11 +10,10 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
 using IXRARIX.ShapeBuilder.Data;
-using IXRARIX.ShapeBuilder.Management.SB;
+using static IXRARIX.ShapeBuilder.Management.SB;
 using IXRARIX.UI.Dialogs;
 using IXRARIX.UI.Filters;
 using IXRARIX.UI.Graphics;
-using PLUS.Interface;
 
 namespace IXRARIX.ShapeBuilder
 {

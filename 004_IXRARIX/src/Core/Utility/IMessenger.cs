@@ -11,5 +11,10 @@ namespace IXRARIX.Core.Utility
         /// True when the user answers yes.
         /// </summary>
         bool AskQuestion(string format, params object[] args);
+
+        /// <summary>
+        /// The index of the option the user picked, or null when the user cancelled.
+        /// </summary>
+        int? AskMultipleChoice(string question, string[] options);
     }
 }

@@ -98,7 +98,17 @@ namespace IXRARIX.Core.Utility
         /// </summary>
         public static IEnumerable<Type> DerivedTypes()
         {
-            return typeof(T).Assembly.GetTypes().Where(type => type != typeof(T) && typeof(T).IsAssignableFrom(type));
+            Type[] types;
+            try
+            {
+                types = typeof(T).Assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                // Without the window libraries (the non-graphical run) the window types cannot load; the rest still can.
+                types = e.Types.Where(type => type != null).ToArray();
+            }
+            return types.Where(type => type != typeof(T) && typeof(T).IsAssignableFrom(type));
         }
     }
 }

@@ -11,14 +11,20 @@ namespace IXRARIX.Data.Report
     /// </summary>
     public sealed class TableFactory
     {
+        /// <summary>
+        /// The tables are made on first use, so a start without reports (validation) makes no graphic table.
+        /// </summary>
         private TableFactory(IEnumerable<Type> tableTypes)
         {
-            Tables = tableTypes.Select(Create).ToList();
+            var types = tableTypes.ToList();
+            mTables = new Lazy<IReadOnlyList<ReportTable>>(() => types.Select(Create).ToList());
         }
+
+        private readonly Lazy<IReadOnlyList<ReportTable>> mTables;
 
         public static TableFactory Instance { get; private set; } = new TableFactory(Type.EmptyTypes);
 
-        public IReadOnlyList<ReportTable> Tables { get; }
+        public IReadOnlyList<ReportTable> Tables => mTables.Value;
 
         public static void InitializeTableFactory(Type[] tableTypes)
         {

@@ -1,4 +1,3 @@
-using IXRARIX.FEA.Local;
 using System.ComponentModel;
 using IXRARIX.Core.Units;
 using ui = IXRARIX.Core.Utility.Reflection;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
-using IXRARIX.FEA.Engine;
 
 namespace IXRARIX.FEA.ShapeAnalysis;
 

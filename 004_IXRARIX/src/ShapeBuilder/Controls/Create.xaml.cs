@@ -6,7 +6,6 @@ using IXRARIX.Data.Shapes.Database.Builders;
 using IXRARIX.Data.Shapes.Database.LibreOffice;
 using IXRARIX.Data.Shapes.Parametric;
 using IXRARIX.ShapeBuilder.Management;
-using IXRARIX.ShapeBuilder.Management.ControlCommands;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -9,7 +9,6 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
 using IXRARIX.Data.Shapes.Database;
-using IXRARIX.Data.Shapes.Geometry;
 using IXRARIX.ShapeBuilder.Management;
 using IXRARIX.UI.Inspector;
 
@@ -28,7 +27,7 @@ namespace IXRARIX.ShapeBuilder.Controls
         /// <param name="initialName"></param>
         /// <param name="initialImage"></param>
         /// <returns>Null is the user cancels else contains the set values.</returns>
-        public static ShapeDatabase.Description GetDescription(string initialName, string initialImage, string dialogTitle = null)
+        public static ShapeDatabase.Description GetDescription(string initialName, string initialImage = null, string dialogTitle = null)
         {
             return Result(new DescriptionDialog(new UIDescription(initialName, initialImage), dialogTitle));
         }
@@ -40,7 +39,7 @@ namespace IXRARIX.ShapeBuilder.Controls
         /// <param name="initialImage"></param>
         /// <returns>Null is the user cancels else contains the set values.</returns>
         public static ShapeDatabase.Description
-        GetCategoryDescription(string initialName, string initialImage, System.Type initialShapeType = null, string dialogTitle = null)
+        GetCategoryDescription(string initialName, string initialImage = null, System.Type initialShapeType = null, string dialogTitle = null)
         {
             // With no initial type, the default is the first display type other than
             // ShapeDatabase's own, and the user may change it. A type passed in is shown

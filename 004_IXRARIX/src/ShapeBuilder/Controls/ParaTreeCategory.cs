@@ -75,9 +75,9 @@ namespace IXRARIX.ShapeBuilder.Controls
         /// </summary>
         public ParaTreeCategory(string name, string image, IEnumerable<ParaTreeItem> shapes)
         {
-            Debugging.AssertString(name, $"{nameof(name)} sent to {nameof(DBShapeCategory)}");
-            Debugging.AssertString(image, $"{nameof(image)} sent to {nameof(DBShapeCategory)}");
-            Debugging.AssertObject(shapes, $"{nameof(shapes)} sent to {nameof(DBShapeCategory)}");
+            Debugging.AssertString(name, $"{nameof(name)} sent to {nameof(ParaTreeCategory)}");
+            Debugging.AssertString(image, $"{nameof(image)} sent to {nameof(ParaTreeCategory)}");
+            Debugging.AssertObject(shapes, $"{nameof(shapes)} sent to {nameof(ParaTreeCategory)}");
 
             this.mCategoryName = name;
             this.mImage = image;

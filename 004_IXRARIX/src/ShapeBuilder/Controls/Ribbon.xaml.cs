@@ -10,7 +10,7 @@ using IXRARIX.ShapeBuilder.Data;
 using IXRARIX.ShapeBuilder.Management;
 using IXRARIX.UI.Controls;
 using IXRARIX.UI.Utilities;
-using SBFilter;
+using static IXRARIX.ShapeBuilder.SBFilter;
 
 namespace IXRARIX.ShapeBuilder.Controls
 {
@@ -72,7 +72,7 @@ namespace IXRARIX.ShapeBuilder.Controls
 		/// </summary>
 		public void OnChange(Change change)
 		{
-			if (ChangeType.Global == change.Type || ChangeType.Window == change.Type)
+			if (ChangeType.Project == change.Type || ChangeType.Window == change.Type)
 			{
 				mDrawNothing.IsChecked = Filter.DrawMode == DrawMode.DrawNothing;
 				mDrawAreas.IsChecked = Filter.DrawMode == DrawMode.DrawAreas;

@@ -5,7 +5,6 @@ using System.Windows;
 using Ab3d.Utilities;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
-using IXRARIX.UI.Effectors;
 using IXRARIX.UI.Inspector;
 using IXRARIX.UI.Utilities;
 using IXRARIX.ShapeBuilder.Data.Model;

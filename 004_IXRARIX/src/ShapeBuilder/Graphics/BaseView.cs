@@ -1,5 +1,4 @@
 using IXRARIX.Core.Geometry;
-using IXRARIX.Core.Graphics;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Mesher;
 using IXRARIX.Core.Units;
@@ -7,16 +6,11 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Data;
 using IXRARIX.Data.Annotations;
 using IXRARIX.ShapeBuilder.Data;
-using IXRARIX.ShapeBuilder.Data.Calculations;
-using IXRARIX.ShapeBuilder.Data.Interfaces;
 using IXRARIX.ShapeBuilder.Data.Model;
-using IXRARIX.ShapeBuilder.Graphics.Dialogs;
-using IXRARIX.ShapeBuilder.Graphics.Management;
 using IXRARIX.ShapeBuilder.Management;
 using IXRARIX.UI.Graphics;
 using IXRARIX.UI.Graphics.Grids;
 using IXRARIX.UI.Graphics.Objects;
-using IXRARIX.UI.Management;
 using IXRARIX.UI.Utilities;
 using System;
 using System.Collections;
@@ -174,7 +168,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
         {
             if(obj != null && obj.Visual != null)
             {
-                mView.ZoomToVisual((SBBaseVisual3D)obj.Visual);
+                mView.ZoomToVisual((SBBaseVisual3D)obj.Visual, false);
             }
             else if(obj != null)
             {
@@ -1078,7 +1072,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
                             var snapPoint = mRay.VisualHit as BaseVisual3D.SnapPoint;
                             Point3D loc = new Point3D(snapPoint.X, snapPoint.Y, snapPoint.Z);
                             var part = SB.Controller.Project.Model.ShapeParts.FirstOrDefault(p => p.Visual.SnapPointLocations.Any(snpt => snpt.DistanceSquaredTo(loc).IsZero()));
-                            result = part.Visual;
+                            result = part.Visual as SBBaseVisual3D;
                             return result;
                         }
                         else
@@ -1217,7 +1211,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
             // The Mesh and MeshOnly modes test only X and Y against each element's corners and use
             // the first element that contains the point. The index k must line up between
             // Mesh.Elements and ElementInfo.
-            if (result == ResultDisplay.Mesh)
+            if (result == ResultDisplay.MeshOnly)
             {
                 Mesh m = proj.Mesh;
                 var ec = m == null ? 0 : m.ElementCount;

@@ -9,11 +9,7 @@ using IXRARIX.ShapeBuilder.Data.Model;
 using IXRARIX.ShapeBuilder.Management;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
-using IXRARIX.ShapeBuilder.Loading.Daysim;
-using IXRARIX.ShapeBuilder.Loading;
-using IXRARIX.Core.Utilities;
 using IXRARIX.Data.Annotations;
-using IXRARIX.Daysim.Occupancy;
 using IXRARIX.UI.Graphics;
 using IXRARIX.UI.Utilities;
 using Ab3d.Models;
@@ -208,7 +204,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
 
                 // FindRotationAxis results in the vector facing outward, so +Z is on bottom
                 new Vector3D(0, 0, 1),
-                Math.Abs(mDimension.OffsetStartPoint.DistanceTo(mDimension.AngleCenter.CurrentLocation)),
+                Math.Sqrt(mDimension.OffsetStartPoint.DistanceSquaredTo(mDimension.AngleCenter.CurrentLocation)),
                 ToMediaVector(mDimension.StartLeaderLine),
                 0, 
                 DoubleUtility.ToDegrees(angle) * direction,

@@ -251,7 +251,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
 
             // Grids are redrawn only for grid changes or full changes. LoadAllVisuals already
             // redraws them in the Model view.
-            if (change.Type == Data.ChangeType.Grid || change.Type == Data.ChangeType.All)
+            if (change.Type == Data.ChangeType.Grid || change.Type == Data.ChangeType.Project)
             {
                 mTransparentGrids.Children.Clear();
                 mGrids.DrawGrid (ref mTransparentGrids);
@@ -366,7 +366,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
                     && Management.SB.Controller.Project.CentroidTarget != null)
                 {
                     IXRARIX.Data.Annotations.DimensionTarget target = Management.SB.Controller.Project.CentroidTarget;
-                    target.ResetVisual();
+                    target.SetVisual(new TargetVisual(target, SectionPropertyLayer.DimensionTargetLayer));
 
                     if (target.HasValidCurrentLocation)
                     {
@@ -379,7 +379,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
                     && Management.SB.Controller.Project.PNATarget != null)
                 {
                     IXRARIX.Data.Annotations.DimensionTarget target = Management.SB.Controller.Project.PNATarget;
-                    target.ResetVisual();
+                    target.SetVisual(new TargetVisual(target, SectionPropertyLayer.DimensionTargetLayer));
 
                     if (target.HasValidCurrentLocation)
                     {
@@ -392,7 +392,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
                     && Management.SB.Controller.Project.ShearCenterTarget != null)
                 {
                     IXRARIX.Data.Annotations.DimensionTarget target = Management.SB.Controller.Project.ShearCenterTarget;
-                    target.ResetVisual();
+                    target.SetVisual(new TargetVisual(target, SectionPropertyLayer.DimensionTargetLayer));
 
                     if (target.HasValidCurrentLocation)
                     {

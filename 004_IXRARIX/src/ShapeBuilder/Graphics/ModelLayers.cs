@@ -15,6 +15,20 @@ namespace IXRARIX.ShapeBuilder.Graphics
         private readonly VertexLayer mVertexLayer;
         private readonly ShearFlowVisuals mLines;
 
+        public ModelLayers()
+        {
+            mShapeLayer = new ShapeLayer();
+            mDimensionLayer = new DimensionLayer();
+            mVertexLayer = new VertexLayer();
+            mLines = new ShearFlowVisuals();
+            Children.Add(mShapeLayer);
+            Children.Add(mDimensionLayer);
+            Children.Add(mVertexLayer);
+            Children.Add(mLines);
+            StructuralSectionPart.GraphicsFactory = UpdatePart;
+            SBDimension.GraphicsFactory = InitializeDimensionVisuals;
+        }
+
         /// <summary>
         /// Targets resolved by the project get a TargetVisual on the shared section property layer;
         /// all other targets get a VertexVisual on the vertex layer.
@@ -39,6 +53,8 @@ namespace IXRARIX.ShapeBuilder.Graphics
         /// </summary>
         public void Update()
         {
+            mShapeLayer.RemoveAllVisuals();
+            mVertexLayer.RemoveAllVisuals();
 
             // Each part is reset and updated before its own targets, and dimensions and shear flow
             // lines follow only after every part is done.
@@ -49,7 +65,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
 
                 foreach (DimensionTarget target in part.DimensionTargets)
                 {
-                    target.ResetVisual();
+                    InitializeVertexVisuals(target);
                     (target.Visual as BaseVisual3D)?.Update();
                 }
             }
@@ -62,8 +78,10 @@ namespace IXRARIX.ShapeBuilder.Graphics
         /// </summary>
         public void UpdateDimensions()
         {
+            mDimensionLayer.RemoveAllVisuals();
             foreach (SBDimension dimension in SB.Controller.Project.Dimensions)
             {
+                dimension.ResetVisual();
                 (dimension.Visual as BaseVisual3D)?.Update();
             }
 

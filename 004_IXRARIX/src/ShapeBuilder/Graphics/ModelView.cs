@@ -6,12 +6,10 @@ using System.Windows.Input;
 using System.Windows.Media.Media3D;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Core.Processing;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
 using IXRARIX.Data.Annotations;
 using IXRARIX.Data.Grids;
-using IXRARIX.Data.Material;
 using IXRARIX.Data.Shapes.Database;
 using IXRARIX.ShapeBuilder.Controls;
 using IXRARIX.ShapeBuilder.Data;
@@ -113,7 +111,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
                 }
             }
             // CONDITION: Mouse down on a shape to start rubber band on drag?
-            else if (SBFilter.Filter.DrawMode == DrawMode.Select && mRubberBanding.DraggingShape)
+            else if (SBFilter.Filter.DrawMode == DrawMode.DrawNothing && mRubberBanding.DraggingShape)
             {
                 // While a single vertex is under the mouse, the preview snaps exactly to that
                 // vertex's projected position.
@@ -252,7 +250,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
                 // this snap point when one exists.
                 mStartDragSnapPoint = temp;
             }
-            else if (SBFilter.Filter.DrawMode != DrawMode.Select && mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.Model)
+            else if (SBFilter.Filter.DrawMode != DrawMode.DrawNothing && mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.Shape)
             {
                 Point3D pt3D = mHitTestResult[0].SnappedPointHit;
                 mStartDragPoint = mView.mGrids.HasVisibleGrids ? mView.mGrids.NearestGridPoint(mHitTestResult.Select(hr => hr.PointHit)) : pt3D;
@@ -267,7 +265,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
             }
 
             // What clicked?
-            if (SBFilter.Filter.DrawMode == DrawMode.Select && mRubberBanding.DraggingShape == false)
+            if (SBFilter.Filter.DrawMode == DrawMode.DrawNothing && mRubberBanding.DraggingShape == false)
             {
                 var hitShape = mHitTestResult.FirstOrDefault(hr => hr.Shape is ShapeVisual);
                 var hitVerex = mHitTestResult.FirstOrDefault(hr => hr.Shape is VertexVisual);
@@ -363,7 +361,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
             {
                 endWorldPoint = end.Value;
             }
-            else if (mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.Model)
+            else if (mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.Shape)
             {
                 Point3D pt3D = mHitTestResult[0].SnappedPointHit;
                 endWorldPoint = mView.mGrids.HasVisibleGrids ? endWorldPoint = mView.mGrids.NearestGridPoint(mHitTestResult.Select(hr => hr.PointHit)) : endWorldPoint = pt3D;
@@ -409,7 +407,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
                     }
                 }
             }
-            else if (SBFilter.Filter.DrawMode == DrawMode.Select && mRubberBanding.DraggingShape)
+            else if (SBFilter.Filter.DrawMode == DrawMode.DrawNothing && mRubberBanding.DraggingShape)
             {
                 // Reference: https://msdn.microsoft.com/en-us/library/ms603679.aspx
                 Matrix3D mat = new Matrix3D();
@@ -693,7 +691,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
             // their tool cursor.
             if (mRubberBanding.DraggingAnything || mDraggingDimension)
             {
-                if (SBFilter.Filter.DrawMode == DrawMode.Select)
+                if (SBFilter.Filter.DrawMode == DrawMode.DrawNothing)
                 {
                     Mouse.OverrideCursor = Cursors.Hand;
                     return;
@@ -727,7 +725,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
             get
             {
                 // Grid adorners appear only while drawing, never in Select mode.
-                return SBFilter.Filter.DrawMode != DrawMode.Select;
+                return SBFilter.Filter.DrawMode != DrawMode.DrawNothing;
             }
         }
 

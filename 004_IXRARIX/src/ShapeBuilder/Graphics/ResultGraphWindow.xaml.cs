@@ -8,28 +8,23 @@ using System.Windows.Media.Imaging;
 using System.Windows.Media;
 
 using IXRARIX.Core;
-using IXRARIX.Core.Data;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Licensing;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Units;
-using IXRARIX.Core.Reporter.BuildingBlocks;
 using IXRARIX.Core.Units.Support;
-using IXRARIX.Config;
 using IXRARIX.Data;
 
 using IXRARIX.UI;
 using IXRARIX.UI.Inspector;
-using IXRARIX.UI.Utilities.Measure;
 using IXRARIX.UI.Utilities;
 using IXRARIX.UI.Utilities.Printers;
 
 using IXRARIX.ShapeBuilder.Data;
 using IXRARIX.ShapeBuilder.Management;
 
-using IXRARIX.Wpf4.Data;
 
 namespace IXRARIX.ShapeBuilder.Graphics
 {
@@ -50,7 +45,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
 
             // Both of these modes carry no result values, so there would be nothing to plot along
             // the slice.
-            if (Result == ResultDisplay.Nothing || Result == ResultDisplay.MeshOnly)
+            if (Result == ResultDisplay.FlatModel || Result == ResultDisplay.MeshOnly)
                 return;
 
             if (!SB.Controller.IsProjectOpen)

@@ -20,6 +20,18 @@ namespace IXRARIX.ShapeBuilder.Graphics
 
         private readonly MeshedPlateVisuals mMesh;
         private readonly ShearFlowVisuals mLines;
+
+        public ResultLayers(ColorContourBar colorBar)
+        {
+            mPlateColorBar = colorBar;
+            mPlateResultLayer = new PlateResultLayer();
+            mMesh = new MeshedPlateVisuals();
+            mLines = new ShearFlowVisuals();
+            Children.Add(mPlateResultLayer);
+            Children.Add(mMesh);
+            Children.Add(mLines);
+            mPlateColorBar.LinearGradientBrushChanged += PlateRangeSliderChanged;
+        }
         
         public void Update()
         {

@@ -347,7 +347,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
             }
         }
 
-        public void DragShapeTo(Point endPoint, Point? highlightPoint)
+        public void DragShapeTo(Point endPoint, Point? highlightPoint = null)
         {
             // The move is applied as a delta from the last drag point, and the start point then
             // advances. Each call shifts the outlines only by the latest movement.
@@ -509,23 +509,11 @@ namespace IXRARIX.ShapeBuilder.Graphics
 
         public bool DraggingPolygon => m3DPolygonLines.Count > 0;
 
-        public void StartDraggingLine(Point3D startPoint, Point3D? endPoint = null, ColumnLineXY gridline = null)
+        public void StartDraggingLine(Point3D startPoint, Point3D? endPoint = null)
         {
             m3DMouseLine.Clear();
-            // For a gridline, the line starts at the first point from the grid symbol, and the
-            // startPoint argument is ignored.
-            if (endPoint.HasValue && gridline != null)
-            {
-                ColumnLineDrawing.ColumnGridSymbol(gridline, out Point3D p1, out Point3D p2, out Size size);
-
-                m3DMouseLine.Add(new Point3D(p1.X, p1.Y, p1.Z));
-                m3DMouseLine.Add(endPoint.Value);
-            }
-            else
-            {
-                m3DMouseLine.Add(startPoint);
-                m3DMouseLine.Add(startPoint);
-            }
+            m3DMouseLine.Add(startPoint);
+            m3DMouseLine.Add(startPoint);
             m2DLine.Visibility = Visibility.Visible;
             UpdateLine();
         }

@@ -1,16 +1,9 @@
-using IXRARIX.Core.Geometrics;
 using IXRARIX.Core.Mesher;
 using IXRARIX.Core.Utility;
-using IXRARIX.Core.Solver;
 using IXRARIX.Data;
-using IXRARIX.HE;
 using IXRARIX.ShapeBuilder.Data;
 using IXRARIX.ShapeBuilder.Data.Model;
-using IXRARIX.ShapeBuilder.Data.Model.Geometry;
-using IXRARIX.ShapeBuilder.Data.Model.Loads;
-using IXRARIX.ShapeBuilder.Data.Model.Relationship;
 using IXRARIX.ShapeBuilder.Data.Pipeline;
-using IXRARIX.ShapeBuilder.Rendering;
 using IXRARIX.UI.Filters;
 using IXRARIX.UI.Graphics;
 using IXRARIX.UI.Utilities;

@@ -13,6 +13,12 @@ namespace IXRARIX.ShapeBuilder.Graphics
         private static DimensionTargetLayer mDimensionTargetLayer;
         public static DimensionTargetLayer DimensionTargetLayer => mDimensionTargetLayer;
 
+        public SectionPropertyLayer()
+        {
+            mDimensionTargetLayer = new DimensionTargetLayer();
+            Children.Add(mDimensionTargetLayer);
+        }
+
         protected override void visiblePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Only the PNA, centroid and shear center toggles refresh target visuals.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using IXRARIX.Core.Utility;
 using IXRARIX.ShapeBuilder.Data.Model;
-using IXRARIX.ShapeBuilder.Management.SB;
+using static IXRARIX.ShapeBuilder.Management.SB;
 using IXRARIX.ShapeBuilder.Management.ViewModels;
 
 

@@ -94,7 +94,7 @@ namespace IXRARIX.ShapeBuilder.Inspectors
       /// <summary>
       /// Falls back to IShape when there are no objects or no wrapped shape.
       /// </summary>
-      Type ContainedType => mObjects.FirstOrDefault()?.WrappedDatabaseShape?.ContainedType ?? typeof(IShape);
+      Type ContainedType => mObjects.FirstOrDefault()?.WrappedDatabaseShape?.ContainedType ?? typeof(IXRARIX.Data.Shapes.I_IShape);
       #endregion
    }
 }

@@ -5,7 +5,6 @@ using IXRARIX.Data.Annotations;
 using IXRARIX.ShapeBuilder.Data.Model;
 using IXRARIX.ShapeBuilder.Management;
 using IXRARIX.ShapeBuilder.Management.ViewModels;
-using IXRARIX.UI.Effectors;
 using IXRARIX.UI.Inspector;
 
 namespace IXRARIX.ShapeBuilder.Inspectors

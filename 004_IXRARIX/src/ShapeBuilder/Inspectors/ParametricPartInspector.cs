@@ -5,7 +5,7 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Data.Shapes;
 using IXRARIX.Data.Shapes.Parametric;
 using IXRARIX.ShapeBuilder.Data.Model;
-using IXRARIX.ShapeBuilder.Management.SB;
+using static IXRARIX.ShapeBuilder.Management.SB;
 using IXRARIX.ShapeBuilder.Management.ViewModels;
 
 

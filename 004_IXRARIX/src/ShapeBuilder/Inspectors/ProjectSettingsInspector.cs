@@ -16,6 +16,10 @@ namespace IXRARIX.ShapeBuilder.Inspectors
    {
       private static readonly ProjectSettingsInspector Instance = new ProjectSettingsInspector();
 
+      private ProjectSettingsInspector() : base(GetUISettings())
+      {
+      }
+
       /// <summary>Create a new inspector if the current parts are of a consistent type</summary>
       public static ProjectSettingsInspector TryConstruct()
       {

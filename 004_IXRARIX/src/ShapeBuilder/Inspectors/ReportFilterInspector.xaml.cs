@@ -1,5 +1,7 @@
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using IXRARIX.ShapeBuilder.Data;
 using IXRARIX.ShapeBuilder.Data.Reporting;
 using IXRARIX.ShapeBuilder.Management;
 using IXRARIX.UI.Inspector;

@@ -1,5 +1,4 @@
 using System.Linq;
-using IXRARIX.Data.Inspector;
 using IXRARIX.ShapeBuilder.Data;
 using IXRARIX.ShapeBuilder.Management;
 using IXRARIX.UI.Inspector;

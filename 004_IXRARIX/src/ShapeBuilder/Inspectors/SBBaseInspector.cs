@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.ShapeBuilder.Management.Controller;
 using IXRARIX.ShapeBuilder.Management.ViewModels;
 using IXRARIX.Data;
 

@@ -17,7 +17,7 @@ namespace IXRARIX.ShapeBuilder.Inspectors
       {
          // Properties without a mapped image do nothing; 350 by 350 is the default window size.
          string imageName = null; double width = 350; double height = 350;
-         if (propertyName == nameof(ProjectSettings.AdvLoadHelp))
+         if (propertyName == nameof(Management.ViewModels.UIAdvancedLoad.AdvLoadHelp))
          {
             imageName = "IXRARIX.ShapeBuilder.Controls.Image.AdvLoadHelp.png";
             // The window is sized for this particular help image.

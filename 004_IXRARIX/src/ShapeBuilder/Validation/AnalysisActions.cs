@@ -1,5 +1,5 @@
 using IXRARIX.UI.Validation;
-using IXRARIX.UI.Validation.Validator;
+using static IXRARIX.UI.Validation.Validator;
 using IXRARIX.ShapeBuilder.Data;
 using IXRARIX.ShapeBuilder.Data.Model;
 using IXRARIX.ShapeBuilder.Data.Pipeline;
@@ -44,18 +44,18 @@ namespace IXRARIX.ShapeBuilder.Validation
         private static IReadOnlyProject Project => SB.Controller.Project;
 
         /// <summary>
-        /// The results check runs before subscribing, so results that already exist count as
-        /// success without an event. There is no timeout.
+        /// The results check runs after subscribing, so results that already exist count as
+        /// success without an event, and results that arrive in between are not missed. There is
+        /// no timeout.
         /// </summary>
         private static Task<bool> Analyze(ChangeType desired, Func<bool> haveResults)
         {
             TaskCompletionSource<bool> tcs = new TaskCompletionSource<bool>();
+            Wait(desired, haveResults, tcs);
             if ( haveResults() )
             {
                 tcs.TrySetResult(true);
-                return tcs.Task;
             }
-            Wait(desired, haveResults, tcs);
             return tcs.Task;
         }
 

@@ -1,5 +1,4 @@
-using IXRARIX.UI.Validation.Validator;
-using IXRARIX.LinkToBuilder;
+using static IXRARIX.UI.Validation.Validator;
 using IXRARIX.ShapeBuilder.Management;
 
 namespace IXRARIX.ShapeBuilder.Validation

@@ -3,8 +3,6 @@ using System.Linq;
 using IXRARIX.Data;
 using IXRARIX.Data.Management;
 using IXRARIX.Data.Materials;
-using IXRARIX.GeometryConverter.IO;
-using IXRARIX.ShapeBuilder.Commands.QuickLoad;
 using IXRARIX.ShapeBuilder.Management;
 using IXRARIX.UI.Validation;
 

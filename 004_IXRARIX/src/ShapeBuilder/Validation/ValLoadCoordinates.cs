@@ -84,7 +84,7 @@ namespace IXRARIX.ShapeBuilder.Validation
             }
             else
             {
-                result = Load.LoadLocationOptions[key];
+                result = (ShapeLoadCoordinates)Load.LoadLocationOptions[key];
             }
 
             return result;

@@ -12,6 +12,10 @@ namespace IXRARIX.ShapeBuilder.Validation
     /// </summary>
     public class ValNormalStress : BaseResultAction
     {
+        public ValNormalStress(bool store) : base(store ? "GetNormalStress" : "ValNormalStress")
+        {
+        }
+
         protected override string Validate(IReadOnlyList<string> tokens)
         {
             string text = CheckNumberOfTokens(tokens, 3);

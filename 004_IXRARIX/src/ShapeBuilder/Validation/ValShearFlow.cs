@@ -12,6 +12,10 @@ namespace IXRARIX.ShapeBuilder.Validation
     /// </summary>
     public class ValShearFlow : BaseResultAction
     {
+        public ValShearFlow(bool store) : base(store ? "GetShearFlow" : "ValShearFlow")
+        {
+        }
+
         protected override string Validate(IReadOnlyList<string> tokens)
         {
             var error = CheckNumberOfTokens(tokens, 4);

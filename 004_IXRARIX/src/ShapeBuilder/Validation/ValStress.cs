@@ -13,6 +13,10 @@ namespace IXRARIX.ShapeBuilder.Validation
     /// </summary>
     public class ValStress : BaseResultAction
     {
+        public ValStress(bool store) : base(store ? "GetStress" : "ValStress")
+        {
+        }
+
         /// <summary>
         /// Lower-case result names mapped to advanced mesh result types.
         /// </summary>

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using IXRARIX.Data;
-using IXRARIX.Data.ShapeProfiles.Reinforcement.Longitudinal;
 
 namespace IXRARIX.UI.Filters
 {

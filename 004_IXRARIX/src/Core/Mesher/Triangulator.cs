@@ -1,0 +1,267 @@
+using System;
+using System.Collections.Generic;
+
+namespace IXRARIX.Core.Mesher
+{
+	/// <summary>
+	/// Incremental Delaunay triangulation (Bowyer-Watson) of points in the plane. Three far
+	/// vertices of an enclosing triangle come first (indices 0 to 2); triangles touching them are
+	/// not part of the result.
+	/// </summary>
+	internal class Triangulator
+	{
+		private readonly List<double> mX = new List<double>();
+		private readonly List<double> mY = new List<double>();
+		private readonly List<int> mV = new List<int>();
+		private readonly List<int> mN = new List<int>();
+		private readonly List<bool> mAlive = new List<bool>();
+		private readonly List<int> mMark = new List<int>();
+		private readonly List<int> mFree = new List<int>();
+		private readonly double mTolerance;
+		private int mStamp;
+		private int mLast;
+
+		public Triangulator(double minX, double minY, double maxX, double maxY, double tolerance)
+		{
+			mTolerance = tolerance;
+			double cx = 0.5 * (minX + maxX);
+			double cy = 0.5 * (minY + maxY);
+			double d = 50.0 * Math.Max(Math.Max(maxX - minX, maxY - minY), 1e-9);
+			AddPoint(cx - d, cy - d);
+			AddPoint(cx + d, cy - d);
+			AddPoint(cx, cy + d);
+			NewTriangle(0, 1, 2, -1, -1, -1);
+		}
+
+		public int PointCount => mX.Count;
+
+		public double X(int i) => mX[i];
+
+		public double Y(int i) => mY[i];
+
+		public void Move(int i, double x, double y)
+		{
+			mX[i] = x;
+			mY[i] = y;
+		}
+
+		/// <summary>
+		/// Inserts a point and returns its index, the index of an existing point closer than the
+		/// tolerance, or -1 when it lies outside the enclosing triangle.
+		/// </summary>
+		public int Insert(double x, double y)
+		{
+			int t0 = Locate(x, y);
+			if (t0 < 0)
+			{
+				return -1;
+			}
+			for (int k = 0; k < 3; k++)
+			{
+				int v = mV[3 * t0 + k];
+				if (Math.Abs(mX[v] - x) <= mTolerance && Math.Abs(mY[v] - y) <= mTolerance)
+				{
+					return v;
+				}
+			}
+
+			int p = AddPoint(x, y);
+			mStamp++;
+			var cavity = new List<int> { t0 };
+			mMark[t0] = mStamp;
+			for (int i = 0; i < cavity.Count; i++)
+			{
+				int t = cavity[i];
+				for (int k = 0; k < 3; k++)
+				{
+					int n = mN[3 * t + k];
+					if (n >= 0 && mMark[n] != mStamp && InCircle(n, x, y))
+					{
+						mMark[n] = mStamp;
+						cavity.Add(n);
+					}
+				}
+			}
+
+			// The boundary edges of the cavity, in the counter-clockwise order of their triangles.
+			var edgeA = new List<int>();
+			var edgeB = new List<int>();
+			var outside = new List<int>();
+			foreach (int t in cavity)
+			{
+				for (int k = 0; k < 3; k++)
+				{
+					int n = mN[3 * t + k];
+					if (n < 0 || mMark[n] != mStamp)
+					{
+						edgeA.Add(mV[3 * t + (k + 1) % 3]);
+						edgeB.Add(mV[3 * t + (k + 2) % 3]);
+						outside.Add(n);
+					}
+				}
+			}
+			foreach (int t in cavity)
+			{
+				mAlive[t] = false;
+				mFree.Add(t);
+			}
+
+			var created = new int[edgeA.Count];
+			for (int e = 0; e < edgeA.Count; e++)
+			{
+				int n = outside[e];
+				created[e] = NewTriangle(p, edgeA[e], edgeB[e], n, -1, -1);
+				if (n >= 0)
+				{
+					for (int k = 0; k < 3; k++)
+					{
+						if (mV[3 * n + (k + 1) % 3] == edgeB[e] && mV[3 * n + (k + 2) % 3] == edgeA[e])
+						{
+							mN[3 * n + k] = created[e];
+						}
+					}
+				}
+			}
+			// Triangle (p, a, b): the neighbour across p-a is the new triangle whose edge ends at a,
+			// and the one across b-p is the new triangle whose edge starts at b.
+			for (int e = 0; e < created.Length; e++)
+			{
+				for (int f = 0; f < created.Length; f++)
+				{
+					if (edgeB[f] == edgeA[e])
+					{
+						mN[3 * created[e] + 2] = created[f];
+					}
+					if (edgeA[f] == edgeB[e])
+					{
+						mN[3 * created[e] + 1] = created[f];
+					}
+				}
+			}
+			mLast = created[0];
+			return p;
+		}
+
+		/// <summary>
+		/// Every undirected edge of the live triangles, keyed by <see cref="EdgeKey"/>.
+		/// </summary>
+		public HashSet<long> Edges()
+		{
+			var edges = new HashSet<long>();
+			for (int t = 0; t < mAlive.Count; t++)
+			{
+				if (mAlive[t])
+				{
+					for (int k = 0; k < 3; k++)
+					{
+						edges.Add(EdgeKey(mV[3 * t + k], mV[3 * t + (k + 1) % 3]));
+					}
+				}
+			}
+			return edges;
+		}
+
+		public static long EdgeKey(int a, int b)
+		{
+			return a < b ? ((long)a << 32) | (uint)b : ((long)b << 32) | (uint)a;
+		}
+
+		/// <summary>
+		/// The live triangles that do not touch the enclosing triangle, counter-clockwise.
+		/// </summary>
+		public List<int[]> Triangles()
+		{
+			var result = new List<int[]>();
+			for (int t = 0; t < mAlive.Count; t++)
+			{
+				if (mAlive[t] && mV[3 * t] > 2 && mV[3 * t + 1] > 2 && mV[3 * t + 2] > 2)
+				{
+					result.Add(new[] { mV[3 * t], mV[3 * t + 1], mV[3 * t + 2] });
+				}
+			}
+			return result;
+		}
+
+		private int AddPoint(double x, double y)
+		{
+			mX.Add(x);
+			mY.Add(y);
+			return mX.Count - 1;
+		}
+
+		private int NewTriangle(int a, int b, int c, int na, int nb, int nc)
+		{
+			int t;
+			if (mFree.Count > 0)
+			{
+				t = mFree[mFree.Count - 1];
+				mFree.RemoveAt(mFree.Count - 1);
+				mV[3 * t] = a; mV[3 * t + 1] = b; mV[3 * t + 2] = c;
+				mN[3 * t] = na; mN[3 * t + 1] = nb; mN[3 * t + 2] = nc;
+				mAlive[t] = true;
+			}
+			else
+			{
+				t = mAlive.Count;
+				mV.Add(a); mV.Add(b); mV.Add(c);
+				mN.Add(na); mN.Add(nb); mN.Add(nc);
+				mAlive.Add(true);
+				mMark.Add(0);
+			}
+			return t;
+		}
+
+		private double Orient(int a, int b, double x, double y)
+		{
+			return (mX[b] - mX[a]) * (y - mY[a]) - (mY[b] - mY[a]) * (x - mX[a]);
+		}
+
+		private bool InCircle(int t, double x, double y)
+		{
+			int a = mV[3 * t], b = mV[3 * t + 1], c = mV[3 * t + 2];
+			double adx = mX[a] - x, ady = mY[a] - y;
+			double bdx = mX[b] - x, bdy = mY[b] - y;
+			double cdx = mX[c] - x, cdy = mY[c] - y;
+			double det = (adx * adx + ady * ady) * (bdx * cdy - cdx * bdy)
+				- (bdx * bdx + bdy * bdy) * (adx * cdy - cdx * ady)
+				+ (cdx * cdx + cdy * cdy) * (adx * bdy - bdx * ady);
+			return det > 0.0;
+		}
+
+		private int Locate(double x, double y)
+		{
+			int t = mLast < mAlive.Count && mAlive[mLast] ? mLast : mAlive.FindLastIndex(a => a);
+			int limit = mAlive.Count + 100;
+			for (int step = 0; step < limit; step++)
+			{
+				int next = -1;
+				for (int j = 0; j < 3 && next < 0; j++)
+				{
+					// Starting at a different edge each step keeps the walk from cycling.
+					int k = (j + step) % 3;
+					if (Orient(mV[3 * t + (k + 1) % 3], mV[3 * t + (k + 2) % 3], x, y) < 0.0)
+					{
+						next = mN[3 * t + k];
+						if (next < 0)
+						{
+							return -1;
+						}
+					}
+				}
+				if (next < 0)
+				{
+					return t;
+				}
+				t = next;
+			}
+			for (t = 0; t < mAlive.Count; t++)
+			{
+				if (mAlive[t] && Orient(mV[3 * t], mV[3 * t + 1], x, y) >= 0.0 && Orient(mV[3 * t + 1], mV[3 * t + 2], x, y) >= 0.0 && Orient(mV[3 * t + 2], mV[3 * t], x, y) >= 0.0)
+				{
+					return t;
+				}
+			}
+			return -1;
+		}
+	}
+}

@@ -1,0 +1,256 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using IXRARIX.Core.Interfaces;
+using IXRARIX.Core.Units;
+using IXRARIX.Data.Materials;
+using IXRARIX.Data.Report;
+using IXRARIX.Data.Shapes.Database;
+using IXRARIX.Data.Shapes.Parametric;
+using IXRARIX.ShapeBuilder.Data;
+using IXRARIX.ShapeBuilder.Data.Loads;
+using IXRARIX.ShapeBuilder.Data.Model;
+using IXRARIX.ShapeBuilder.Data.Reporting;
+using Xunit;
+
+namespace ShapeBuilder.Tests
+{
+	/// <summary>
+	/// Drives a project as the controller does: a database W8X31 (A992) with a parametric 1/2" cover
+	/// plate on its top flange, each change restarting the analysis pipeline.
+	/// </summary>
+	public class ModelTests
+	{
+		private static readonly DB_Base smW8X31 = LoadData();
+
+		private static DB_Base LoadData()
+		{
+			// The start-up steps of the controller (SB.InitializeData) with the shipped data files.
+			string data = Path.Combine(Path.GetDirectoryName(SourceFile()), "..", "..", "004_IXRARIX", "Data");
+			Unit.InitializeUnitsStystem();
+			MaterialDatabase.DataFile = Path.Combine(data, "Materials.json");
+			ShapeDatabase.DataFolder = Path.Combine(data, "Shapes");
+			Assert.Null(MaterialDatabase.LoadDatabase());
+			Assert.Null(ShapeDatabase.LoadDatabase());
+			StructuralSection.ParametricMaterial.SetValue(@"IXRARIX\Steel\ASTM A992");
+			return ShapeDatabase.DB.FindShape("W8X31", true, true);
+		}
+
+		private static string SourceFile([CallerFilePath] string path = null) => path;
+
+		/// <summary>
+		/// A project whose stage messages are collected; Wait blocks until the shear flow stage,
+		/// the last one, reports, and fails on the first stage error.
+		/// </summary>
+		private sealed class Session
+		{
+			private readonly List<Change> mChanges = new List<Change>();
+			public readonly ShapeProject Project;
+			public Action<Change> OnStage;
+
+			public Session()
+			{
+				Project = new ShapeProject(Received);
+			}
+
+			private void Received(Change change)
+			{
+				lock (mChanges)
+				{
+					mChanges.Add(change);
+					Monitor.PulseAll(mChanges);
+				}
+				OnStage?.Invoke(change);
+			}
+
+			public int Count(ChangeType type)
+			{
+				lock (mChanges)
+				{
+					return mChanges.Count(c => c.Type == type);
+				}
+			}
+
+			public void Wait()
+			{
+				lock (mChanges)
+				{
+					DateTime end = DateTime.UtcNow.AddMinutes(2);
+					while (Project.ShearFlowInfo == null)
+					{
+						Change failed = mChanges.FirstOrDefault(c => c.ErrorMsg != null);
+						Assert.True(failed == null, failed?.Type + ": " + failed?.ErrorMsg);
+						Assert.True(DateTime.UtcNow < end, "the pipeline did not finish");
+						Monitor.Wait(mChanges, 200);
+					}
+				}
+			}
+
+			public void Apply(Change change) => Assert.Null(change.ErrorMsg);
+
+			public StructuralSectionPart AddW8X31()
+			{
+				Apply(Project.AddShape(smW8X31, 0.0, 0.0, true));
+				return Project.Model.ShapeParts.Last();
+			}
+
+			/// <summary>
+			/// Places the plate away from the W, then moves it onto the top flange, centred.
+			/// </summary>
+			public StructuralSectionPart AddCoverPlate(StructuralSectionPart w)
+			{
+				Apply(Project.AddShape(RectangleShape.TryConstruct(0.5, w.Right - w.Left).Item, 50.0, 50.0, false));
+				var plate = Project.Model.ShapeParts.Last();
+				Apply(Project.MoveShape(plate, w.GeometricCenterX - plate.GeometricCenterX, w.Top - plate.Bottom));
+				return plate;
+			}
+
+			public void SetLoad(Action<Load> change)
+			{
+				var template = new Load(Project.Load);
+				change(template);
+				Apply(Project.ModifyLoad(Project.Load, template));
+			}
+		}
+
+		/// <summary>
+		/// Area, first and second moments about the global origin of the parts' outlines (holes
+		/// subtracted), by the polygon formulas.
+		/// </summary>
+		private static (double a, double qx, double ixx) Outline(IEnumerable<StructuralSectionPart> parts)
+		{
+			double a = 0.0, qx = 0.0, ixx = 0.0;
+			void Add(IEnumerable<IPoint3D> polygon, double sign)
+			{
+				var p = polygon.ToList();
+				double pa = 0.0, pq = 0.0, pi = 0.0;
+				for (int i = 0; i < p.Count; i++)
+				{
+					IPoint3D p0 = p[i], p1 = p[(i + 1) % p.Count];
+					double cross = p0.X * p1.Y - p1.X * p0.Y;
+					pa += cross / 2.0;
+					pq += cross * (p0.Y + p1.Y) / 6.0;
+					pi += cross * (p0.Y * p0.Y + p0.Y * p1.Y + p1.Y * p1.Y) / 12.0;
+				}
+				double s = sign * Math.Sign(pa);
+				a += s * pa;
+				qx += s * pq;
+				ixx += s * pi;
+			}
+			foreach (var geometry in parts.SelectMany(p => p.Geometry))
+			{
+				Add(geometry.Boundary.CornerPoints, 1.0);
+				foreach (var hole in geometry.Holes)
+				{
+					Add(hole.CornerPoints, -1.0);
+				}
+			}
+			return (a, qx, ixx);
+		}
+
+		private static void Near(double expected, double actual, double relative)
+		{
+			Assert.True(Math.Abs(actual - expected) <= relative * Math.Abs(expected), $"expected {expected}, got {actual}");
+		}
+
+		[Fact]
+		public void DatabasePartTorsionAndWarpingMatchPublishedValues()
+		{
+			var session = new Session();
+			session.AddW8X31();
+			session.Wait();
+
+			// AISC: J = 0.536 in^4, Cw = 530 in^6 (the published J counts the fillets).
+			Near(smW8X31.J.Value, session.Project.AdvSectionProperties.J, 0.10);
+			Near(smW8X31.Cw.Value, session.Project.AdvSectionProperties.Cw, 0.05);
+		}
+
+		[Fact]
+		public void ParametricAndDatabasePartGiveSectionResults()
+		{
+			var session = new Session();
+			var w = session.AddW8X31();
+			var plate = session.AddCoverPlate(w);
+			session.Wait();
+			var project = session.Project;
+
+			// Both parts are A992 and touch, so they flatten into one area of the two outlines.
+			Assert.Single(project.FlattenedModel);
+			var (a, qx, ixx) = Outline(project.Model.ShapeParts);
+			var props = project.SimpleSectionProperties;
+			double yc = qx / a, ix = ixx - a * yc * yc;
+			Near(a, props.Area, 1e-6);
+			Near(yc, props.CentroidY, 1e-6);
+			Near(ix, props.Ix, 1e-6);
+			Assert.True(project.Mesh.ElementCount > 100);
+			Near(a, Enumerable.Range(0, project.Mesh.ElementCount).Sum(i => project.Mesh.Element(i).Area), 1e-6);
+
+			// Thin-walled values: Cw of a monosymmetric I, J as the sum of its rectangles.
+			double b = w.Right - w.Left, tf = 0.435, tw = 0.285, d = w.Top - w.Bottom;
+			double i1 = (tf + 0.5) * b * b * b / 12.0, i2 = tf * b * b * b / 12.0, h = d + 0.5 - (tf + 0.5) / 2.0 - tf / 2.0;
+			Near(h * h * i1 * i2 / (i1 + i2), project.AdvSectionProperties.Cw, 0.08);
+			double Rect(double l, double t) => l * t * t * t * (1.0 / 3.0 - 0.21 * t / l * (1.0 - Math.Pow(t / l, 4) / 12.0));
+			Near(Rect(b, tf + 0.5) + Rect(b, tf) + Rect(d - 2.0 * tf, tw), project.AdvSectionProperties.J, 0.10);
+
+			// Shear flow through the cut at the plate's underside: q = V Q / I with Q of the plate.
+			session.SetLoad(l => l.Vb = 10.0);
+			Apply(session, project.ModifyShearFlowLocations(new ShearFlowLocations(new double[0], new[] { plate.Bottom })));
+			session.Wait();
+			double qPlate = 0.5 * b * (plate.Bottom + 0.25 - yc);
+			var cut = project.ShearFlow.Single(s => s.Name == "Y1");
+			Near(qPlate, cut.Qx, 1e-3);
+			Near(10.0 * qPlate / ix, cut.Fvy, 1e-3);
+
+			// Elastic normal stress under Mx: M c / I at the top and bottom fibres.
+			double fy = 50.0, top = plate.Top - yc, bottom = yc - w.Bottom;
+			double m = 1.2 * fy * ix / Math.Max(top, bottom);
+			session.SetLoad(l => { l.Vb = 0.0; l.Ma = m; });
+			session.Wait();
+			Near(m * top / ix, project.NormalStresses.Max, 1e-6);
+			Near(-m * bottom / ix, project.NormalStresses.Min, 1e-6);
+
+			// Plastic: 1.2 times the first-yield moment yields the far fibre, so no stress passes Fy.
+			Apply(session, project.ModifyNormalStressMethod(true));
+			session.Wait();
+			double extreme = Math.Max(project.NormalStresses.Max, -project.NormalStresses.Min);
+			Near(fy, extreme, 1e-3);
+
+			// The part table lists each part with its own area.
+			var table = new PartPropertiesTable();
+			Assert.True(table.Generate(new TextReport(project)));
+			Assert.Equal(project.Model.ShapeParts.Select(p => p.Name).OrderBy(n => n), table.GeneratedRows.Select(r => r.Cells[0].Text).OrderBy(n => n));
+			Near(a, table.GeneratedRows.Sum(r => r.Cells[4].Value.Value), 1e-6);
+		}
+
+		[Fact]
+		public void ChangeMidRunRestartsPipeline()
+		{
+			var session = new Session();
+			var paused = new ManualResetEventSlim();
+			var resume = new ManualResetEventSlim();
+			// The pipeline waits after its first stage until the model has changed under it.
+			session.OnStage = c =>
+			{
+				if (c.Type == ChangeType.FlatteningDone && !paused.IsSet)
+				{
+					paused.Set();
+					resume.Wait();
+				}
+			};
+			var w = session.AddW8X31();
+			Assert.True(paused.Wait(TimeSpan.FromMinutes(1)));
+			session.AddCoverPlate(w);
+			Assert.Null(session.Project.FlattenedModel);
+			resume.Set();
+			session.Wait();
+
+			Assert.True(session.Count(ChangeType.FlatteningDone) >= 2);
+			Near(Outline(session.Project.Model.ShapeParts).a, session.Project.SimpleSectionProperties.Area, 1e-6);
+		}
+
+		private static void Apply(Session session, Change change) => session.Apply(change);
+	}
+}
