@@ -23,8 +23,14 @@ namespace ShapeBuilder.Tests
 	/// validation mode, the script console and the validation runner. The tests share the controller,
 	/// so they run one after another in this class.
 	/// </summary>
+	[Collection(ProgramState)]
 	public class ControllerTests
 	{
+		/// <summary>
+		/// Tests that share the program's static state (the controller, the report tables) run one after another.
+		/// </summary>
+		public const string ProgramState = "Program state";
+
 		private static readonly string smTemp = Start();
 
 		private static string Start([CallerFilePath] string source = null)

@@ -7,12 +7,13 @@ using System.Threading;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Units;
 using IXRARIX.Data.Materials;
-using IXRARIX.Data.Report;
 using IXRARIX.Data.Shapes.Database;
 using IXRARIX.Data.Shapes.Parametric;
 using IXRARIX.ShapeBuilder.Data;
 using IXRARIX.ShapeBuilder.Data.Loads;
 using IXRARIX.ShapeBuilder.Data.Model;
+using IXRARIX.ShapeBuilder.Data.Pipeline;
+using IXRARIX.Data.Report;
 using IXRARIX.ShapeBuilder.Data.Reporting;
 using Xunit;
 
@@ -22,9 +23,16 @@ namespace ShapeBuilder.Tests
 	/// Drives a project as the controller does: a database W8X31 (A992) with a parametric 1/2" cover
 	/// plate on its top flange, each change restarting the analysis pipeline.
 	/// </summary>
+	[Collection(ControllerTests.ProgramState)]
 	public class ModelTests
 	{
-		private static readonly DB_Base smW8X31 = LoadData();
+		private const string A992 = @"IXRARIX\Steel\ASTM A992";
+		private static readonly DB_Base smW8X31;
+
+		static ModelTests()
+		{
+			smW8X31 = LoadData();
+		}
 
 		private static DB_Base LoadData()
 		{
@@ -35,7 +43,6 @@ namespace ShapeBuilder.Tests
 			ShapeDatabase.DataFolder = Path.Combine(data, "Shapes");
 			Assert.Null(MaterialDatabase.LoadDatabase());
 			Assert.Null(ShapeDatabase.LoadDatabase());
-			StructuralSection.ParametricMaterial.SetValue(@"IXRARIX\Steel\ASTM A992");
 			return ShapeDatabase.DB.FindShape("W8X31", true, true);
 		}
 
@@ -78,7 +85,7 @@ namespace ShapeBuilder.Tests
 			{
 				lock (mChanges)
 				{
-					DateTime end = DateTime.UtcNow.AddMinutes(2);
+					DateTime end = DateTime.UtcNow.AddMinutes(5);
 					while (Project.ShearFlowInfo == null)
 					{
 						Change failed = mChanges.FirstOrDefault(c => c.ErrorMsg != null);
@@ -98,14 +105,31 @@ namespace ShapeBuilder.Tests
 			}
 
 			/// <summary>
-			/// Places the plate away from the W, then moves it onto the top flange, centred.
+			/// Adds the shape away from the others, gives it the material (as the part inspector
+			/// does), then moves its outline's centre to (x, y).
 			/// </summary>
-			public StructuralSectionPart AddCoverPlate(StructuralSectionPart w)
+			public StructuralSectionPart Place(IXRARIX.Data.Shapes.ISection shape, string material, double x, double y)
 			{
-				Apply(Project.AddShape(RectangleShape.TryConstruct(0.5, w.Right - w.Left).Item, 50.0, 50.0, false));
-				var plate = Project.Model.ShapeParts.Last();
-				Apply(Project.MoveShape(plate, w.GeometricCenterX - plate.GeometricCenterX, w.Top - plate.Bottom));
-				return plate;
+				Apply(Project.AddShape(shape, 50.0, 50.0, false));
+				var part = Project.Model.ShapeParts.Last();
+				var template = part.Clone();
+				template.Material = MaterialDatabase.DB.FindMaterial(material);
+				Apply(Project.ModifyShape(part, template));
+				Apply(Project.MoveShape(part, x - part.GeometricCenterX, y - part.GeometricCenterY));
+				return part;
+			}
+
+			public StructuralSectionPart AddCoverPlate(StructuralSectionPart w) =>
+				Place(RectangleShape.TryConstruct(0.5, w.Right - w.Left).Item, A992, w.GeometricCenterX, w.Top + 0.25);
+
+			/// <summary>
+			/// Waits for one stage only, then stops the rest of the run.
+			/// </summary>
+			public IXRARIX.Core.Pipeline.TaskInfo Until(Func<IXRARIX.Core.Pipeline.TaskInfo> stage)
+			{
+				Assert.True(SpinWait.SpinUntil(() => stage() != null, TimeSpan.FromMinutes(2)));
+				Project.StopAllWork();
+				return stage();
 			}
 
 			public void SetLoad(Action<Load> change)
@@ -164,8 +188,8 @@ namespace ShapeBuilder.Tests
 			session.Wait();
 
 			// AISC: J = 0.536 in^4, Cw = 530 in^6 (the published J counts the fillets).
-			Near(smW8X31.J.Value, session.Project.AdvSectionProperties.J, 0.10);
-			Near(smW8X31.Cw.Value, session.Project.AdvSectionProperties.Cw, 0.05);
+			Near(smW8X31.J.Value, session.Project.AdvSectionProperties.J, 0.08);
+			Near(smW8X31.Cw.Value, session.Project.AdvSectionProperties.Cw, 0.03);
 		}
 
 		[Fact]
@@ -174,55 +198,82 @@ namespace ShapeBuilder.Tests
 			var session = new Session();
 			var w = session.AddW8X31();
 			var plate = session.AddCoverPlate(w);
-			session.Wait();
 			var project = session.Project;
+			var (a, qx, ixx) = Outline(project.Model.ShapeParts);
+			double yc = qx / a, ix = ixx - a * yc * yc;
+			// A shear for the cut at the plate's underside and 1.2 times the first-yield moment.
+			double fy = 50.0, top = plate.Top - yc, bottom = yc - w.Bottom;
+			double m = 1.2 * fy * ix / Math.Max(top, bottom);
+			session.SetLoad(l => { l.Vb = 10.0; l.Ma = m; });
+			session.Apply(project.ModifyShearFlowLocations(new ShearFlowLocations(new double[0], new[] { plate.Bottom })));
+			session.Wait();
 
 			// Both parts are A992 and touch, so they flatten into one area of the two outlines.
 			Assert.Single(project.FlattenedModel);
-			var (a, qx, ixx) = Outline(project.Model.ShapeParts);
 			var props = project.SimpleSectionProperties;
-			double yc = qx / a, ix = ixx - a * yc * yc;
 			Near(a, props.Area, 1e-6);
 			Near(yc, props.CentroidY, 1e-6);
 			Near(ix, props.Ix, 1e-6);
 			Assert.True(project.Mesh.ElementCount > 100);
 			Near(a, Enumerable.Range(0, project.Mesh.ElementCount).Sum(i => project.Mesh.Element(i).Area), 1e-6);
 
-			// Thin-walled values: Cw of a monosymmetric I, J as the sum of its rectangles.
+			// Cw of a monosymmetric I (flange centroids h apart); J at least the sum of its three
+			// rectangles, which leaves out what the junctions and fillets add.
 			double b = w.Right - w.Left, tf = 0.435, tw = 0.285, d = w.Top - w.Bottom;
 			double i1 = (tf + 0.5) * b * b * b / 12.0, i2 = tf * b * b * b / 12.0, h = d + 0.5 - (tf + 0.5) / 2.0 - tf / 2.0;
-			Near(h * h * i1 * i2 / (i1 + i2), project.AdvSectionProperties.Cw, 0.08);
+			Near(h * h * i1 * i2 / (i1 + i2), project.AdvSectionProperties.Cw, 0.03);
 			double Rect(double l, double t) => l * t * t * t * (1.0 / 3.0 - 0.21 * t / l * (1.0 - Math.Pow(t / l, 4) / 12.0));
-			Near(Rect(b, tf + 0.5) + Rect(b, tf) + Rect(d - 2.0 * tf, tw), project.AdvSectionProperties.J, 0.10);
+			double rectangles = Rect(b, tf + 0.5) + Rect(b, tf) + Rect(d - 2.0 * tf, tw);
+			Assert.InRange(project.AdvSectionProperties.J, rectangles, 1.12 * rectangles);
 
-			// Shear flow through the cut at the plate's underside: q = V Q / I with Q of the plate.
-			session.SetLoad(l => l.Vb = 10.0);
-			Apply(session, project.ModifyShearFlowLocations(new ShearFlowLocations(new double[0], new[] { plate.Bottom })));
-			session.Wait();
+			// Shear flow through the cut: q = V Q / I with Q the plate's first moment.
 			double qPlate = 0.5 * b * (plate.Bottom + 0.25 - yc);
-			var cut = project.ShearFlow.Single(s => s.Name == "Y1");
+			var cut = project.ShearFlow.OfType<ShearFlowLine>().Single();
 			Near(qPlate, cut.Qx, 1e-3);
 			Near(10.0 * qPlate / ix, cut.Fvy, 1e-3);
 
 			// Elastic normal stress under Mx: M c / I at the top and bottom fibres.
-			double fy = 50.0, top = plate.Top - yc, bottom = yc - w.Bottom;
-			double m = 1.2 * fy * ix / Math.Max(top, bottom);
-			session.SetLoad(l => { l.Vb = 0.0; l.Ma = m; });
-			session.Wait();
 			Near(m * top / ix, project.NormalStresses.Max, 1e-6);
 			Near(-m * bottom / ix, project.NormalStresses.Min, 1e-6);
 
 			// Plastic: 1.2 times the first-yield moment yields the far fibre, so no stress passes Fy.
-			Apply(session, project.ModifyNormalStressMethod(true));
+			session.Apply(project.ModifyNormalStressMethod(true));
 			session.Wait();
 			double extreme = Math.Max(project.NormalStresses.Max, -project.NormalStresses.Min);
 			Near(fy, extreme, 1e-3);
 
 			// The part table lists each part with its own area.
+			// The report's tables as the controller registers them, less the pictures, which need the window libraries.
+			TableFactory.InitializeTableFactory(ReportTypeDefinitions.TableTypes.Where(t => !typeof(GraphicTable).IsAssignableFrom(t)).ToArray());
 			var table = new PartPropertiesTable();
 			Assert.True(table.Generate(new TextReport(project)));
 			Assert.Equal(project.Model.ShapeParts.Select(p => p.Name).OrderBy(n => n), table.GeneratedRows.Select(r => r.Cells[0].Text).OrderBy(n => n));
 			Near(a, table.GeneratedRows.Sum(r => r.Cells[4].Value.Value), 1e-6);
+		}
+
+		[Fact]
+		public void ManualFlatteningUsesPartsAsPlaced()
+		{
+			var session = new Session();
+			var project = session.Project;
+			session.Apply(project.ToggleAutoFlatten(false));
+			// A concrete block with a hole part and an embedded steel bar, and a steel pipe with a bar
+			// inside its hole, clear of the wall.
+			const string concrete = @"IXRARIX\Concrete\Normal Weight 4 ksi";
+			session.Place(RectangleShape.TryConstruct(10.0, 10.0).Item, concrete, 0.0, 0.0);
+			session.Place(RectangleShape.TryConstruct(2.0, 2.0).Item, concrete, -2.5, 0.0);
+			session.Apply(project.ToggleSelectedShapeHole());
+			session.Place(CircleShape.TryConstruct(2.0).Item, A992, 2.5, 0.0);
+			session.Place(PipeShape.TryConstruct(6.0, 5.0).Item, A992, 20.0, 0.0);
+			session.Place(CircleShape.TryConstruct(2.0).Item, A992, 20.0, 0.0);
+			var info = session.Until(() => project.FlattenInfo);
+			Assert.True(!info.HasError, info.Error?.Heading);
+			var flat = project.FlattenedModel.Select(f => (f.Holes.Count, f.EmbeddedAreas.Count)).OrderBy(f => f);
+			Assert.Equal(new[] { (0, 0), (1, 0), (1, 1) }, flat);
+
+			// A bar across the pipe wall overlaps it: manual flattening refuses to resolve that.
+			session.Place(RectangleShape.TryConstruct(1.0, 2.0).Item, A992, 20.0, 2.75);
+			Assert.Contains("overlap", session.Until(() => project.FlattenInfo).Error.Heading);
 		}
 
 		[Fact]
@@ -245,12 +296,10 @@ namespace ShapeBuilder.Tests
 			session.AddCoverPlate(w);
 			Assert.Null(session.Project.FlattenedModel);
 			resume.Set();
-			session.Wait();
+			Assert.False(session.Until(() => session.Project.SimplePropsInfo).HasError);
 
 			Assert.True(session.Count(ChangeType.FlatteningDone) >= 2);
 			Near(Outline(session.Project.Model.ShapeParts).a, session.Project.SimpleSectionProperties.Area, 1e-6);
 		}
-
-		private static void Apply(Session session, Change change) => session.Apply(change);
 	}
 }

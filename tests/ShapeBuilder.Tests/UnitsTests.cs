@@ -3,6 +3,7 @@ using Xunit;
 
 namespace ShapeBuilder.Tests
 {
+	[Collection(ControllerTests.ProgramState)]
 	public class UnitsTests
 	{
 		[Theory]
