@@ -443,7 +443,7 @@ namespace IXRARIX.Core.Mesher
 			for (int pass = 0; pass < 6; pass++)
 			{
 				mCheckCancel();
-				var centres = new List<(double, double)>();
+				var candidates = new List<(double X, double Y, double Radius, double Quality)>();
 				foreach (int[] t in Kept(tri))
 				{
 					double ax = tri.X(t[0]), ay = tri.Y(t[0]), bx = tri.X(t[1]), by = tri.Y(t[1]), cx = tri.X(t[2]), cy = tri.Y(t[2]);
@@ -452,7 +452,8 @@ namespace IXRARIX.Core.Mesher
 					double shortest = Math.Min(la, Math.Min(lb, lc));
 					double radius = la * lb * lc / (4.0 * area);
 					// sin(minimum angle) = shortest / (2 R)
-					if (shortest / (2.0 * radius) >= Math.Sin(mMinAngle) && area <= maxArea)
+					double quality = shortest / (2.0 * radius);
+					if (quality >= Math.Sin(mMinAngle) && area <= maxArea)
 					{
 						continue;
 					}
@@ -461,8 +462,37 @@ namespace IXRARIX.Core.Mesher
 					double uy = ay + ((bx - ax) * ((cx - ax) * (cx - ax) + (cy - ay) * (cy - ay)) - (cx - ax) * ((bx - ax) * (bx - ax) + (by - ay) * (by - ay))) / d;
 					if (InDomain(ux, uy) && SegmentDistance(ux, uy, h) > 0.5 * Math.Min(shortest * 2.0, h))
 					{
-						centres.Add((ux, uy));
+						candidates.Add((ux, uy, radius, quality));
 					}
+				}
+				// Neighbouring triangles often share nearly the same circumcentre (two halves of a
+				// rectangle share it exactly); inserting both would make a tiny edge and new poor
+				// triangles around it, pass after pass. The worst triangles go first, and a centre
+				// closer than half its circumradius (or h) to one already taken in this pass is left out.
+				var centres = new List<(double X, double Y)>();
+				var taken = new Dictionary<long, List<int>>();
+				foreach (var c in candidates.OrderBy(c => c.Quality))
+				{
+					double spacing = 0.5 * Math.Min(c.Radius, h);
+					long cx = (long)Math.Floor(c.X / mCell), cy = (long)Math.Floor(c.Y / mCell);
+					bool crowded = false;
+					for (long i = cx - 1; i <= cx + 1 && !crowded; i++)
+					{
+						for (long j = cy - 1; j <= cy + 1 && !crowded; j++)
+						{
+							crowded = taken.TryGetValue(Key(i, j), out List<int> list) && list.Any(k => Dist(c.X, c.Y, centres[k].X, centres[k].Y) < spacing);
+						}
+					}
+					if (crowded)
+					{
+						continue;
+					}
+					if (!taken.TryGetValue(Key(cx, cy), out List<int> cell))
+					{
+						taken[Key(cx, cy)] = cell = new List<int>();
+					}
+					cell.Add(centres.Count);
+					centres.Add((c.X, c.Y));
 				}
 				if (centres.Count == 0)
 				{
