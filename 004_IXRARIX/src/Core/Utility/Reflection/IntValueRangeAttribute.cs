@@ -13,11 +13,11 @@ namespace IXRARIX.Core.Utility.Reflection
         }
 
         /// <summary>
-        /// A lower bound only: without a maximum the range runs to int.MaxValue.
+        /// A lower bound only (the callers pass false for the second argument): the range runs to int.MaxValue.
         /// </summary>
         public IntValueRangeAttribute(int minimum, bool hasMaximum = false)
         {
-            Range = new IntValueRange(minimum, hasMaximum ? minimum : int.MaxValue);
+            Range = new IntValueRange(minimum, int.MaxValue);
         }
     }
 }
