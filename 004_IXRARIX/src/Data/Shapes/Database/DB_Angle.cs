@@ -20,12 +20,6 @@ namespace IXRARIX.Data.Shapes.Database
             : base(name, isBuilderShape, database, category, material, area, ix, iy, j, shearArea1, shearArea2, i2, width,
                   depth, centroidX, centroidY, cw, principalAngle, zx, zy, thickness, kdes, centerFillet, edgeFillet)
         {
-            mArea = area;
-            Ix = ix;
-            Iy = iy;
-            mJ = j;
-            mShearArea1 = shearArea1;
-            mShearArea2 = shearArea2;
             Width = width;
             Depth = depth;
             CentroidX = centroidX;

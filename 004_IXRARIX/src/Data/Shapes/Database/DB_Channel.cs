@@ -18,12 +18,6 @@ namespace IXRARIX.Data.Shapes.Database
                   width, depth, centroidX, cw, zx, zy, flangeThickness, webThickness, kdes, wno, swMax, tfCenter, tfEdge,
                   centerFillet, edgeFillet)
         {
-            mArea = area;
-            Ix = ix;
-            Iy = iy;
-            mJ = j;
-            mShearArea1 = shearArea1;
-            mShearArea2 = shearArea2;
             ShearCenterX = shearCenterX;
             Width = width;
             Depth = depth;

@@ -16,12 +16,6 @@ namespace IXRARIX.Data.Shapes.Database
             : base(name, isBuilderShape, database, category, material, area, ix, iy, j, shearArea1, shearArea2, width, depth,
                   centroidY, cw, ro, zx, zy, thickness, spacing, centerFillet, edgeFillet)
         {
-            mArea = area;
-            Ix = ix;
-            Iy = iy;
-            mJ = j;
-            mShearArea1 = shearArea1;
-            mShearArea2 = shearArea2;
             Width = width;
             Depth = depth;
             CentroidX = width / 2.0;

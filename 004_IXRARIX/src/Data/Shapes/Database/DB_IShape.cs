@@ -15,12 +15,6 @@ namespace IXRARIX.Data.Shapes.Database
             : base(name, isBuilderShape, database, category, material, area, ix, iy, j, shearArea1, shearArea2, width, depth,
                   cw, wfAverage, tw, zx, zy, wfTransition, wno, swMax, tfCenter, tfEdge, centerFillet, edgeFillet)
         {
-            mArea = area;
-            Ix = ix;
-            Iy = iy;
-            mJ = j;
-            mShearArea1 = shearArea1;
-            mShearArea2 = shearArea2;
             Width = width;
             Depth = depth;
             mCw = cw;

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 
@@ -14,6 +15,21 @@ namespace IXRARIX.Data.Shapes.Database
         protected DB_Section(string name, bool isBuilderShape, string database, string category, string material, params object[] values)
             : base(name, isBuilderShape, database, category, material, values)
         {
+        }
+
+        /// <summary>
+        /// For the records whose values start with the properties every section holds.
+        /// </summary>
+        protected DB_Section(string name, bool isBuilderShape, string database, string category, string material,
+            double area, double ix, double iy, double j, double shearArea1, double shearArea2, params object[] moreValues)
+            : this(name, isBuilderShape, database, category, material, new object[] { area, ix, iy, j, shearArea1, shearArea2 }.Concat(moreValues).ToArray())
+        {
+            mArea = area;
+            Ix = ix;
+            Iy = iy;
+            mJ = j;
+            mShearArea1 = shearArea1;
+            mShearArea2 = shearArea2;
         }
 
         #region values set by the records

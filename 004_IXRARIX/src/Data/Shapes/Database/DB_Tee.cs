@@ -18,12 +18,6 @@ namespace IXRARIX.Data.Shapes.Database
                   centroidY, cw, zx, zy, kdes, flangeThickness, tfCenter, tfEdge, topWebThickness, bottomWebThickness,
                   centerFillet, flangeFillet, webFillet)
         {
-            mArea = area;
-            Ix = ix;
-            Iy = iy;
-            mJ = j;
-            mShearArea1 = shearArea1;
-            mShearArea2 = shearArea2;
             Width = width;
             Depth = depth;
             CentroidX = width / 2.0;

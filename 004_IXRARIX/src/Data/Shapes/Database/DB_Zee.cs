@@ -16,12 +16,6 @@ namespace IXRARIX.Data.Shapes.Database
             : base(name, isBuilderShape, database, category, material, area, ix, iy, j, shearArea1, shearArea2, i2, depth,
                   cw, principalAngle, zx, zy, thickness, kdes, flangeWidth, centerFillet, edgeFillet)
         {
-            mArea = area;
-            Ix = ix;
-            Iy = iy;
-            mJ = j;
-            mShearArea1 = shearArea1;
-            mShearArea2 = shearArea2;
             Depth = depth;
             Width = 2.0 * flangeWidth - thickness;
             CentroidX = Width / 2.0;
