@@ -183,7 +183,7 @@ namespace IXRARIX.ShapeBuilder
 		{
 			var path = AskOpen(filter);
 			if (path != null)
-				Report(SBCreateShapes.FromOpenCascadeFile(path, type, 1.0));
+				Report(SBCreateShapes.FromOpenCascadeFile(path, type, MetricUtility.ToInches(1.0)));
 		}
 
 		private static void OpenExample()
