@@ -53,5 +53,21 @@ namespace ShapeBuilder.Tests
 				Assert.Equal(7.26, Area(), 2);
 			}
 		}
+
+		// Loose LINEs and an ARC drawing a 4 x 2 rectangle with a half circle of radius 1 at its end: 8 + 8 sin(pi / 16).
+		[Fact]
+		public async Task ValidationImportJoinsLinesAndArcs()
+		{
+			string folder = Directory.CreateTempSubdirectory("sb-import-").FullName;
+			string Line(double x1, double y1, double x2, double y2) => $"0\nLINE\n8\n0\n10\n{x1}\n20\n{y1}\n11\n{x2}\n21\n{y2}\n";
+			File.WriteAllText(Path.Combine(folder, "d.dxf"), "0\nSECTION\n2\nENTITIES\n" + Line(0, 0, 4, 0) + Line(4, 0, 4, 2) + Line(4, 2, 0, 2) +
+				"0\nARC\n8\n0\n10\n0\n20\n1\n40\n1\n50\n90\n51\n270\n0\nENDSEC\n0\nEOF\n");
+			string script = Path.Combine(folder, "d.txt");
+			File.WriteAllLines(script, new[] { "Open d.dxf", "ValImportDXF 1 16 false", "SimpleAnalysis", "ValSimple A 9.5607" });
+
+			Assert.True(Validator.Process.WantValidationMode(new[] { "-validate", script }));
+			int failures = await Validator.Process.RunScriptsAsync(SB.ProductName, SBActions.Open, new[] { ".dxf" });
+			Assert.True(failures == 0, File.ReadAllText(script + ".results.txt"));
+		}
 	}
 }

@@ -4,18 +4,18 @@ namespace IXRARIX.Data
 {
     /// <summary>
     /// How a CAD drawing becomes parts: drawing lengths are multiplied by CadMultiplier, arcs and
-    /// circles are split into ArcDivisions straight segments, JoinSegments joins loose lines and arcs
-    /// that meet end to end into closed outlines, and every part gets Material.
+    /// circles are split into ArcDivisions straight segments, and every part gets Material.
+    /// ImportAsAHole is carried as the callers pass it; outlines inside others always become holes.
     /// </summary>
     public sealed class CadImportOptions
     {
         public static CadImportOptions Default => new CadImportOptions(1.0, 16, true, Steel.Default);
 
-        public CadImportOptions(double cadMultiplier, int arcDivisions, bool joinSegments, Material material)
+        public CadImportOptions(double cadMultiplier, int arcDivisions, bool importAsAHole, Material material)
         {
             CadMultiplier = cadMultiplier;
             ArcDivisions = arcDivisions;
-            JoinSegments = joinSegments;
+            ImportAsAHole = importAsAHole;
             Material = material;
         }
 
@@ -23,7 +23,7 @@ namespace IXRARIX.Data
 
         public int ArcDivisions { get; }
 
-        public bool JoinSegments { get; }
+        public bool ImportAsAHole { get; }
 
         public Material Material { get; }
 

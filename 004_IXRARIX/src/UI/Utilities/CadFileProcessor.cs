@@ -85,8 +85,7 @@ namespace IXRARIX.UI.Utilities
 				else
 					open.Add(new KeyValuePair<string, List<IPoint3D>>(entity.Layer, points));
 			}
-			if (options.JoinSegments)
-				Join(open, polygons, Tolerance(scale));
+			Join(open, polygons, Tolerance(scale));
 			return new CadFileObjects(polygons);
 		}
 

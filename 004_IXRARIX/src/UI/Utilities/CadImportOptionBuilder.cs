@@ -23,7 +23,6 @@ namespace IXRARIX.UI.Utilities
 			var defaults = CadImportOptions.Default;
 			CadMultiplier = defaults.CadMultiplier;
 			ArcDivisions = defaults.ArcDivisions;
-			JoinSegments = defaults.JoinSegments;
 			Material = MaterialDatabase.DB.FindMaterial(materialName ?? string.Empty)?.ShortName ?? defaults.Material.ShortName;
 		}
 
@@ -33,9 +32,6 @@ namespace IXRARIX.UI.Utilities
 		[Category("Import Options"), DisplayName("Arc Divisions"), Description("Arcs and circles become this many straight segments.")]
 		[IntValueRange(360, 1)]
 		public int ArcDivisions { get; set; }
-
-		[Category("Import Options"), DisplayName("Join Segments"), Description("Loose lines and arcs that meet end to end are joined into closed outlines.")]
-		public bool JoinSegments { get; set; }
 
 		[Category("Import Options"), Description("The material of every imported part.")]
 		[StringComboBox]
@@ -59,7 +55,7 @@ namespace IXRARIX.UI.Utilities
 
 		public CadImportOptions ToImmutable()
 		{
-			return new CadImportOptions(CadMultiplier, ArcDivisions, JoinSegments, MaterialDatabase.DB.FindMaterial(Material) ?? CadImportOptions.Default.Material);
+			return new CadImportOptions(CadMultiplier, ArcDivisions, importAsAHole: true, MaterialDatabase.DB.FindMaterial(Material) ?? CadImportOptions.Default.Material);
 		}
 	}
 }
