@@ -69,5 +69,44 @@ namespace ShapeBuilder.Tests
 			int failures = await Validator.Process.RunScriptsAsync(SB.ProductName, SBActions.Open, new[] { ".dxf" });
 			Assert.True(failures == 0, File.ReadAllText(script + ".results.txt"));
 		}
+
+		// The I-shape builder leaves the thicknesses at -1 until they are entered: that shape is refused and writes no database.
+		[Fact]
+		public void ExportWritesTheDatabaseOfAnAddedShapeOnly()
+		{
+			string shipped = ShapeDatabase.DataFolder;
+			string folder = Directory.CreateTempSubdirectory("sb-shapes-").FullName;
+			foreach (string file in Directory.GetFiles(shipped))
+			{
+				File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+			}
+			ShapeDatabase.DataFolder = folder;
+			try
+			{
+				Assert.Null(ShapeDatabase.LoadDatabase());
+				NewProject();
+				Assert.True(SB.Controller.AddShape(RectangleShape.TryConstruct(4, 2).Item, 0, 0, true));
+				Area();
+				var manager = new ExportManager(out string error, out _);
+				Assert.Null(error);
+				Assert.Null(manager.SetNewDatabaseName("Exported") ?? manager.SetShapeTypeName(nameof(DB_IShape)));
+				var builder = (IShapeBuilder)manager.Builder;
+				builder.J = builder.Cw = 1.0;
+				Assert.Null(manager.ConstructRealShape(out DB_Base shape));
+				Assert.False(SB.Controller.AddToDatabase(shape));
+				Assert.False(File.Exists(Path.Combine(folder, "Exported.json")));
+
+				builder.FlangeCenterThickness = builder.FlangeEdgeThickness = 0.5;
+				builder.WebThickness = 0.25;
+				Assert.Null(manager.ConstructRealShape(out shape));
+				Assert.True(SB.Controller.AddToDatabase(shape));
+				Assert.True(File.Exists(Path.Combine(folder, "Exported.json")));
+			}
+			finally
+			{
+				ShapeDatabase.DataFolder = shipped;
+				Assert.Null(ShapeDatabase.LoadDatabase());
+			}
+		}
 	}
 }

@@ -243,7 +243,7 @@ namespace IXRARIX.Data.Shapes.Database
             var database = FindDatabase(shape.Database);
             if (database == null)
             {
-                string error = AddDatabase(shape.Database, null);
+                string error = shape.IsValid() ?? AddDatabase(shape.Database, null);
                 if (error != null)
                 {
                     return error;
