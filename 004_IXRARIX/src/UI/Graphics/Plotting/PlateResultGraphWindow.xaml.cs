@@ -304,7 +304,7 @@ namespace IXRARIX.UI.Graphics.Plotting
             plot.PeUserInterface.Dialog.ExportUnitXDef = "1280";
             plot.PeUserInterface.Dialog.ExportUnitYDef = "768";
             plot.PeUserInterface.Dialog.ExportImageDpi = 300;
-            plot.PeFont.FontSize = Gigasoft.ProEssentials.Enums.FontSize.Large;
+            plot.PeFont.FontSize = FontSize.Large;
             plot.PeFont.MainTitle.Font = "Arial";
             plot.PeFont.SubTitle.Font = "Arial";
             plot.PeFont.Label.Font = "Arial";
