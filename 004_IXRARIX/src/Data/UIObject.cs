@@ -5,8 +5,10 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
+using IXRARIX.Core.Utility.Reporting;
 using IXRARIX.Data.Preferences;
 
 namespace IXRARIX.Data
@@ -161,6 +163,44 @@ namespace IXRARIX.Data
         /// </summary>
         public virtual void ShowDialog(string propertyName)
         {
+        }
+
+        /// <summary>
+        /// An EnumConverter answer: the values by their names, made when first asked for.
+        /// </summary>
+        protected static Lazy<IReadOnlyDictionary<string, Enum>> MakeLazyMap<T>(IEnumerable<T> values, Func<T, string> name) where T : Enum
+        {
+            return new Lazy<IReadOnlyDictionary<string, Enum>>(() => values.ToDictionary(name, v => (Enum)v));
+        }
+
+        /// <summary>
+        /// The rows an inspector shows, as a report: a sub-category per category, holding the shown
+        /// properties (a dictionary one result per entry, named by its key) with their values and units.
+        /// </summary>
+        public ReportCategory BuildReport()
+        {
+            var report = new ReportCategory(mReflectionObject.GetType().DisplayName());
+            foreach (IGrouping<string, PropertyInfo> properties in Properties.GroupBy(p => Category(p.Name)))
+            {
+                var category = new ReportCategory(properties.Key);
+                foreach (PropertyInfo property in properties.Where(p => Visible(p.Name, properties.Key)))
+                {
+                    if (GetValue(property.Name) is IDictionary entries)
+                    {
+                        foreach (DictionaryEntry entry in entries)
+                        {
+                            string text = entry.Value is double number ? Unit.show(property.GetETUnit(), number) : Convert.ToString(entry.Value, CultureInfo.CurrentCulture);
+                            category.AddResult(new ReportResult(entry.Key.ToString(), text, Description(property.Name)));
+                        }
+                    }
+                    else
+                    {
+                        category.AddResult(new ReportResult(DisplayName(property.Name), DisplayValue(property.Name, true), Description(property.Name)));
+                    }
+                }
+                report.AddSubCategory(category);
+            }
+            return report;
         }
 
         protected void InvalidateCategories()

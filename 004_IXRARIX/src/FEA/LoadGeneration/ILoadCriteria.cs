@@ -1,0 +1,9 @@
+namespace IXRARIX.FEA.LoadGeneration
+{
+    /// <summary>
+    /// The criteria an area load is sampled under.
+    /// </summary>
+    public interface ILoadCriteria
+    {
+    }
+}
