@@ -1,5 +1,5 @@
 // Stand-in for the Gigasoft ProEssentials chart control: the option enums the plot windows set.
-// The stand-in chart keeps these settings and draws nothing, so the values only need to exist.
+// The stand-in chart takes these settings and draws nothing, so the values only need to exist.
 namespace Gigasoft.ProEssentials.Enums
 {
 	public enum AllowZooming
@@ -29,8 +29,7 @@ namespace Gigasoft.ProEssentials.Enums
 
 	public enum ExportTypeDef
 	{
-		Jpeg,
-		JPEG = Jpeg
+		JPEG
 	}
 
 	public enum FontSize
@@ -60,9 +59,7 @@ namespace Gigasoft.ProEssentials.Enums
 
 	public enum SGraphPlottingMethod
 	{
-		PointsPlusLine,
-		Spline,
-		Area
+		PointsPlusLine
 	}
 
 	public enum TABorder
@@ -72,8 +69,7 @@ namespace Gigasoft.ProEssentials.Enums
 
 	public enum TextShadows
 	{
-		ShadowedText,
-		Shadows
+		ShadowedText
 	}
 
 	public enum ZoomStyle
