@@ -1,6 +1,6 @@
 // Stand-in for the Ab3d.DXEngine DirectX renderer: the view that would draw its Viewport3D content
-// with DirectX. The stand-in has no DirectX scene (DXScene is always null); WPF draws the Viewport3D
-// it holds, and Update asks WPF to draw again and then raises SceneRendered.
+// with DirectX. The stand-in has no DirectX scene (DXScene is always null): WPF draws the Viewport3D
+// it holds, so Update has nothing to do.
 using System;
 using System.Windows.Controls;
 
@@ -39,14 +39,20 @@ namespace Ab3d.DirectX.Controls
 			get { return null; }
 		}
 
-		public bool IsAutomaticallyUpdatingDXScene { get; set; } = true;
+		public bool IsAutomaticallyUpdatingDXScene { get; set; }
 
-		public event EventHandler SceneRendered;
+		public event EventHandler SceneRendered
+		{
+			add
+			{
+			}
+			remove
+			{
+			}
+		}
 
 		public void Update()
 		{
-			InvalidateVisual();
-			SceneRendered?.Invoke(this, EventArgs.Empty);
 		}
 
 		/// <summary>
@@ -63,8 +69,8 @@ namespace Ab3d.DirectX.Materials
 	public static class WpfMaterial
 	{
 		/// <summary>
-		/// Kept only: the stand-in makes no textures from gradient brushes.
+		/// Unread: the stand-in makes no textures from gradient brushes.
 		/// </summary>
-		public static int DefaultGradientBrushTextureSize { get; set; } = 256;
+		public static int DefaultGradientBrushTextureSize { get; set; }
 	}
 }

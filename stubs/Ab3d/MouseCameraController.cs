@@ -1,7 +1,7 @@
 // Stand-in for the Ab3d.PowerToys 3D toolkit: the mouse camera controller. Dragging over the events
 // source element with exactly the MoveCameraConditions held pans the target camera with the mouse;
-// with exactly the RotateCameraConditions it turns the camera (half a degree per pixel). The wheel
-// zooms when IsMouseWheelZoomEnabled. Touch settings are kept only.
+// with exactly the RotateCameraConditions it turns the camera (half a degree per pixel). The wheel and
+// touch settings are unread: the program turns wheel zoom off and zooms itself.
 using System;
 using System.Windows;
 using System.Windows.Input;
@@ -52,7 +52,7 @@ namespace Ab3d.Controls
 		/// </summary>
 		public double EventsSourceElementRotationChange { get; set; }
 
-		public bool IsMouseWheelZoomEnabled { get; set; } = true;
+		public bool IsMouseWheelZoomEnabled { get; set; }
 
 		public bool IsRotateCursorShownOnMouseOver { get; set; }
 
@@ -67,12 +67,10 @@ namespace Ab3d.Controls
 			if (oldSource != null)
 			{
 				oldSource.RemoveHandler(MouseMoveEvent, new MouseEventHandler(OnSourceMouseMove));
-				oldSource.RemoveHandler(MouseWheelEvent, new MouseWheelEventHandler(OnSourceMouseWheel));
 			}
 			if (newSource != null)
 			{
 				newSource.AddHandler(MouseMoveEvent, new MouseEventHandler(OnSourceMouseMove), true);
-				newSource.AddHandler(MouseWheelEvent, new MouseWheelEventHandler(OnSourceMouseWheel), true);
 			}
 		}
 
@@ -108,14 +106,6 @@ namespace Ab3d.Controls
 				}
 			}
 			mLastPosition = position;
-		}
-
-		private void OnSourceMouseWheel(object sender, MouseWheelEventArgs e)
-		{
-			if (IsMouseWheelZoomEnabled && TargetCamera != null)
-			{
-				TargetCamera.CameraWidth *= e.Delta > 0 ? 0.9 : 1.0 / 0.9;
-			}
 		}
 
 		private static MouseAndKeyboardConditions Held(MouseEventArgs e)

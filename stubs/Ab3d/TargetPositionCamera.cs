@@ -39,7 +39,7 @@ namespace Ab3d.Cameras
 			set { SetValue(TargetViewport3DProperty, value); }
 		}
 
-		public CameraType CameraType { get; set; } = CameraType.OrthographicCamera;
+		public CameraType CameraType { get; set; }
 
 		public ShowCameraLightType ShowCameraLight { get; set; }
 
