@@ -1,6 +1,6 @@
 // Stand-in for the Stimulsoft Reports.Wpf report engine: the drawing values of report components
 // (rectangles and sizes in report units, brushes, borders, alignments) and the licence key holder.
-// The stand-in only keeps these values; it lays out and draws nothing.
+// The stand-in only takes these values; it lays out and draws nothing.
 using System;
 
 namespace Stimulsoft.Base
@@ -56,10 +56,7 @@ namespace Stimulsoft.Base.Drawing
 	{
 		public StiSolidBrush(System.Drawing.Color color)
 		{
-			Color = color;
 		}
-
-		public System.Drawing.Color Color { get; }
 	}
 
 	[Flags]
@@ -77,7 +74,7 @@ namespace Stimulsoft.Base.Drawing
 	{
 		public StiBorderSides Side { get; set; }
 
-		public System.Drawing.Color Color { get; set; } = System.Drawing.Color.Black;
+		public System.Drawing.Color Color { get; set; }
 	}
 
 	public enum StiHorAlignment

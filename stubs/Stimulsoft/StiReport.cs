@@ -51,15 +51,15 @@ namespace Stimulsoft.Report
 
 		public StiEngineVersion EngineVersion { get; set; }
 
-		public string ReportAlias { get; set; } = "";
+		public string ReportAlias { get; set; }
 
-		public string ReportName { get; set; } = "";
+		public string ReportName { get; set; }
 
 		public StiReportLanguageType ScriptLanguage { get; set; }
 
-		public string ReportGuid { get; set; } = "";
+		public string ReportGuid { get; set; }
 
-		public string ReportVersion { get; set; } = "";
+		public string ReportVersion { get; set; }
 
 		public DateTime ReportChanged { get; set; }
 
@@ -67,7 +67,7 @@ namespace Stimulsoft.Report
 
 		public StiNumberOfPass NumberOfPass { get; set; }
 
-		public bool NeedsCompiling { get; set; } = true;
+		public bool NeedsCompiling { get; set; }
 
 		/// <summary>
 		/// There is no report script to compile, so the report itself serves as the compiled
@@ -87,7 +87,6 @@ namespace Stimulsoft.Report
 				page.ClearBeforePrint();
 			}
 			CompiledReport = this;
-			NeedsCompiling = false;
 		}
 
 		/// <summary>
@@ -169,62 +168,62 @@ namespace Stimulsoft.Report
 	}
 
 	/// <summary>
-	/// Process-wide viewer and engine options; kept only.
+	/// Process-wide viewer and engine options; unread, as the stand-in viewer has none of these tools.
 	/// </summary>
 	public static class StiOptions
 	{
 		public static class Viewer
 		{
-			public static string ViewerTitle { get; set; } = "";
+			public static string ViewerTitle { get; set; }
 
-			public static bool ShowHyperlinkToolTip { get; set; } = true;
+			public static bool ShowHyperlinkToolTip { get; set; }
 
-			public static bool ShowSuperToolTip { get; set; } = true;
+			public static bool ShowSuperToolTip { get; set; }
 
 			public static bool DisableShortcutInViewer { get; set; }
 
 			public static class Windows
 			{
-				public static bool ShowBookmarksPanel { get; set; } = true;
+				public static bool ShowBookmarksPanel { get; set; }
 
-				public static bool ShowVertScrollBar { get; set; } = true;
+				public static bool ShowVertScrollBar { get; set; }
 
 				public static bool ScrollToEditableComponent { get; set; }
 
-				public static bool ShowPageDesignButton { get; set; } = true;
+				public static bool ShowPageDesignButton { get; set; }
 
-				public static bool ShowPageNewButton { get; set; } = true;
+				public static bool ShowPageNewButton { get; set; }
 
-				public static bool ShowPageDeleteButton { get; set; } = true;
+				public static bool ShowPageDeleteButton { get; set; }
 
-				public static bool ShowEditorTool { get; set; } = true;
+				public static bool ShowEditorTool { get; set; }
 
-				public static bool ShowSaveDocumentFileButton { get; set; } = true;
+				public static bool ShowSaveDocumentFileButton { get; set; }
 
-				public static bool ShowSendEMailButton { get; set; } = true;
+				public static bool ShowSendEMailButton { get; set; }
 
-				public static bool ShowParametersButton { get; set; } = true;
+				public static bool ShowParametersButton { get; set; }
 
-				public static bool ShowThumbsButton { get; set; } = true;
+				public static bool ShowThumbsButton { get; set; }
 
-				public static bool ShowThumbsPanel { get; set; } = true;
+				public static bool ShowThumbsPanel { get; set; }
 
-				public static bool ShowFindTool { get; set; } = true;
+				public static bool ShowFindTool { get; set; }
 
 				public static class Exports
 				{
-					public static bool ShowOdt { get; set; } = true;
+					public static bool ShowOdt { get; set; }
 
-					public static bool ShowData { get; set; } = true;
+					public static bool ShowData { get; set; }
 
-					public static bool ShowOds { get; set; } = true;
+					public static bool ShowOds { get; set; }
 				}
 			}
 		}
 
 		public static class Appearance
 		{
-			public static bool ShowTooltipsHelp { get; set; } = true;
+			public static bool ShowTooltipsHelp { get; set; }
 		}
 
 		public static class Engine
@@ -234,13 +233,10 @@ namespace Stimulsoft.Report
 	}
 
 	/// <summary>
-	/// Settings of the engine's dialogs by control and name, kept for the process; the stand-in has
-	/// no settings file, so Load and Save keep what is set.
+	/// Settings of the engine's export dialogs, which the stand-in does not have: nothing is kept.
 	/// </summary>
 	public static class StiSettings
 	{
-		private static readonly Dictionary<string, object> smValues = new Dictionary<string, object>();
-
 		public static void Load()
 		{
 		}
@@ -251,7 +247,6 @@ namespace Stimulsoft.Report
 
 		public static void Set(string control, string name, object value)
 		{
-			smValues[control + "." + name] = value;
 		}
 	}
 }
@@ -285,12 +280,10 @@ namespace Stimulsoft.Report.Dictionary
 		}
 
 		/// <summary>
-		/// Removes the data sources that no data band of the report prints.
+		/// The report view calls this right after Clear, so there is no data source left to remove.
 		/// </summary>
 		public void RemoveUnusedDataSourcesV2()
 		{
-			HashSet<string> used = new HashSet<string>(mReport.GetComponents().OfType<StiDataBand>().Select(band => band.DataSourceName));
-			DataSources.RemoveAll(source => !used.Contains(source.Name));
 		}
 
 		public void Synchronize()
@@ -353,10 +346,7 @@ namespace Stimulsoft.Report.Export
 {
 	public class StiPdfExportSettings
 	{
-		/// <summary>
-		/// Dots per inch of images in the document.
-		/// </summary>
-		public float ImageResolution { get; set; } = 100F;
+		public float ImageResolution { get; set; }
 	}
 }
 

@@ -11,7 +11,6 @@ namespace Stimulsoft.Report.Viewer
 	public class StiWpfViewerControl : UserControl
 	{
 		private readonly ScrollViewer mScroller;
-		private StiReport mReport;
 
 		public StiWpfViewerControl()
 		{
@@ -55,17 +54,12 @@ namespace Stimulsoft.Report.Viewer
 		/// </summary>
 		public StiReport Report
 		{
-			get
-			{
-				return mReport;
-			}
 			set
 			{
-				mReport = value;
 				View.Children.Clear();
-				if (mReport != null)
+				if (value != null)
 				{
-					foreach (StiPage page in mReport.RenderedPages)
+					foreach (StiPage page in value.RenderedPages)
 					{
 						View.Children.Add(new StiPageVisual(page));
 					}
