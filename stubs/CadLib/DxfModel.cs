@@ -72,7 +72,7 @@ namespace WW.Cad.Model
 			DxfLayer layer = GetLayer(entity.Layer);
 			if (layer == null)
 			{
-				layer = new DxfLayer(entity.Layer, 7, false);
+				layer = new DxfLayer(entity.Layer);
 				mLayers.Add(layer);
 			}
 			entity.Layer = layer.Name;
@@ -82,31 +82,12 @@ namespace WW.Cad.Model
 
 	public class DxfLayer
 	{
-		public DxfLayer(string name, short color, bool frozen)
+		public DxfLayer(string name)
 		{
 			Name = name;
-			Color = color;
-			IsFrozen = frozen;
 		}
 
 		public string Name { get; }
-
-		/// <summary>
-		/// The ACI colour number (group 62); negative when the layer is switched off.
-		/// </summary>
-		public short Color { get; }
-
-		public bool IsOn
-		{
-			get { return Color >= 0; }
-		}
-
-		public bool IsFrozen { get; }
-
-		public override string ToString()
-		{
-			return Name;
-		}
 	}
 
 	public struct DxfPoint

@@ -135,26 +135,16 @@ namespace WW.Cad.IO
 					continue;
 				}
 				string name = null;
-				short color = 7;
-				int flags = 0;
 				for (i++; i < groups.Count && groups[i].Code != 0; i++)
 				{
-					switch (groups[i].Code)
+					if (groups[i].Code == 2)
 					{
-						case 2:
-							name = groups[i].Value.Trim();
-							break;
-						case 62:
-							color = (short)groups[i].ToInt();
-							break;
-						case 70:
-							flags = groups[i].ToInt();
-							break;
+						name = groups[i].Value.Trim();
 					}
 				}
 				if (!string.IsNullOrEmpty(name))
 				{
-					model.AddLayer(new DxfLayer(name, color, (flags & 1) != 0));
+					model.AddLayer(new DxfLayer(name));
 				}
 			}
 			return i;

@@ -19,10 +19,8 @@ public static class alglib
 
 	public class minlmstate
 	{
-		internal int N;
 		internal int M;
 		internal double[] X;
-		internal double DiffStep;
 		internal double[] Lower;
 		internal double[] Upper;
 		internal double[] Scale;
@@ -40,15 +38,14 @@ public static class alglib
 		/// are not finite.
 		/// </summary>
 		public int terminationtype;
-		public int iterationscount;
 	}
 
 	/// <summary>
-	/// n variables starting at x, m residuals, derivatives by differences of step diffstep.
+	/// The variables start at x (n of them), m residuals; MathNet picks its own difference step, not diffstep.
 	/// </summary>
 	public static void minlmcreatev(int n, int m, double[] x, double diffstep, out minlmstate state)
 	{
-		state = new minlmstate { N = n, M = m, X = (double[])x.Clone(), DiffStep = diffstep, EpsX = 1e-12 };
+		state = new minlmstate { M = m, X = (double[])x.Clone(), EpsX = 1e-12 };
 	}
 
 	public static void minlmsetbc(minlmstate state, double[] bndl, double[] bndu)
@@ -80,7 +77,6 @@ public static class alglib
 		{
 			fvec(p.ToArray(), fi, obj);
 			finite &= fi.All(double.IsFinite);
-			rep?.Invoke(p.ToArray(), fi.Sum(f => f * f), obj);
 			return build.DenseOfArray((double[])fi.Clone());
 		}
 		IObjectiveModel model = ObjectiveFunction.NonlinearModel(Model, build.Dense(state.M, i => i), build.Dense(state.M, 0.0), accuracyOrder: 2);
