@@ -27,4 +27,11 @@ namespace IXRARIX.Core.Units
 	{
 		public const int Precision = 0;
 	}
+
+	public static class MetricUtility
+	{
+		public const double MillimetresPerInch = 25.4;
+
+		public static double ToInches(double millimetres) => millimetres / MillimetresPerInch;
+	}
 }

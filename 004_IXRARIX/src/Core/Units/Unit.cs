@@ -21,7 +21,7 @@ namespace IXRARIX.Core.Units
 		public const int MaxDecimalPlace = 8;
 
 		private const double KN_PER_KIP = 4.4482216152605;
-		private const double MM_PER_INCH = 25.4;
+		private const double MM_PER_INCH = MetricUtility.MillimetresPerInch;
 		private const double M_PER_INCH = MM_PER_INCH / 1000.0;
 		private const double MPA_PER_KSI = KN_PER_KIP / (MM_PER_INCH * MM_PER_INCH) * 1000.0;
 		private const double DEGREES_PER_RADIAN = 180.0 / Math.PI;
