@@ -3,14 +3,14 @@ using System;
 namespace IXRARIX.Data.Shapes
 {
     /// <summary>
-    /// Resource path of the picture drawn for a shape type: the small one for trees, the large one
+    /// Pack URI of the picture drawn for a shape type: the small one for trees, the large one
     /// with the dimension definitions.
     /// </summary>
     public static class ShapeImage
     {
         public static string Image(Type shapeType, bool small)
         {
-            return "/ShapeBuilder;component/Resources/Shapes/" + (small ? "Small/" : "Large/") + shapeType.Name + ".png";
+            return "pack://application:,,,/ShapeBuilder;component/Resources/Shapes/" + (small ? "Small/" : "Large/") + shapeType.Name + ".png";
         }
     }
 }
