@@ -39,8 +39,14 @@ namespace IXRARIX.ShapeBuilder
 		{
 			mModelView.SetView(mViewport);
 			mResultView.SetView(mViewport);
-			// A display setting changed: every page redraws as for a change of window.
-			mFilterInspector.Inspector = new NotifyInspector(SBFilter.Filter, () => MainWindow.AppWindow?.BroadcastChangeMessage(new Change(ChangeType.Window)));
+			// A display setting changed (a result button, the filter inspector): every page redraws.
+			SBFilter.Filter.SetChangeDelegate(change => MainWindow.AppWindow?.BroadcastChangeMessage(change));
+			mFilterInspector.Inspector = new SingleInspector(SBFilter.Filter);
+			foreach (var view in new BaseView[] { mModelView, mResultView })
+			{
+				view.ContextMenu = new ContextMenu();
+				view.ContextMenuOpening += OnViewContextMenuOpening;
+			}
 
 			var sketchLeft = new Grid();
 			sketchLeft.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
@@ -72,6 +78,16 @@ namespace IXRARIX.ShapeBuilder
 			mTabs.SelectionChanged += OnTabChanged;
 			Content = mTabs;
 			mModelView.AdoptView();
+		}
+
+		/// <summary>
+		/// The view's menu is built afresh for where and what is selected; an empty one stays shut.
+		/// </summary>
+		private static void OnViewContextMenuOpening(object sender, ContextMenuEventArgs e)
+		{
+			var view = (BaseView)sender;
+			view.ContextMenu.ItemsSource = view.GetContextMenu.ToList();
+			e.Handled = !view.ContextMenu.HasItems;
 		}
 
 		private static Grid ThreeColumns(UIElement left, UIElement center, UIElement right)
