@@ -85,6 +85,8 @@ namespace IXRARIX.UI.Controls
 			mEnd.Value = 1;
 			Visibility = Visibility.Visible;
 			Redraw();
+			// The layers that draw from the range hear the new data as they hear the sliders.
+			LinearGradientBrushChanged?.Invoke(this, new LinearGradientBrushChangedEventArgs(RangeStart, RangeEnd));
 		}
 
 		/// <summary>
