@@ -186,7 +186,7 @@ namespace IXRARIX.ShapeBuilder.Management
         }
 
         // Launch the specified help page.
-        private static void LaunchHelp(string arg)
+        internal static void LaunchHelp(string arg)
         {
             // Explorer.exe is given the URL so the shell opens it in the default handler.
             Process process = new Process();

@@ -24,8 +24,6 @@ namespace IXRARIX.ShapeBuilder
 {
 	public partial class MainWindow
 	{
-		private const string HelpSite = "https://shapes-vendor.example/shapebuilder/";
-
 		private static bool IsOpen => SB.Controller.IsProjectOpen;
 
 		private static bool HasSelection => IsOpen && SB.Controller.Project.Model.ShapeParts.Any(p => p.IsSelected);
@@ -159,10 +157,10 @@ namespace IXRARIX.ShapeBuilder
 			Bind(UICommands.OpenCustomData, () => Shell(Path.GetDirectoryName(ShapeDatabase.DataFolder)));
 
 			// Help and licence
-			Bind(UICommands.Help, () => Shell(HelpSite + "help"));
-			Bind(UICommands.ViewTraining, () => Shell(HelpSite + "training"));
-			Bind(UICommands.FAQ, () => Shell(HelpSite + "faq"));
-			Bind(UICommands.TechnicalSupport, () => Shell(HelpSite + "support"));
+			Bind(UICommands.Help, () => SBScript.LaunchHelp(string.Empty));
+			Bind(UICommands.ViewTraining, () => SBScript.LaunchHelp("#Training.html"));
+			Bind(UICommands.FAQ, () => SBScript.LaunchHelp("#FAQ.html"));
+			Bind(UICommands.TechnicalSupport, () => SBScript.LaunchHelp("#Support.html"));
 			Bind(UICommands.SoftwareLicense, () => LicensingServices.ShowStartupUI(this));
 			Bind(UICommands.AboutSB, () => Message(Product.Information.ProductBuild + "\n\nLicensed to: " + LicenseeInformation.Engineer + ", " + LicenseeInformation.Company + "\nLicense: " + LicenseeInformation.LicenseText(LicenseeInformation.License)));
 		}
