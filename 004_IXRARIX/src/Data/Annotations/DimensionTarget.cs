@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Threading;
 using IXRARIX.Core.Interfaces;
@@ -13,6 +14,11 @@ namespace IXRARIX.Data.Annotations
   {
     private const int CURRENT_VERSION = 20261214;
     private static long smSelections;
+
+    /// <summary>
+    /// Makes a target's graphic; set by the graphics view, unset while none exists.
+    /// </summary>
+    public static Action<DimensionTarget> GraphicsFactory;
 
     public DimensionTarget( IDimensionTargetResolver resolver )
       : base( "target" )
@@ -53,6 +59,11 @@ namespace IXRARIX.Data.Annotations
       base.PrivateProjectSelect( action );
       if( IsSelected && !wasSelected )
         SelectionTime = Interlocked.Increment( ref smSelections );
+    }
+
+    protected override void CreateVisual()
+    {
+      GraphicsFactory?.Invoke( this );
     }
 
     public override string IsValid()

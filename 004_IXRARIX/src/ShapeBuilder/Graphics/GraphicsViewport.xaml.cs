@@ -366,7 +366,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
                     && Management.SB.Controller.Project.CentroidTarget != null)
                 {
                     IXRARIX.Data.Annotations.DimensionTarget target = Management.SB.Controller.Project.CentroidTarget;
-                    target.SetVisual(new TargetVisual(target, SectionPropertyLayer.DimensionTargetLayer));
+                    target.ResetVisual();
 
                     if (target.HasValidCurrentLocation)
                     {
@@ -379,7 +379,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
                     && Management.SB.Controller.Project.PNATarget != null)
                 {
                     IXRARIX.Data.Annotations.DimensionTarget target = Management.SB.Controller.Project.PNATarget;
-                    target.SetVisual(new TargetVisual(target, SectionPropertyLayer.DimensionTargetLayer));
+                    target.ResetVisual();
 
                     if (target.HasValidCurrentLocation)
                     {
@@ -392,7 +392,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
                     && Management.SB.Controller.Project.ShearCenterTarget != null)
                 {
                     IXRARIX.Data.Annotations.DimensionTarget target = Management.SB.Controller.Project.ShearCenterTarget;
-                    target.SetVisual(new TargetVisual(target, SectionPropertyLayer.DimensionTargetLayer));
+                    target.ResetVisual();
 
                     if (target.HasValidCurrentLocation)
                     {

@@ -27,6 +27,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
             Children.Add(mLines);
             StructuralSectionPart.GraphicsFactory = UpdatePart;
             SBDimension.GraphicsFactory = InitializeDimensionVisuals;
+            DimensionTarget.GraphicsFactory = InitializeVertexVisuals;
         }
 
         /// <summary>
@@ -65,7 +66,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
 
                 foreach (DimensionTarget target in part.DimensionTargets)
                 {
-                    InitializeVertexVisuals(target);
+                    target.ResetVisual();
                     (target.Visual as BaseVisual3D)?.Update();
                 }
             }
