@@ -34,6 +34,11 @@ namespace IXRARIX.Core.Interfaces
 			return dx * dx + dy * dy + dz * dz;
 		}
 
+		public static double DistanceTo(this IPoint3D point, IPoint3D other)
+		{
+			return Math.Sqrt(point.DistanceSquaredTo(other));
+		}
+
 		public static ImmutablePoint3D ToImmutable(this IPoint3D point)
 		{
 			return point as ImmutablePoint3D ?? new ImmutablePoint3D(point.X, point.Y, point.Z);

@@ -204,7 +204,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
 
                 // FindRotationAxis results in the vector facing outward, so +Z is on bottom
                 new Vector3D(0, 0, 1),
-                Math.Sqrt(mDimension.OffsetStartPoint.DistanceSquaredTo(mDimension.AngleCenter.CurrentLocation)),
+                Math.Abs(mDimension.OffsetStartPoint.DistanceTo(mDimension.AngleCenter.CurrentLocation)),
                 ToMediaVector(mDimension.StartLeaderLine),
                 0, 
                 DoubleUtility.ToDegrees(angle) * direction,
