@@ -509,11 +509,23 @@ namespace IXRARIX.ShapeBuilder.Graphics
 
         public bool DraggingPolygon => m3DPolygonLines.Count > 0;
 
-        public void StartDraggingLine(Point3D startPoint, Point3D? endPoint = null)
+        public void StartDraggingLine(Point3D startPoint, Point3D? endPoint = null, ColumnLineXY gridline = null)
         {
             m3DMouseLine.Clear();
-            m3DMouseLine.Add(startPoint);
-            m3DMouseLine.Add(startPoint);
+            // For a gridline, the line starts at the first point from the grid symbol, and the
+            // startPoint argument is ignored.
+            if (endPoint.HasValue && gridline != null)
+            {
+                ColumnLineDrawing.ColumnGridSymbol(gridline, out Point3D p1, out Point3D p2, out Size size);
+
+                m3DMouseLine.Add(new Point3D(p1.X, p1.Y, p1.Z));
+                m3DMouseLine.Add(endPoint.Value);
+            }
+            else
+            {
+                m3DMouseLine.Add(startPoint);
+                m3DMouseLine.Add(startPoint);
+            }
             m2DLine.Visibility = Visibility.Visible;
             UpdateLine();
         }
