@@ -266,6 +266,10 @@ namespace IXRARIX.ShapeBuilder.Graphics
             UI.Utilities.PrintPreview.ShowPreview(bitmap, true);
         }
 
+        private double GetVisibleResult(Core.Engineering.Results.IBasicPlateResultLocation ptResult, Core.Engineering.Plate.ImmutableTransformation tran, double thickness)
+        {
+            return 0;
+        }
 
         private void GetResultInformation(out string name, out Core.Units.ETUnit unit)
         {
