@@ -676,8 +676,8 @@ namespace IXRARIX.ShapeBuilder.Management
 
         public bool GenerateDimensions()
         {
-            // Dimension, annotation and report edits use NoUndo, so they cannot be undone through
-            // the undo history.
+            // Dimension, annotation and report edits use the Reporting level, so they cannot be
+            // undone through the undo history.
             return Command(UndoRedoLevel.Reporting, "Generate Dimensions", mCurrentProject.GenerateTypicalDimensions);
         }
 

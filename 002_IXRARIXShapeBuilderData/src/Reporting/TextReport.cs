@@ -36,7 +36,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
         {
             Debugging.AssertObject(style, "must not be null");
 
-            // Stub and None reports may have no project; every other status needs one.
+            // Style reports (customer and IXRARIX) may have no project; every other status needs one.
             if (status != ReportStatus.CustomerStyle && status != ReportStatus.IXRARIXStyle)
             {
                 Debugging.AssertObject(project, "project must be defined");

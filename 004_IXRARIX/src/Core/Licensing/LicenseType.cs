@@ -3,7 +3,8 @@ namespace IXRARIX.Core.Licensing
     public enum LicenseType
     {
         /// <summary>
-        /// No licence was granted: the program runs with the watermarks of its unlicensed state.
+        /// No licence was granted: the start-up message and the About box say so; no job is closed and
+        /// nothing is watermarked.
         /// </summary>
         Unlicensed,
         FreeTrial,
