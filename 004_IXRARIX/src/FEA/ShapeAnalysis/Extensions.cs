@@ -8,34 +8,34 @@ using IXRARIX.Core.Utility.Reflection;
 
 namespace IXRARIX.FEA.ShapeAnalysis
 {
-	/// <summary>
-	/// The labels and units of the advanced results, read from the attributes on <see cref="AdvResult"/>.
-	/// </summary>
-	public static class Extensions
-	{
-		/// <summary>
-		/// Every result type, in declaration order.
-		/// </summary>
-		public static IReadOnlyList<AdvResult> Types { get; } = Enum.GetValues<AdvResult>();
+    /// <summary>
+    /// The labels and units of the advanced results, read from the attributes on <see cref="AdvResult"/>.
+    /// </summary>
+    public static class Extensions
+    {
+        /// <summary>
+        /// Every result type, in declaration order.
+        /// </summary>
+        public static IReadOnlyList<AdvResult> Types { get; } = Enum.GetValues<AdvResult>();
 
-		public static string Name(this AdvResult result)
-		{
-			return Field(result).GetCustomAttribute<DescriptionAttribute>()?.Description ?? result.ToString();
-		}
+        public static string Name(this AdvResult result)
+        {
+            return Field(result).GetCustomAttribute<DescriptionAttribute>()?.Description ?? result.ToString();
+        }
 
-		public static string Description(this AdvResult result)
-		{
-			return Name(result);
-		}
+        public static string Description(this AdvResult result)
+        {
+            return Name(result);
+        }
 
-		public static ETUnit Dimension(this AdvResult result)
-		{
-			return Field(result).GetCustomAttribute<UnitsAttribute>()?.Unit ?? ETUnit.None;
-		}
+        public static ETUnit Dimension(this AdvResult result)
+        {
+            return Field(result).GetCustomAttribute<UnitsAttribute>()?.Unit ?? ETUnit.None;
+        }
 
-		private static FieldInfo Field(AdvResult result)
-		{
-			return typeof(AdvResult).GetField(result.ToString());
-		}
-	}
+        private static FieldInfo Field(AdvResult result)
+        {
+            return typeof(AdvResult).GetField(result.ToString());
+        }
+    }
 }

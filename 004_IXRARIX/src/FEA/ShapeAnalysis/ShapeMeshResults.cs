@@ -6,19 +6,19 @@ using IXRARIX.Core.Utility;
 
 namespace IXRARIX.FEA.ShapeAnalysis
 {
-	/// <summary>
-	/// The mesh result fields of the advanced analysis, one per <see cref="AdvResult"/>.
-	/// </summary>
-	public class ShapeMeshResults
-	{
-		private readonly ImmutableDictionary<AdvResult, MeshResult> mResults;
+    /// <summary>
+    /// The mesh result fields of the advanced analysis, one per <see cref="AdvResult"/>.
+    /// </summary>
+    public class ShapeMeshResults
+    {
+        private readonly ImmutableDictionary<AdvResult, MeshResult> mResults;
 
-		public ShapeMeshResults(IDictionary<AdvResult, MeshResult> results)
-		{
-			Debugging.AssertObject(results, nameof(results) + " sent to " + nameof(ShapeMeshResults));
-			mResults = results.ToImmutableDictionary();
-		}
+        public ShapeMeshResults(IDictionary<AdvResult, MeshResult> results)
+        {
+            Debugging.AssertObject(results, nameof(results) + " sent to " + nameof(ShapeMeshResults));
+            mResults = results.ToImmutableDictionary();
+        }
 
-		public MeshResult this[AdvResult result] => mResults[result];
-	}
+        public MeshResult this[AdvResult result] => mResults[result];
+    }
 }

@@ -8,90 +8,90 @@ using IXRARIX.ShapeBuilder.Management;
 
 namespace IXRARIX.ShapeBuilder.Dialogs
 {
-	/// <summary>
-	/// Asks for an angle and a pivot (the origin, the centroid or a point typed in), then rotates the selected
-	/// shapes (all shapes when none is selected) about it.
-	/// </summary>
-	public static class RotateAboutPointDialog
-	{
-		private static string smAngle = "90";
-		private static RotateAbout smAbout = RotateAbout.GlobalOrigin;
+    /// <summary>
+    /// Asks for an angle and a pivot (the origin, the centroid or a point typed in), then rotates the selected
+    /// shapes (all shapes when none is selected) about it.
+    /// </summary>
+    public static class RotateAboutPointDialog
+    {
+        private static string smAngle = "90";
+        private static RotateAbout smAbout = RotateAbout.GlobalOrigin;
 
-		public static void Rotate(Window owner)
-		{
-			var angle = new TextBox { Text = smAngle };
-			var about = new ComboBox { ItemsSource = System.Enum.GetValues(typeof(RotateAbout)), SelectedItem = smAbout };
-			var x = new TextBox { Text = Unit.show(ETUnit.LENGTH_SMALL_UNIT, 0) };
-			var y = new TextBox { Text = Unit.show(ETUnit.LENGTH_SMALL_UNIT, 0) };
-			var grid = new Grid { Margin = new Thickness(8) };
-			grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-			grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(160) });
-			Row(grid, "Angle (" + Unit.showUnit(ETUnit.ANGLE_UNIT) + "):", angle);
-			Row(grid, "Rotate about:", about);
-			Row(grid, "X:", x);
-			Row(grid, "Y:", y);
-			about.SelectionChanged += (s, e) => x.IsEnabled = y.IsEnabled = (RotateAbout)about.SelectedItem == RotateAbout.Specified;
-			x.IsEnabled = y.IsEnabled = smAbout == RotateAbout.Specified;
-			var ok = new Button { Content = "OK", IsDefault = true, Width = 75, Margin = new Thickness(4) };
-			var cancel = new Button { Content = "Cancel", IsCancel = true, Width = 75, Margin = new Thickness(4) };
-			var buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
-			buttons.Children.Add(ok);
-			buttons.Children.Add(cancel);
-			Row(grid, null, buttons);
-			var window = new Window { Title = "Rotate About a Point", Content = grid, SizeToContent = SizeToContent.WidthAndHeight, ResizeMode = ResizeMode.NoResize, Owner = owner, WindowStartupLocation = WindowStartupLocation.CenterOwner };
-			double alpha = 0;
-			IPoint3D pivot = null;
-			ok.Click += (s, e) =>
-			{
-				var choice = (RotateAbout)about.SelectedItem;
-				ETUnitParseError error = ETUnitParseError.OK;
-				alpha = Unit.parse(ETUnit.ANGLE_UNIT, angle.Text, ref error, ETUnitRange.ANY_VALUE);
-				if (error == ETUnitParseError.OK && choice == RotateAbout.Specified)
-				{
-					double px = Unit.parse(ETUnit.LENGTH_SMALL_UNIT, x.Text, ref error, ETUnitRange.ANY_VALUE);
-					double py = error == ETUnitParseError.OK ? Unit.parse(ETUnit.LENGTH_SMALL_UNIT, y.Text, ref error, ETUnitRange.ANY_VALUE) : 0;
-					pivot = new Core.Geometry.Point3D(px, py, 0);
-				}
-				else if (choice == RotateAbout.Centroid)
-				{
-					pivot = SB.Controller.Project.Centroid();
-					if (pivot == null)
-					{
-						MessageBox.Show(window, "The centroid is not known yet.", window.Title);
-						return;
-					}
-				}
-				else
-				{
-					pivot = new Core.Geometry.Point3D(0, 0, 0);
-				}
-				if (error != ETUnitParseError.OK)
-				{
-					MessageBox.Show(window, Unit.LastParseMessage, window.Title, MessageBoxButton.OK, MessageBoxImage.Warning);
-					return;
-				}
-				smAngle = angle.Text;
-				smAbout = choice;
-				window.DialogResult = true;
-			};
-			if (window.ShowDialog() == true)
-				SB.Controller.RotateAboutPoint(alpha, pivot);
-		}
+        public static void Rotate(Window owner)
+        {
+            var angle = new TextBox { Text = smAngle };
+            var about = new ComboBox { ItemsSource = System.Enum.GetValues(typeof(RotateAbout)), SelectedItem = smAbout };
+            var x = new TextBox { Text = Unit.show(ETUnit.LENGTH_SMALL_UNIT, 0) };
+            var y = new TextBox { Text = Unit.show(ETUnit.LENGTH_SMALL_UNIT, 0) };
+            var grid = new Grid { Margin = new Thickness(8) };
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(160) });
+            Row(grid, "Angle (" + Unit.showUnit(ETUnit.ANGLE_UNIT) + "):", angle);
+            Row(grid, "Rotate about:", about);
+            Row(grid, "X:", x);
+            Row(grid, "Y:", y);
+            about.SelectionChanged += (s, e) => x.IsEnabled = y.IsEnabled = (RotateAbout)about.SelectedItem == RotateAbout.Specified;
+            x.IsEnabled = y.IsEnabled = smAbout == RotateAbout.Specified;
+            var ok = new Button { Content = "OK", IsDefault = true, Width = 75, Margin = new Thickness(4) };
+            var cancel = new Button { Content = "Cancel", IsCancel = true, Width = 75, Margin = new Thickness(4) };
+            var buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
+            buttons.Children.Add(ok);
+            buttons.Children.Add(cancel);
+            Row(grid, null, buttons);
+            var window = new Window { Title = "Rotate About a Point", Content = grid, SizeToContent = SizeToContent.WidthAndHeight, ResizeMode = ResizeMode.NoResize, Owner = owner, WindowStartupLocation = WindowStartupLocation.CenterOwner };
+            double alpha = 0;
+            IPoint3D pivot = null;
+            ok.Click += (s, e) =>
+            {
+                var choice = (RotateAbout)about.SelectedItem;
+                ETUnitParseError error = ETUnitParseError.OK;
+                alpha = Unit.parse(ETUnit.ANGLE_UNIT, angle.Text, ref error, ETUnitRange.ANY_VALUE);
+                if (error == ETUnitParseError.OK && choice == RotateAbout.Specified)
+                {
+                    double px = Unit.parse(ETUnit.LENGTH_SMALL_UNIT, x.Text, ref error, ETUnitRange.ANY_VALUE);
+                    double py = error == ETUnitParseError.OK ? Unit.parse(ETUnit.LENGTH_SMALL_UNIT, y.Text, ref error, ETUnitRange.ANY_VALUE) : 0;
+                    pivot = new Core.Geometry.Point3D(px, py, 0);
+                }
+                else if (choice == RotateAbout.Centroid)
+                {
+                    pivot = SB.Controller.Project.Centroid();
+                    if (pivot == null)
+                    {
+                        MessageBox.Show(window, "The centroid is not known yet.", window.Title);
+                        return;
+                    }
+                }
+                else
+                {
+                    pivot = new Core.Geometry.Point3D(0, 0, 0);
+                }
+                if (error != ETUnitParseError.OK)
+                {
+                    MessageBox.Show(window, Unit.LastParseMessage, window.Title, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    return;
+                }
+                smAngle = angle.Text;
+                smAbout = choice;
+                window.DialogResult = true;
+            };
+            if (window.ShowDialog() == true)
+                SB.Controller.RotateAboutPoint(alpha, pivot);
+        }
 
-		private static void Row(Grid grid, string label, FrameworkElement control)
-		{
-			grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-			int row = grid.RowDefinitions.Count - 1;
-			if (label != null)
-			{
-				var text = new TextBlock { Text = label, Margin = new Thickness(4), VerticalAlignment = VerticalAlignment.Center };
-				Grid.SetRow(text, row);
-				grid.Children.Add(text);
-			}
-			control.Margin = new Thickness(4);
-			Grid.SetRow(control, row);
-			Grid.SetColumn(control, 1);
-			grid.Children.Add(control);
-		}
-	}
+        private static void Row(Grid grid, string label, FrameworkElement control)
+        {
+            grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            int row = grid.RowDefinitions.Count - 1;
+            if (label != null)
+            {
+                var text = new TextBlock { Text = label, Margin = new Thickness(4), VerticalAlignment = VerticalAlignment.Center };
+                Grid.SetRow(text, row);
+                grid.Children.Add(text);
+            }
+            control.Margin = new Thickness(4);
+            Grid.SetRow(control, row);
+            Grid.SetColumn(control, 1);
+            grid.Children.Add(control);
+        }
+    }
 }
