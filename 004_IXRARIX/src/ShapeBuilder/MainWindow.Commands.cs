@@ -158,9 +158,9 @@ namespace IXRARIX.ShapeBuilder
 
 			// Help and licence
 			Bind(UICommands.Help, () => SBScript.LaunchHelp(string.Empty));
-			Bind(UICommands.ViewTraining, () => SBScript.LaunchHelp("#Training.html"));
-			Bind(UICommands.FAQ, () => SBScript.LaunchHelp("#FAQ.html"));
-			Bind(UICommands.TechnicalSupport, () => SBScript.LaunchHelp("#Support.html"));
+			Bind(UICommands.ViewTraining, () => SBScript.LaunchHelp(string.Empty));
+			Bind(UICommands.FAQ, () => SBScript.LaunchHelp(string.Empty));
+			Bind(UICommands.TechnicalSupport, () => SBScript.LaunchHelp(string.Empty));
 			Bind(UICommands.SoftwareLicense, () => LicensingServices.ShowStartupUI(this));
 			Bind(UICommands.AboutSB, () => Message(Product.Information.ProductBuild + "\n\nLicensed to: " + LicenseeInformation.Engineer + ", " + LicenseeInformation.Company + "\nLicense: " + LicenseeInformation.LicenseText(LicenseeInformation.License)));
 		}
