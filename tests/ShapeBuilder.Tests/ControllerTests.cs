@@ -48,7 +48,7 @@ namespace ShapeBuilder.Tests
 			return temp;
 		}
 
-		private static double Area()
+		internal static double Area()
 		{
 			for (int i = 0; i < 600 && SB.Controller.Project.SimpleSectionProperties == null; i++)
 			{
@@ -57,7 +57,7 @@ namespace ShapeBuilder.Tests
 			return SB.Controller.Project.SimpleSectionProperties.Area;
 		}
 
-		private static void NewRectangle(double depth, double width)
+		internal static void NewRectangle(double depth, double width)
 		{
 			UserPreferences.SettingsFolder = smTemp;
 			Assert.True(SB.Controller.CloseProject(ProjectFile.CloseOption.SilentForceClose));

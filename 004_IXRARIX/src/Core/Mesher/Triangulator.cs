@@ -211,9 +211,13 @@ namespace IXRARIX.Core.Mesher
 			return t;
 		}
 
+		/// <summary>
+		/// The distance of the point from the line a-b, positive on its left.
+		/// </summary>
 		private double Orient(int a, int b, double x, double y)
 		{
-			return (mX[b] - mX[a]) * (y - mY[a]) - (mY[b] - mY[a]) * (x - mX[a]);
+			double dx = mX[b] - mX[a], dy = mY[b] - mY[a];
+			return (dx * (y - mY[a]) - dy * (x - mX[a])) / Math.Sqrt(dx * dx + dy * dy);
 		}
 
 		private bool InCircle(int t, double x, double y)
@@ -237,9 +241,10 @@ namespace IXRARIX.Core.Mesher
 				int next = -1;
 				for (int j = 0; j < 3 && next < 0; j++)
 				{
-					// Starting at a different edge each step keeps the walk from cycling.
+					// Starting at a different edge each step keeps the walk from cycling; a point within
+					// the tolerance of an edge belongs to both its triangles, so rounding cannot cycle it.
 					int k = (j + step) % 3;
-					if (Orient(mV[3 * t + (k + 1) % 3], mV[3 * t + (k + 2) % 3], x, y) < 0.0)
+					if (Orient(mV[3 * t + (k + 1) % 3], mV[3 * t + (k + 2) % 3], x, y) < -mTolerance)
 					{
 						next = mN[3 * t + k];
 						if (next < 0)
@@ -256,7 +261,7 @@ namespace IXRARIX.Core.Mesher
 			}
 			for (t = 0; t < mAlive.Count; t++)
 			{
-				if (mAlive[t] && Orient(mV[3 * t], mV[3 * t + 1], x, y) >= 0.0 && Orient(mV[3 * t + 1], mV[3 * t + 2], x, y) >= 0.0 && Orient(mV[3 * t + 2], mV[3 * t], x, y) >= 0.0)
+				if (mAlive[t] && Orient(mV[3 * t], mV[3 * t + 1], x, y) >= -mTolerance && Orient(mV[3 * t + 1], mV[3 * t + 2], x, y) >= -mTolerance && Orient(mV[3 * t + 2], mV[3 * t], x, y) >= -mTolerance)
 				{
 					return t;
 				}

@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using IXRARIX.Core.Geometry;
+using IXRARIX.Core.Interfaces;
+using IXRARIX.Data.Management;
+using IXRARIX.Data.Report;
+using IXRARIX.ShapeBuilder.Data.Reporting;
+using IXRARIX.ShapeBuilder.Management;
+using IXRARIX.ShapeBuilder.Validation;
+using IXRARIX.UI.Validation;
+using Xunit;
+
+namespace ShapeBuilder.Tests
+{
+	/// <summary>
+	/// Section analysis as a user runs it: SB.Controller with the validation UI, the script console
+	/// and the validation runner, on the open project.
+	/// </summary>
+	[Collection(ControllerTests.ProgramState)]
+	public class SectionAnalysisJobTests
+	{
+		private static readonly TimeSpan smLimit = TimeSpan.FromMinutes(1);
+
+		/// <summary>
+		/// The console's answer; an analysis that never finishes is stopped at the time limit.
+		/// </summary>
+		private static async Task<string> Run(SBScript script, string input)
+		{
+			Task<string> run = script.Evaluate(input);
+			if (await Task.WhenAny(run, Task.Delay(smLimit)) != run)
+			{
+				script.Quit();
+			}
+			return await run;
+		}
+
+		/// <summary>
+		/// Runs the lines as a validation script on the open project; the report's result lines.
+		/// </summary>
+		private static async Task<string[]> Validate(params string[] lines)
+		{
+			string script = Path.Combine(Path.GetTempPath(), "SectionAnalysisJobTests-" + Guid.NewGuid().ToString("N") + ".txt");
+			File.WriteAllLines(script, lines);
+			Assert.True(Validator.Process.WantValidationMode(new[] { "-validate", script }));
+			Task<int> run = Validator.Process.RunScriptsAsync(SB.ProductName, SBActions.Open, new[] { ".sbf" });
+			Assert.Same(run, await Task.WhenAny(run, Task.Delay(smLimit)));
+			string[] report = File.ReadAllLines(script + ".results.txt");
+			File.Delete(script);
+			File.Delete(script + ".results.txt");
+			return report.Skip(1).Take(lines.Length).ToArray();
+		}
+
+		private static void Near(double expected, double actual, double fraction)
+		{
+			Assert.True(Math.Abs(actual - expected) <= fraction * Math.Abs(expected), $"expected {expected}, got {actual}");
+		}
+
+		[Fact]
+		public async Task RotatedSectionMeshesAsUnrotated()
+		{
+			ControllerTests.NewRectangle(6, 2);
+			var script = new SBScript(null);
+			string name = SB.Controller.Project.Model.ShapeParts.Single().Name;
+			double j = 0.0, cw = 0.0;
+			foreach (double ratio in new[] { 6.0, 3.0 })
+			{
+				Assert.Equal("Mesh size set", await Run(script, $"SetMesh({ratio})"));
+				foreach (double angle in new[] { 0.0, 30.0, 60.0, 90.0, -30.0 })
+				{
+					Assert.Equal("Rotated", await Run(script, $"RotateTo(\"{name}\", {angle})"));
+					Assert.Equal("Analysis Finished", await Run(script, "await AdvancedAnalysis()"));
+					var rotated = SB.Controller.Project.AdvSectionProperties;
+					(j, cw) = angle == 0.0 ? (rotated.J, rotated.Cw) : (j, cw);
+					Near(j, rotated.J, 0.01);
+					Near(cw, rotated.Cw, 0.01);
+				}
+			}
+
+			// The same outline entered at 30 degrees, analysed by the validation runner at ratio 3,
+			// the default, which SetMesh left for new projects.
+			Assert.True(SB.Controller.CloseProject(ProjectFile.CloseOption.SilentForceClose));
+			Assert.True(SB.Controller.NewProject());
+			double c = Math.Cos(Math.PI / 6.0), s = Math.Sin(Math.PI / 6.0);
+			Assert.True(SB.Controller.AddShape(new[] { (-1, -3), (1, -3), (1, 3), (-1, 3) }.Select(p => (IPoint3D)new Point3D(c * p.Item1 - s * p.Item2, s * p.Item1 + c * p.Item2))));
+			Assert.StartsWith("PASS", (await Validate("AdvancedAnalysis")).Single());
+			Near(j, SB.Controller.Project.AdvSectionProperties.J, 0.01);
+			Near(cw, SB.Controller.Project.AdvSectionProperties.Cw, 0.01);
+		}
+	}
+}
