@@ -88,5 +88,15 @@ namespace ShapeBuilder.Tests
 			Near(j, SB.Controller.Project.AdvSectionProperties.J, 0.01);
 			Near(cw, SB.Controller.Project.AdvSectionProperties.Cw, 0.01);
 		}
+
+		[Fact]
+		public async Task NormalStressFoundOnEveryEdge()
+		{
+			ControllerTests.NewRectangle(6, 2);
+			Assert.Equal("Load applied", await Run(new SBScript(null), "ApplyCentroidLoad(48, 0, 0, 0, 0, 0)"));
+			string[] points = { "(1, 3)", "(0, 3)", "(1, 0)", "(1, -3)", "(-1, 3)", "(-1, -3)", "(-1, 0)" };
+			string[] report = await Validate(new[] { "NormalStressAnalysis" }.Concat(points.Select(p => $"ValNormalStress {p} 4")).ToArray());
+			Assert.All(report, line => Assert.StartsWith("PASS", line));
+		}
 	}
 }

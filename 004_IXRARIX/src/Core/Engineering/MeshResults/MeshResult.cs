@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 
+using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Mesher;
 using IXRARIX.Core.Utility;
@@ -49,8 +50,8 @@ namespace IXRARIX.Core.Engineering.MeshResults
 		}
 
 		/// <summary>
-		/// The value interpolated inside the element holding the point (in the XY plane), or null
-		/// when no element holds it.
+		/// The value interpolated inside the element holding the point (in the XY plane, its sides
+		/// included), or null when no element holds it.
 		/// </summary>
 		public double? ValueAtPoint(IPoint3D point)
 		{
@@ -61,7 +62,7 @@ namespace IXRARIX.Core.Engineering.MeshResults
 			for (int e = 0; e < mMesh.ElementCount; e++)
 			{
 				MeshElement element = mMesh.Element(e);
-				if (IPolygon3DExtensions.IsPointContained(point.X, point.Y, element.CornerPoints))
+				if (new Polygon3D(element.CornerPoints).IsPointContained(point, true))
 				{
 					double[] n = QuadShape.Functions(element.CornerPoints, point.X, point.Y);
 					return Enumerable.Range(0, 4).Sum(i => n[i] * Results[e][i]);
