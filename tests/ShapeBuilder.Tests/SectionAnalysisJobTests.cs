@@ -98,5 +98,16 @@ namespace ShapeBuilder.Tests
 			string[] report = await Validate(new[] { "NormalStressAnalysis" }.Concat(points.Select(p => $"ValNormalStress {p} 4")).ToArray());
 			Assert.All(report, line => Assert.StartsWith("PASS", line));
 		}
+
+		[Fact]
+		public async Task HoleKeptInLargePart()
+		{
+			ControllerTests.NewRectangle(50, 100);
+			var script = new SBScript(null);
+			string hole = await Run(script, "AddCircle(20)");
+			Assert.Equal("Modified", await Run(script, $"ToggleHole(\"{hole}\")"));
+			Assert.Equal("Analysis Finished", await Run(script, "await SimpleAnalysis()"));
+			Near(5000.0 - 100.0 * Math.PI, SB.Controller.Project.SimpleSectionProperties.Area, 1e-3);
+		}
 	}
 }

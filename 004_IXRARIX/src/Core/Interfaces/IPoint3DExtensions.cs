@@ -17,7 +17,7 @@ namespace IXRARIX.Core.Interfaces
 		}
 
 		/// <summary>
-		/// Each coordinate within tolerance, relative to the coordinate's size when that exceeds 1.
+		/// Each coordinate within the tolerance, an absolute distance.
 		/// </summary>
 		public static bool IsClose(this IPoint3D point, IPoint3D other, double tolerance)
 		{

@@ -15,20 +15,24 @@ namespace IXRARIX.Core.Utility
 
         public static IEqualityComparer<double> EqualityComparer { get; } = new ToleranceComparer();
 
-        public static bool Equals(double a, double b) => EqualsWithTolerance(a, b, Tolerance);
+        public static bool Equals(double a, double b) => EqualsWithTolerance(a, b, Tolerance * Scale(a, b));
 
+        /// <summary>
+        /// Within the absolute tolerance the caller gives.
+        /// </summary>
         public static bool EqualsWithTolerance(this double a, double b, double tolerance)
         {
             if (a == b)
                 return true;
-            double scale = Math.Max(1.0, Math.Max(Math.Abs(a), Math.Abs(b)));
-            return Math.Abs(a - b) <= tolerance * scale;
+            return Math.Abs(a - b) <= tolerance;
         }
 
         /// <summary>
         /// Equal to four significant figures, as engineering values such as moduli are given.
         /// </summary>
-        public static bool EngineeringEquals(double a, double b) => EqualsWithTolerance(a, b, ENGINEERING_TOLERANCE);
+        public static bool EngineeringEquals(double a, double b) => EqualsWithTolerance(a, b, ENGINEERING_TOLERANCE * Scale(a, b));
+
+        private static double Scale(double a, double b) => Math.Max(1.0, Math.Max(Math.Abs(a), Math.Abs(b)));
 
         public static bool IsZero(this double value) => Math.Abs(value) <= Tolerance;
 
