@@ -109,5 +109,23 @@ namespace ShapeBuilder.Tests
 			Assert.Equal("Analysis Finished", await Run(script, "await SimpleAnalysis()"));
 			Near(5000.0 - 100.0 * Math.PI, SB.Controller.Project.SimpleSectionProperties.Area, 1e-3);
 		}
+
+		[Fact]
+		public async Task ReportTablesShowSimpleProperties()
+		{
+			ControllerTests.NewRectangle(6, 2);
+			// The report's tables as the controller registers them, less the pictures, which need the window libraries.
+			TableFactory.InitializeTableFactory(ReportTypeDefinitions.TableTypes.Where(t => !typeof(GraphicTable).IsAssignableFrom(t)).ToArray());
+			ControllerTests.Area();
+			var script = new SBScript(null);
+			string[] titles = { "Overall Properties", "Geometric Properties", "Principal Properties", "Plastic Properties", "Polar Properties" };
+			foreach (string title in titles)
+			{
+				Assert.Equal(title + " added to report.", await Run(script, $"AddTable(\"{title}\")"));
+			}
+			// Only tables with rows are written out, each headed by its title.
+			string[] report = SB.Controller.ActiveTextReport.AsDelimitedText('\t').Split(Environment.NewLine);
+			Assert.Subset(report.ToHashSet(), titles.ToHashSet());
+		}
 	}
 }

@@ -43,29 +43,32 @@ namespace IXRARIX.Core.ShapeCalculator
 			Parts = builder.Parts.ToImmutable();
 		}
 
-		[Category("Area"), DisplayName("A"), Description("Cross-sectional area"), Units(ETUnit.AREA_SMALL_UNIT), Elastic]
+		[Category("Overall Properties"), DisplayName("A"), Description("Cross-sectional area"), Units(ETUnit.AREA_SMALL_UNIT), Elastic]
 		public double Area { get; }
 
-		[Category("Centroid"), DisplayName("Xc"), Description("X coordinate of the centroid relative to the global origin"), Units(ETUnit.LENGTH_SMALL_UNIT)]
+		[Category("Overall Properties"), DisplayName("Xc"), Description("X coordinate of the centroid relative to the global origin"), Units(ETUnit.LENGTH_SMALL_UNIT)]
 		public double CentroidX { get; }
 
-		[Category("Centroid"), DisplayName("Yc"), Description("Y coordinate of the centroid relative to the global origin"), Units(ETUnit.LENGTH_SMALL_UNIT)]
+		[Category("Overall Properties"), DisplayName("Yc"), Description("Y coordinate of the centroid relative to the global origin"), Units(ETUnit.LENGTH_SMALL_UNIT)]
 		public double CentroidY { get; }
 
-		[Category("Extents"), DisplayName("Width"), Description("Overall width of the section in the global X direction"), Units(ETUnit.LENGTH_SMALL_UNIT)]
+		[Category("Overall Properties"), DisplayName("Width"), Description("Overall width of the section in the global X direction"), Units(ETUnit.LENGTH_SMALL_UNIT)]
 		public double Width { get; }
 
-		[Category("Extents"), DisplayName("Depth"), Description("Overall depth of the section in the global Y direction"), Units(ETUnit.LENGTH_SMALL_UNIT)]
+		[Category("Overall Properties"), DisplayName("Depth"), Description("Overall depth of the section in the global Y direction"), Units(ETUnit.LENGTH_SMALL_UNIT)]
 		public double Depth { get; }
 
-		[Category("Centroidal Axes"), DisplayName("Ix"), Description("Moment of inertia about the centroidal x axis"), Units(ETUnit.INERTIA_UNIT), Elastic]
+		[Category("Geometric Properties"), DisplayName("Ix"), Description("Moment of inertia about the centroidal x axis"), Units(ETUnit.INERTIA_UNIT), Elastic]
 		public double Ix { get; }
 
-		[Category("Centroidal Axes"), DisplayName("Iy"), Description("Moment of inertia about the centroidal y axis"), Units(ETUnit.INERTIA_UNIT), Elastic]
+		[Category("Geometric Properties"), DisplayName("Iy"), Description("Moment of inertia about the centroidal y axis"), Units(ETUnit.INERTIA_UNIT), Elastic]
 		public double Iy { get; }
 
-		[Category("Centroidal Axes"), DisplayName("Ixy"), Description("Product of inertia about the centroidal x and y axes"), Units(ETUnit.INERTIA_UNIT), Elastic]
+		[Category("Geometric Properties"), DisplayName("Ixy"), Description("Product of inertia about the centroidal x and y axes"), Units(ETUnit.INERTIA_UNIT), Elastic]
 		public double Ixy { get; }
+
+		[Category("Polar Properties"), DisplayName("Ip"), Description("Polar moment of inertia about the centroid"), Units(ETUnit.INERTIA_UNIT), Elastic]
+		public double Ip => Ix + Iy;
 
 		[Category("Principal Axes"), DisplayName("I1"), Description("Moment of inertia about the major principal axis"), Units(ETUnit.INERTIA_UNIT), Elastic]
 		public double I1 { get; }
