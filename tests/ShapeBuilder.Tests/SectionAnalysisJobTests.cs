@@ -127,5 +127,14 @@ namespace ShapeBuilder.Tests
 			string[] report = SB.Controller.ActiveTextReport.AsDelimitedText('\t').Split(Environment.NewLine);
 			Assert.Subset(report.ToHashSet(), titles.ToHashSet());
 		}
+
+		[Fact]
+		public async Task ValidationComparesToFourFigures()
+		{
+			ControllerTests.NewRectangle(5, 2);
+			// Ix = 20.833...
+			string[] report = await Validate("SimpleAnalysis", "ValSimple Ix 20.83", "ValSimple Ix 20.82");
+			Assert.Equal(new[] { "PASS", "PASS", "FAIL" }, report.Select(l => l.Substring(0, 4)));
+		}
 	}
 }

@@ -11,7 +11,8 @@ namespace IXRARIX.Core.Utility
         /// </summary>
         public const double Tolerance = 1e-6;
 
-        private const double ENGINEERING_TOLERANCE = 1e-4;
+        // Agreement to four significant figures: a relative difference of at most 5 in 10,000.
+        private const double ENGINEERING_TOLERANCE = 5e-4;
 
         public static IEqualityComparer<double> EqualityComparer { get; } = new ToleranceComparer();
 
