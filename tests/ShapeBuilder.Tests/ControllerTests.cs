@@ -8,9 +8,11 @@ using IXRARIX.Core.Licensing;
 using IXRARIX.Data.Management;
 using IXRARIX.Data.Materials;
 using IXRARIX.Data.Preferences;
+using IXRARIX.Data.Report;
 using IXRARIX.Data.Shapes.Database;
 using IXRARIX.Data.Shapes.Parametric;
 using IXRARIX.Licensing;
+using IXRARIX.ShapeBuilder.Data.Reporting;
 using IXRARIX.ShapeBuilder.Management;
 using IXRARIX.ShapeBuilder.Validation;
 using IXRARIX.UI.Validation;
@@ -27,41 +29,101 @@ namespace ShapeBuilder.Tests
 	public class ControllerTests
 	{
 		/// <summary>
-		/// Tests that share the program's static state (the controller, the report tables) run one after another.
+		/// Tests that share the program's static state (the controller, the data folder and material file,
+		/// the settings folder, the unit style, the report tables) run one after another.
 		/// </summary>
 		public const string ProgramState = "Program state";
 
-		private static readonly string smTemp = Start();
+		/// <summary>
+		/// The data shipped in the source tree; tests read it and never write to it.
+		/// </summary>
+		internal static readonly string Data = Path.Combine(Path.GetDirectoryName(Source()), "..", "..", "004_IXRARIX", "Data");
 
-		private static string Start([CallerFilePath] string source = null)
+		internal static readonly string Temp = Start();
+
+		/// <summary>
+		/// The controller's shape databases: a copy of the shipped ones.
+		/// </summary>
+		internal static string Shapes => Path.Combine(Temp, "Shapes");
+
+		private static string Source([CallerFilePath] string path = null) => path;
+
+		private static string Start()
 		{
 			string temp = Path.Combine(Path.GetTempPath(), "ControllerTests-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(temp);
-			string data = Path.Combine(Path.GetDirectoryName(source), "..", "..", "004_IXRARIX", "Data");
 			UserPreferences.SettingsFolder = temp;
-			MaterialDatabase.DataFile = Path.Combine(data, "Materials.json");
-			ShapeDatabase.DataFolder = Path.Combine(data, "Shapes");
+			MaterialDatabase.DataFile = Path.Combine(Data, "Materials.json");
+			CopyShapes(Path.Combine(temp, "Shapes"));
 			SB.ConstructProduct();
 			SB.Controller.SetUI(SBValidationUI.Instance);
-			Assert.Equal(LaunchAction.Normal, SB.Controller.Startup(null));
+			Assert.Equal(LaunchAction.Normal, Startup(null));
 			SBActions.AddCommands();
 			return temp;
 		}
 
-		private static double Area()
+		/// <summary>
+		/// Starts the controller and waits until the shape databases it loads in the background are in.
+		/// </summary>
+		internal static LaunchAction Startup(string[] args)
 		{
-			for (int i = 0; i < 600 && SB.Controller.Project.SimpleSectionProperties == null; i++)
-			{
-				Thread.Sleep(50);
-			}
-			return SB.Controller.Project.SimpleSectionProperties.Area;
+			var before = ShapeDatabase.DB;
+			LaunchAction action = SB.Controller.Startup(args);
+			Assert.True(SpinWait.SpinUntil(() => ShapeDatabase.DB != before, TimeSpan.FromMinutes(1)));
+			return action;
 		}
 
-		private static void NewRectangle(double depth, double width)
+		/// <summary>
+		/// Points the shape databases at a copy of the shipped ones, in a new temporary folder unless given
+		/// one, and loads it: a test that saves them works on its own copy.
+		/// </summary>
+		internal static string CopyShapes(string folder = null)
 		{
-			UserPreferences.SettingsFolder = smTemp;
+			folder = folder ?? Path.Combine(Path.GetTempPath(), "sb-shapes-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			foreach (string file in Directory.GetFiles(Path.Combine(Data, "Shapes")))
+			{
+				File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+			}
+			ShapeDatabase.DataFolder = folder;
+			Assert.Null(ShapeDatabase.LoadDatabase());
+			return folder;
+		}
+
+		/// <summary>
+		/// Points the shape databases back at the controller's copy and deletes a copy a test used.
+		/// </summary>
+		internal static void DropShapes(string folder)
+		{
+			ShapeDatabase.DataFolder = Shapes;
+			Assert.Null(ShapeDatabase.LoadDatabase());
+			Directory.Delete(folder, true);
+		}
+
+		/// <summary>
+		/// The report's tables as the controller registers them, less the pictures, which need the window libraries.
+		/// </summary>
+		internal static void ReportTables() =>
+			TableFactory.InitializeTableFactory(ReportTypeDefinitions.TableTypes.Where(t => !typeof(GraphicTable).IsAssignableFrom(t)).ToArray());
+
+		internal static T Wait<T>(Func<T> result) where T : class
+		{
+			Assert.True(SpinWait.SpinUntil(() => result() != null, TimeSpan.FromMinutes(2)));
+			return result();
+		}
+
+		internal static double Area() => Wait(() => SB.Controller.Project.SimpleSectionProperties).Area;
+
+		internal static void NewProject()
+		{
+			UserPreferences.SettingsFolder = Temp;
 			Assert.True(SB.Controller.CloseProject(ProjectFile.CloseOption.SilentForceClose));
 			Assert.True(SB.Controller.NewProject());
+		}
+
+		internal static void NewRectangle(double depth, double width)
+		{
+			NewProject();
 			Assert.True(SB.Controller.AddShape(RectangleShape.TryConstruct(depth, width).Item, 0, 0, true));
 		}
 
@@ -79,9 +141,9 @@ namespace ShapeBuilder.Tests
 			Assert.True(SB.Controller.Redo(2));
 			Assert.Equal(3.0, SB.Controller.Project.Model.ShapeParts.Single().Location.X, 6);
 
-			string file = Path.Combine(smTemp, "rectangle.sbf");
+			string file = Path.Combine(Temp, "rectangle.sbf");
 			Assert.True(SB.Controller.SaveProjectAs(file));
-			string dxf = Path.Combine(smTemp, "rectangle.dxf");
+			string dxf = Path.Combine(Temp, "rectangle.dxf");
 			SB.Controller.ExportToDXF(dxf);
 			Assert.Single(WW.Cad.IO.DxfReader.Read(dxf).Entities, e => e.Layer == "shapes");
 
@@ -104,9 +166,7 @@ namespace ShapeBuilder.Tests
 		[Fact]
 		public async Task ScriptConsoleRunsCommands()
 		{
-			UserPreferences.SettingsFolder = smTemp;
-			Assert.True(SB.Controller.CloseProject(ProjectFile.CloseOption.SilentForceClose));
-			Assert.True(SB.Controller.NewProject());
+			NewProject();
 			var script = new SBScript(null);
 			Assert.Equal("Unit style set to Imperial", await script.Evaluate("SetUnits(\"Imperial\")"));
 			await script.Evaluate("AddRectangle(6, 2)");
@@ -120,9 +180,9 @@ namespace ShapeBuilder.Tests
 		{
 			NewRectangle(5, 2);
 			Area();
-			Assert.True(SB.Controller.SaveProjectAs(Path.Combine(smTemp, "validate.sbf")));
-			SB.Controller.ExportToDXF(Path.Combine(smTemp, "validate.dxf"));
-			string script = Path.Combine(smTemp, "validate.txt");
+			Assert.True(SB.Controller.SaveProjectAs(Path.Combine(Temp, "validate.sbf")));
+			SB.Controller.ExportToDXF(Path.Combine(Temp, "validate.dxf"));
+			string script = Path.Combine(Temp, "validate.txt");
 			File.WriteAllLines(script, new[] { "# a rectangle of 5 by 2", "Open validate.sbf", "SimpleAnalysis", "ValSimple A 10 area",
 				"Open validate.dxf", "ValImportDXF 1 16 false", "SimpleAnalysis", "ValSimple A $area", "ValSimple A 11" });
 

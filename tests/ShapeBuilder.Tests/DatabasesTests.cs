@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using IXRARIX.Data.Materials;
 using IXRARIX.Data.Shapes.Database;
 using IXRARIX.Data.Shapes.Database.LibreOffice;
@@ -9,28 +8,18 @@ using Xunit;
 
 namespace ShapeBuilder.Tests
 {
+	[Collection(ControllerTests.ProgramState)]
 	public class DatabasesTests : IDisposable
 	{
-		private readonly string mTemp = Path.Combine(Path.GetTempPath(), "sb-databases-" + Guid.NewGuid().ToString("N"));
+		// Shape edits go to a copy of the shipped data.
+		private readonly string mShapes = ControllerTests.CopyShapes();
 
 		public DatabasesTests()
 		{
-			// The shipped data of the source tree; shape edits go to a copy.
-			string data = Path.Combine(Path.GetDirectoryName(SourceFile()), "..", "..", "004_IXRARIX", "Data");
-			Directory.CreateDirectory(mTemp);
-			foreach (string file in Directory.GetFiles(Path.Combine(data, "Shapes")))
-			{
-				File.Copy(file, Path.Combine(mTemp, Path.GetFileName(file)));
-			}
-			MaterialDatabase.DataFile = Path.Combine(data, "Materials.json");
-			ShapeDatabase.DataFolder = mTemp;
 			Assert.Null(MaterialDatabase.LoadDatabase());
-			Assert.Null(ShapeDatabase.LoadDatabase());
 		}
 
-		public void Dispose() => Directory.Delete(mTemp, true);
-
-		private static string SourceFile([CallerFilePath] string path = null) => path;
+		public void Dispose() => ControllerTests.DropShapes(mShapes);
 
 		[Fact]
 		public void LoadsShapeAndMaterialByName()

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Core.Units;
 using IXRARIX.Data.Materials;
 using IXRARIX.Data.Shapes.Database;
 using IXRARIX.Data.Shapes.Parametric;
@@ -13,7 +10,6 @@ using IXRARIX.ShapeBuilder.Data;
 using IXRARIX.ShapeBuilder.Data.Loads;
 using IXRARIX.ShapeBuilder.Data.Model;
 using IXRARIX.ShapeBuilder.Data.Pipeline;
-using IXRARIX.Data.Report;
 using IXRARIX.ShapeBuilder.Data.Reporting;
 using Xunit;
 
@@ -36,17 +32,10 @@ namespace ShapeBuilder.Tests
 
 		private static DB_Base LoadData()
 		{
-			// The start-up steps of the controller (SB.InitializeData) with the shipped data files.
-			string data = Path.Combine(Path.GetDirectoryName(SourceFile()), "..", "..", "004_IXRARIX", "Data");
-			Unit.InitializeUnitsStystem();
-			MaterialDatabase.DataFile = Path.Combine(data, "Materials.json");
-			ShapeDatabase.DataFolder = Path.Combine(data, "Shapes");
-			Assert.Null(MaterialDatabase.LoadDatabase());
-			Assert.Null(ShapeDatabase.LoadDatabase());
+			// The controller's start-up has loaded the shipped materials and a copy of the shipped shapes.
+			Assert.Equal(ControllerTests.Shapes, ShapeDatabase.DataFolder);
 			return ShapeDatabase.DB.FindShape("W8X31", true, true);
 		}
-
-		private static string SourceFile([CallerFilePath] string path = null) => path;
 
 		/// <summary>
 		/// A project whose stage messages are collected; Wait blocks until the shear flow stage,
@@ -243,8 +232,7 @@ namespace ShapeBuilder.Tests
 			Near(fy, extreme, 1e-3);
 
 			// The part table lists each part with its own area.
-			// The report's tables as the controller registers them, less the pictures, which need the window libraries.
-			TableFactory.InitializeTableFactory(ReportTypeDefinitions.TableTypes.Where(t => !typeof(GraphicTable).IsAssignableFrom(t)).ToArray());
+			ControllerTests.ReportTables();
 			var table = new PartPropertiesTable();
 			Assert.True(table.Generate(new TextReport(project)));
 			Assert.Equal(project.Model.ShapeParts.Select(p => p.Name).OrderBy(n => n), table.GeneratedRows.Select(r => r.Cells[0].Text).OrderBy(n => n));

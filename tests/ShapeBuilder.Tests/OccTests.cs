@@ -7,6 +7,8 @@ using Xunit;
 namespace ShapeBuilder.Tests
 {
 	// Needs the native library occlink (001_part/native/build.sh); without it these fail with DllNotFoundException.
+	// The reader's buffers are the program's, shared by every OCCLink.
+	[Collection(ControllerTests.ProgramState)]
 	public class OccTests
 	{
 		private static string DataFile(string name, [CallerFilePath] string source = null) => Path.Combine(Path.GetDirectoryName(source), "Data", name);
