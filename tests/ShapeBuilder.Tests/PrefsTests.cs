@@ -1,88 +1,73 @@
 using System;
 using System.IO;
+using System.Linq;
 using IXRARIX.Core.Units;
-using IXRARIX.Core.Utility;
-using IXRARIX.Data.Annotations;
 using IXRARIX.Data.Preferences;
+using IXRARIX.ShapeBuilder.Data;
 using Xunit;
 
 namespace ShapeBuilder.Tests
 {
+    /// <summary>
+    /// The program's preferences and settings, saved and loaded as the controller does at exit and start.
+    /// </summary>
+    [Collection(ControllerTests.ProgramState)]
     public class PrefsTests
     {
-        private class Prefs : UserPreferences
-        {
-            public readonly BoolPreference Flag = new BoolPreference("Flag", true);
-            public readonly IntPreference Count = new IntPreference("Count", 4, 2, 8);
-            public readonly StringPreference Path = new StringPreference("Path", @"a\b");
-            public readonly ColorPreference Color = new ColorPreference("Color", IXRARIXColor.Black);
-            public readonly FontPreference Font = new FontPreference("Font", new IXRARIXFont("Arial", 12, IXRARIXFontStyle.Regular), false);
-            public readonly PhysicalPreference Length = new PhysicalPreference("Length", .125, ETUnit.Length, 1.0 / 16.0, 0.999);
-            public readonly PhysicalPreference Angle = new PhysicalPreference("Angle", Math.PI / 12, ETUnit.Angle);
+        private static IPreferenceItem Item(UserPreferences prefs, string category, string name) =>
+            prefs.Categories.Single(c => c.Name == category).Preferences.Single(p => p.Name == name);
 
-            public Prefs(string file) : base("Tests", "1", file)
+        [Fact]
+        public void EveryKindIsSavedAndLoadedBackAndBadEntriesLeaveDefaults()
+        {
+            string folder = UserPreferences.SettingsFolder;
+            int places = Unit.DisplayDecimalPlaces;
+            string own = Path.Combine(Path.GetTempPath(), "PrefsTests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(own);
+            UserPreferences.SettingsFolder = own;
+            try
             {
-                IPreferenceCategory general = AddCategory("General");
-                general.AddPreference(Flag);
-                general.AddPreference(Count);
-                general.AddPreference(Path);
-                IPreferenceCategory view = AddCategory("View");
-                view.AddPreference(Color);
-                view.AddPreference(Font);
-                view.AddPreference(Length);
-                view.AddPreference(Angle);
+                var saved = new SBPreferences("ShapeBuilder", "15");
+                Assert.False(saved.Load());
+                saved.ShowStartup = false;
+                saved.SnapWithin = 0.0625;
+                saved.RotateAmount = Math.PI / 4;
+                Assert.True(Item(saved, "Sketch View", "Vertex Size").SetValue("7"));
+                Assert.True(Item(saved, "Sketch View", "Dimensions").SetValue("Courier New;20;Bold"));
+                Assert.True(Item(saved, "Colors", "Shear Center").SetValue("#7F010203"));
+                Assert.True(saved.Save());
+                var settings = new SBSettings("ShapeBuilder", "15");
+                SBSettings.DefaultProjectPath.SetValue(@"C:\Projects\x = y");
+                Unit.DisplayDecimalPlaces = 5;
+                Assert.True(settings.Save());
+                SBSettings.DefaultProjectPath.SetValue("elsewhere");
+                SBColors.ShearCenter.ResetDefault();
+                Unit.DisplayDecimalPlaces = 2;
+
+                var loaded = new SBPreferences("ShapeBuilder", "15");
+                Assert.True(loaded.Load());
+                Assert.True(new SBSettings("ShapeBuilder", "15").Load());
+                Assert.False(loaded.ShowStartup);
+                Assert.Equal(0.0625, loaded.SnapWithin, 9);
+                Assert.Equal(Math.PI / 4, loaded.RotateAmount, 9);
+                Assert.Equal(7, loaded.VertexSize);
+                Assert.Equal(("Courier New", 20f, true), (loaded.DimensionFont.Name, loaded.DimensionFont.Size, loaded.DimensionFont.Bold));
+                Assert.Equal((@"C:\Projects\x = y", 5), (SBSettings.DefaultProjectPath.Text, Unit.DisplayDecimalPlaces));
+                Assert.Equal("#7F010203", SBColors.ShearCenter.ValueText);
+
+                // Entries that do not read, or lie outside their range, fall back to the defaults.
+                File.WriteAllText(loaded.FilePath, "[Project]\nStartup Dialog=maybe\n[Operations]\nSnap Within=2 in\nRotate Shape=2 parsecs\ngarbage line\n[Sketch View]\nVertex Size=99\nDimensions=Arial\n");
+                Assert.True(loaded.Load());
+                Assert.True(loaded.ShowStartup);
+                Assert.Equal((0.125, Math.PI / 12, 4, 16f), (loaded.SnapWithin, loaded.RotateAmount, loaded.VertexSize, loaded.DimensionFont.Size));
+                Assert.Equal("DarkGreen", SBColors.ShearCenter.ValueText);
             }
-        }
-
-        private static string TempFile() => System.IO.Path.Combine(System.IO.Path.GetTempPath(), "PrefsTests", Guid.NewGuid().ToString("N"));
-
-        [Fact]
-        public void EveryKindIsSavedAndLoadedBack()
-        {
-            string file = TempFile();
-            Prefs saved = new Prefs(file);
-            saved.Flag.BoolValue = false;
-            saved.Count.IntValue = 7;
-            saved.Path.SetValue(@"C:\Projects\x = y");
-            saved.Color.ColorValue = IXRARIXColor.FromArgb(0x7F, 1, 2, 3);
-            Assert.True(saved.Font.SetValue("Courier New;20;Bold"));
-            saved.Length.DoubleValue = 0.0625;
-            saved.Angle.DoubleValue = Math.PI / 4;
-            Assert.True(saved.Save());
-
-            Prefs loaded = new Prefs(file);
-            Assert.True(loaded.Load());
-            Assert.False(loaded.Flag.BoolValue);
-            Assert.Equal(7, loaded.Count.IntValue);
-            Assert.Equal(@"C:\Projects\x = y", loaded.Path.Text);
-            Assert.Equal(saved.Color.ColorValue.ToArgb(), loaded.Color.ColorValue.ToArgb());
-            Assert.Equal("Courier New", loaded.Font.FontValue.Name);
-            Assert.Equal(20f, loaded.Font.FontValue.Size);
-            Assert.True(loaded.Font.FontValue.Bold);
-            Assert.Equal(0.0625, loaded.Length.DoubleValue, 9);
-            Assert.Equal(Math.PI / 4, loaded.Angle.DoubleValue, 9);
-            File.Delete(file + ".ini");
-        }
-
-        [Fact]
-        public void MissingFileOrBadEntriesLeaveDefaults()
-        {
-            string file = TempFile();
-            Prefs prefs = new Prefs(file);
-            Assert.False(prefs.Load());
-            Assert.Equal(4, prefs.Count.IntValue);
-
-            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(prefs.FilePath));
-            File.WriteAllText(prefs.FilePath, "[General]\nFlag=maybe\nCount=99\ngarbage line\n[View]\nColor=NoSuchColour\nFont=Arial\nLength=2 parsecs\n");
-            prefs.Count.IntValue = 5;
-            Assert.True(prefs.Load());
-            Assert.True(prefs.Flag.BoolValue);
-            Assert.Equal(4, prefs.Count.IntValue);
-            Assert.Equal(@"a\b", prefs.Path.Text);
-            Assert.Equal(IXRARIXColor.Black.ToArgb(), prefs.Color.ColorValue.ToArgb());
-            Assert.Equal(12f, prefs.Font.FontValue.Size);
-            Assert.Equal(.125, prefs.Length.DoubleValue, 9);
-            File.Delete(file + ".ini");
+            finally
+            {
+                Directory.Delete(own, true);
+                UserPreferences.SettingsFolder = folder;
+                Unit.DisplayDecimalPlaces = SBSettings.Precision.IntValue = places;
+            }
         }
     }
 }
