@@ -9,6 +9,7 @@ using IXRARIX.Core.ShapeCalculator;
 using IXRARIX.FEA.ShapeAnalysis;
 
 using Xunit;
+using static ShapeBuilder.Tests.Compare;
 
 namespace ShapeBuilder.Tests
 {
@@ -43,11 +44,6 @@ namespace ShapeBuilder.Tests
 			Assert.Null(error);
 			Assert.NotNull(fields[AdvResult.WarpingFunction]);
 			return props;
-		}
-
-		private static void Near(double expected, double actual, double fraction)
-		{
-			Assert.True(Math.Abs(actual - expected) <= fraction * Math.Abs(expected), $"expected {expected}, got {actual}");
 		}
 
 		[Fact]

@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using System.Threading;
 using IXRARIX.Data.Management;
 using IXRARIX.ShapeBuilder.Management;
 using IXRARIX.UI.Controls;
 using Xunit;
+using static ShapeBuilder.Tests.Compare;
 
 namespace ShapeBuilder.Tests
 {
@@ -16,11 +16,6 @@ namespace ShapeBuilder.Tests
 	[Collection(ControllerTests.ProgramState)]
 	public class ExampleProjectTests
 	{
-		private static void Near(double expected, double actual, double relative)
-		{
-			Assert.True(Math.Abs(actual - expected) <= relative * Math.Abs(expected), $"expected {expected}, got {actual}");
-		}
-
 		[Fact]
 		public void ExamplesOpenAsTemplatesAndGiveTheirSectionProperties()
 		{
@@ -39,8 +34,7 @@ namespace ShapeBuilder.Tests
 				Assert.True(SB.Controller.CloseProject(ProjectFile.CloseOption.SilentForceClose));
 				Assert.True(SB.Controller.OpenProject(examples[i].FilePath, isTemplate: true));
 				Assert.Equal(string.Empty, SB.Controller.FullFileNameAndPath);
-				Assert.True(SpinWait.SpinUntil(() => SB.Controller.Project.SimpleSectionProperties != null, TimeSpan.FromMinutes(1)));
-				var props = SB.Controller.Project.SimpleSectionProperties;
+				var props = ControllerTests.Wait(() => SB.Controller.Project.SimpleSectionProperties);
 				Near(expected[i].a, props.Area, 1e-3);
 				Assert.Equal(expected[i].yc, props.CentroidY, 3);
 				Near(expected[i].ix, props.Ix, 1e-3);

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using System.Threading;
 using System.Threading.Tasks;
 using IXRARIX.Core.Units;
 using IXRARIX.Data.Management;
@@ -27,30 +26,15 @@ namespace ShapeBuilder.Tests
 
 		private static string DataFile(string name, [CallerFilePath] string source = null) => Path.Combine(Path.GetDirectoryName(source), "Data", name);
 
-		private static double Area()
-		{
-			for (int i = 0; i < 600 && SB.Controller.Project.SimpleSectionProperties == null; i++)
-			{
-				Thread.Sleep(50);
-			}
-			return SB.Controller.Project.SimpleSectionProperties.Area;
-		}
-
-		private static void NewProject()
-		{
-			Assert.True(SB.Controller.CloseProject(ProjectFile.CloseOption.SilentForceClose));
-			Assert.True(SB.Controller.NewProject());
-		}
-
 		// A plate of 100 x 50 mm with a hole of 20 mm: (5000 - 314) mm² = 7.26 in², with the window's arguments.
 		[Fact]
 		public void OpenCascadeFilesComeInAtTheirSize()
 		{
 			foreach (var (file, type) in new[] { ("step", CADFileType.STEP), ("igs", CADFileType.IGES), ("brep", CADFileType.BREP) })
 			{
-				NewProject();
+				ControllerTests.NewProject();
 				Assert.Null(SBCreateShapes.FromOpenCascadeFile(DataFile("OccFaceWithHole." + file), type, MetricUtility.ToInches(1.0)));
-				Assert.Equal(7.26, Area(), 2);
+				Assert.Equal(7.26, ControllerTests.Area(), 2);
 			}
 		}
 
@@ -74,19 +58,12 @@ namespace ShapeBuilder.Tests
 		[Fact]
 		public void ExportWritesTheDatabaseOfAnAddedShapeOnly()
 		{
-			string shipped = ShapeDatabase.DataFolder;
-			string folder = Directory.CreateTempSubdirectory("sb-shapes-").FullName;
-			foreach (string file in Directory.GetFiles(shipped))
-			{
-				File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
-			}
-			ShapeDatabase.DataFolder = folder;
+			string folder = ControllerTests.CopyShapes();
 			try
 			{
-				Assert.Null(ShapeDatabase.LoadDatabase());
-				NewProject();
+				ControllerTests.NewProject();
 				Assert.True(SB.Controller.AddShape(RectangleShape.TryConstruct(4, 2).Item, 0, 0, true));
-				Area();
+				ControllerTests.Area();
 				var manager = new ExportManager(out string error, out _);
 				Assert.Null(error);
 				Assert.Null(manager.SetNewDatabaseName("Exported") ?? manager.SetShapeTypeName(nameof(DB_IShape)));
@@ -104,8 +81,7 @@ namespace ShapeBuilder.Tests
 			}
 			finally
 			{
-				ShapeDatabase.DataFolder = shipped;
-				Assert.Null(ShapeDatabase.LoadDatabase());
+				ControllerTests.DropShapes(folder);
 			}
 		}
 	}

@@ -5,12 +5,11 @@ using System.Threading.Tasks;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Data.Management;
-using IXRARIX.Data.Report;
-using IXRARIX.ShapeBuilder.Data.Reporting;
 using IXRARIX.ShapeBuilder.Management;
 using IXRARIX.ShapeBuilder.Validation;
 using IXRARIX.UI.Validation;
 using Xunit;
+using static ShapeBuilder.Tests.Compare;
 
 namespace ShapeBuilder.Tests
 {
@@ -50,11 +49,6 @@ namespace ShapeBuilder.Tests
 			File.Delete(script);
 			File.Delete(script + ".results.txt");
 			return report.Skip(1).Take(lines.Length).ToArray();
-		}
-
-		private static void Near(double expected, double actual, double fraction)
-		{
-			Assert.True(Math.Abs(actual - expected) <= fraction * Math.Abs(expected), $"expected {expected}, got {actual}");
 		}
 
 		[Fact]
@@ -114,8 +108,7 @@ namespace ShapeBuilder.Tests
 		public async Task ReportTablesShowSimpleProperties()
 		{
 			ControllerTests.NewRectangle(6, 2);
-			// The report's tables as the controller registers them, less the pictures, which need the window libraries.
-			TableFactory.InitializeTableFactory(ReportTypeDefinitions.TableTypes.Where(t => !typeof(GraphicTable).IsAssignableFrom(t)).ToArray());
+			ControllerTests.ReportTables();
 			ControllerTests.Area();
 			var script = new SBScript(null);
 			string[] titles = { "Overall Properties", "Geometric Properties", "Principal Properties", "Plastic Properties", "Polar Properties" };
