@@ -9,15 +9,6 @@ namespace IXRARIX.UI.Controls
 {
 	public class LinearGradientBrushChangedEventArgs : EventArgs
 	{
-		public LinearGradientBrushChangedEventArgs(double rangeStart, double rangeEnd)
-		{
-			RangeStart = rangeStart;
-			RangeEnd = rangeEnd;
-		}
-
-		public double RangeStart { get; }
-
-		public double RangeEnd { get; }
 	}
 
 	public delegate void LinearGradientBrushChangedEventHandler(object sender, LinearGradientBrushChangedEventArgs e);
@@ -86,7 +77,7 @@ namespace IXRARIX.UI.Controls
 			Visibility = Visibility.Visible;
 			Redraw();
 			// The layers that draw from the range hear the new data as they hear the sliders.
-			LinearGradientBrushChanged?.Invoke(this, new LinearGradientBrushChangedEventArgs(RangeStart, RangeEnd));
+			LinearGradientBrushChanged?.Invoke(this, new LinearGradientBrushChangedEventArgs());
 		}
 
 		/// <summary>
@@ -125,7 +116,7 @@ namespace IXRARIX.UI.Controls
 		private void OnSlider(object sender, RoutedPropertyChangedEventArgs<double> e)
 		{
 			Redraw();
-			LinearGradientBrushChanged?.Invoke(this, new LinearGradientBrushChangedEventArgs(RangeStart, RangeEnd));
+			LinearGradientBrushChanged?.Invoke(this, new LinearGradientBrushChangedEventArgs());
 		}
 
 		private void Redraw()

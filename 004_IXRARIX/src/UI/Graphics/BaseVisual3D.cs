@@ -30,8 +30,7 @@ namespace IXRARIX.UI.Graphics
         {
             Everything,
             Shape,
-            Position,
-            Selection
+            Position
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 
@@ -9,7 +8,6 @@ namespace IXRARIX.UI.Graphics.Objects
     /// </summary>
     public class CoordinateAxisSystem : ModelVisual3D
     {
-        private readonly ModelVisual3D mTextParent;
         private readonly Color mXColor;
         private readonly Color mYColor;
         private readonly Color mZColor;
@@ -22,7 +20,6 @@ namespace IXRARIX.UI.Graphics.Objects
         public CoordinateAxisSystem(ModelVisual3D textParent, string xLabel, string yLabel, string zLabel, double length,
             Color xColor, Color yColor, Color zColor, int pixelLength, int pixelWidth)
         {
-            mTextParent = textParent;
             mXColor = xColor;
             mYColor = yColor;
             mZColor = zColor;
