@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using IXRARIX.Core.Licensing;
 using IXRARIX.Core.Units;
-using IXRARIX.Data;
 using IXRARIX.Data.Annotations;
 using IXRARIX.Data.Shapes.Database;
 using IXRARIX.Licensing;

@@ -1,26 +1,17 @@
 using System;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using IXRARIX.Core.Licensing;
-using IXRARIX.Core.Units;
-using IXRARIX.Core.Utility;
 using IXRARIX.Data;
-using IXRARIX.Data.Annotations;
 using IXRARIX.Data.Management;
 using IXRARIX.Data.Preferences;
-using IXRARIX.Data.Shapes.Database;
 using IXRARIX.ShapeBuilder.Controls;
 using IXRARIX.ShapeBuilder.Data;
-using IXRARIX.ShapeBuilder.Dialogs;
 using IXRARIX.ShapeBuilder.Management;
 using IXRARIX.UI.Dialogs;
 using IXRARIX.UI.Utilities;
-using Microsoft.Win32;
 
 namespace IXRARIX.ShapeBuilder
 {

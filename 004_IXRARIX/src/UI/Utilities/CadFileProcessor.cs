@@ -6,7 +6,6 @@ using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
 using WW.Cad.Model;
-using WW.Cad.Model.Entities;
 using WW.Cad.IO;
 
 namespace IXRARIX.UI.Utilities
