@@ -226,19 +226,10 @@ namespace IXRARIX.ShapeBuilder
 		public void SwitchToPrintPreview(Graphics.BaseView view, bool justPrint)
 		{
 			var image = view.GetImage();
-			if (!justPrint)
-			{
+			if (justPrint)
+				PrintPreview.Print(image, true, SB.Controller.SmartProjectTitle);
+			else
 				PrintPreview.ShowPreview(image, true);
-				return;
-			}
-			var dialog = new System.Windows.Controls.PrintDialog();
-			if (dialog.ShowDialog() != true)
-				return;
-			var visual = new System.Windows.Controls.Image { Source = image, Stretch = System.Windows.Media.Stretch.Uniform };
-			var size = new Size(dialog.PrintableAreaWidth, dialog.PrintableAreaHeight);
-			visual.Measure(size);
-			visual.Arrange(new Rect(size));
-			dialog.PrintVisual(visual, SB.Controller.SmartProjectTitle);
 		}
 
 		#endregion

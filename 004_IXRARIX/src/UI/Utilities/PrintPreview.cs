@@ -30,17 +30,26 @@ namespace IXRARIX.UI.Utilities
             };
             print.Click += (s, e) =>
             {
-                var dialog = new PrintDialog();
-                if (dialog.ShowDialog() != true)
-                    return;
-                var visual = new Image { Source = bitmap, Stretch = wantScale ? Stretch.Uniform : Stretch.None };
-                var size = new Size(dialog.PrintableAreaWidth, dialog.PrintableAreaHeight);
-                visual.Measure(size);
-                visual.Arrange(new Rect(size));
-                dialog.PrintVisual(visual, "Print Preview");
-                window.Close();
+                if (Print(bitmap, wantScale, "Print Preview"))
+                    window.Close();
             };
             window.ShowDialog();
+        }
+
+        /// <summary>
+        /// Prints the image on the printer the user picks, fitted to the page or at its own size; false when cancelled.
+        /// </summary>
+        public static bool Print(ImageSource bitmap, bool wantScale, string title)
+        {
+            var dialog = new PrintDialog();
+            if (dialog.ShowDialog() != true)
+                return false;
+            var visual = new Image { Source = bitmap, Stretch = wantScale ? Stretch.Uniform : Stretch.None };
+            var size = new Size(dialog.PrintableAreaWidth, dialog.PrintableAreaHeight);
+            visual.Measure(size);
+            visual.Arrange(new Rect(size));
+            dialog.PrintVisual(visual, title);
+            return true;
         }
     }
 }
