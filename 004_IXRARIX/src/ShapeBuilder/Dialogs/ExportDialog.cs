@@ -5,6 +5,7 @@ using IXRARIX.Data.Shapes.Database;
 using IXRARIX.ShapeBuilder.Inspectors;
 using IXRARIX.ShapeBuilder.Management;
 using IXRARIX.UI.Inspector;
+using static IXRARIX.UI.Dialogs.PickDialog;
 
 namespace IXRARIX.ShapeBuilder.Dialogs
 {
@@ -64,11 +65,7 @@ namespace IXRARIX.ShapeBuilder.Dialogs
             Row(grid, "New category name:", categoryName);
             Row(grid, "Shape name:", name);
             Row(grid, "Shape type:", type);
-            var ok = new Button { Content = "Export", IsDefault = true, Width = 75, Margin = new Thickness(4) };
-            var cancel = new Button { Content = "Cancel", IsCancel = true, Width = 75, Margin = new Thickness(4) };
-            var buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
-            buttons.Children.Add(ok);
-            buttons.Children.Add(cancel);
+            var buttons = Buttons("Export", out Button ok);
             var panel = new DockPanel { Margin = new Thickness(4) };
             DockPanel.SetDock(grid, Dock.Top);
             DockPanel.SetDock(buttons, Dock.Bottom);
@@ -95,19 +92,6 @@ namespace IXRARIX.ShapeBuilder.Dialogs
             Refresh();
             if (window.ShowDialog() == true && shape != null)
                 SB.Controller.AddToDatabase(shape);
-        }
-
-        private static void Row(Grid grid, string label, FrameworkElement control)
-        {
-            grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-            int row = grid.RowDefinitions.Count - 1;
-            var text = new TextBlock { Text = label, Margin = new Thickness(4), VerticalAlignment = VerticalAlignment.Center };
-            Grid.SetRow(text, row);
-            grid.Children.Add(text);
-            control.Margin = new Thickness(4);
-            Grid.SetRow(control, row);
-            Grid.SetColumn(control, 1);
-            grid.Children.Add(control);
         }
     }
 }

@@ -5,6 +5,7 @@ using IXRARIX.Core.Units;
 using IXRARIX.ShapeBuilder.Controls;
 using IXRARIX.ShapeBuilder.Data;
 using IXRARIX.ShapeBuilder.Management;
+using static IXRARIX.UI.Dialogs.PickDialog;
 
 namespace IXRARIX.ShapeBuilder.Dialogs
 {
@@ -32,11 +33,7 @@ namespace IXRARIX.ShapeBuilder.Dialogs
             Row(grid, "Y:", y);
             about.SelectionChanged += (s, e) => x.IsEnabled = y.IsEnabled = (RotateAbout)about.SelectedItem == RotateAbout.Specified;
             x.IsEnabled = y.IsEnabled = smAbout == RotateAbout.Specified;
-            var ok = new Button { Content = "OK", IsDefault = true, Width = 75, Margin = new Thickness(4) };
-            var cancel = new Button { Content = "Cancel", IsCancel = true, Width = 75, Margin = new Thickness(4) };
-            var buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
-            buttons.Children.Add(ok);
-            buttons.Children.Add(cancel);
+            var buttons = Buttons("OK", out Button ok);
             Row(grid, null, buttons);
             var window = new Window { Title = "Rotate About a Point", Content = grid, SizeToContent = SizeToContent.WidthAndHeight, ResizeMode = ResizeMode.NoResize, Owner = owner, WindowStartupLocation = WindowStartupLocation.CenterOwner };
             double alpha = 0;
@@ -76,22 +73,6 @@ namespace IXRARIX.ShapeBuilder.Dialogs
             };
             if (window.ShowDialog() == true)
                 SB.Controller.RotateAboutPoint(alpha, pivot);
-        }
-
-        private static void Row(Grid grid, string label, FrameworkElement control)
-        {
-            grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-            int row = grid.RowDefinitions.Count - 1;
-            if (label != null)
-            {
-                var text = new TextBlock { Text = label, Margin = new Thickness(4), VerticalAlignment = VerticalAlignment.Center };
-                Grid.SetRow(text, row);
-                grid.Children.Add(text);
-            }
-            control.Margin = new Thickness(4);
-            Grid.SetRow(control, row);
-            Grid.SetColumn(control, 1);
-            grid.Children.Add(control);
         }
     }
 }

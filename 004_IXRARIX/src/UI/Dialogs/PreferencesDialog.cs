@@ -37,11 +37,8 @@ namespace IXRARIX.UI.Dialogs
                 }
                 tabs.Items.Add(new TabItem { Header = category.Name, Content = new ScrollViewer { Content = grid, VerticalScrollBarVisibility = ScrollBarVisibility.Auto } });
             }
-            var ok = new Button { Content = "OK", IsDefault = true, Width = 75, Margin = new Thickness(4) };
-            var cancel = new Button { Content = "Cancel", IsCancel = true, Width = 75, Margin = new Thickness(4) };
-            var buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right, Margin = new Thickness(4) };
-            buttons.Children.Add(ok);
-            buttons.Children.Add(cancel);
+            var buttons = PickDialog.Buttons("OK", out Button ok);
+            buttons.Margin = new Thickness(4);
             var panel = new DockPanel();
             DockPanel.SetDock(buttons, Dock.Bottom);
             panel.Children.Add(buttons);

@@ -21,7 +21,7 @@ namespace IXRARIX.UI.Dialogs.Materials
                 SelectedItem = current
             };
             list.ScrollIntoView(current);
-            return PickDialog.Show("Material", list, out _) ? list.SelectedItem as Material : null;
+            return PickDialog.Show("Material", list) ? list.SelectedItem as Material : null;
         }
     }
 }

@@ -34,7 +34,7 @@ namespace IXRARIX.UI.Dialogs.Shapes
                 }
                 tree.Items.Add(databaseItem);
             }
-            return PickDialog.Show("Database Shape", tree, out _) ? (tree.SelectedItem as TreeViewItem)?.Tag as DB_Base : null;
+            return PickDialog.Show("Database Shape", tree) ? (tree.SelectedItem as TreeViewItem)?.Tag as DB_Base : null;
         }
     }
 }
