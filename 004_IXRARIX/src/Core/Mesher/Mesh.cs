@@ -44,7 +44,7 @@ namespace IXRARIX.Core.Mesher
 		public MeshElement AddElement(int n0, int n1, int n2, int n3)
 		{
 			Debugging.AssertCondition(!IsFrozen, "element added to a frozen mesh");
-			var element = new MeshElement(mElements.Count, mNodes[n0], mNodes[n1], mNodes[n2], mNodes[n3]);
+			var element = new MeshElement(mNodes[n0], mNodes[n1], mNodes[n2], mNodes[n3]);
 			mElements.Add(element);
 			return element;
 		}

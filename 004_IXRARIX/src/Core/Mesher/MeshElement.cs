@@ -12,9 +12,8 @@ namespace IXRARIX.Core.Mesher
 	{
 		private readonly MeshNode[] mNodes;
 
-		public MeshElement(int index, MeshNode n0, MeshNode n1, MeshNode n2, MeshNode n3)
+		public MeshElement(MeshNode n0, MeshNode n1, MeshNode n2, MeshNode n3)
 		{
-			Index = index;
 			mNodes = new[] { n0, n1, n2, n3 };
 			double twice = 0.0;
 			for (int i = 0; i < 4; i++)
@@ -25,14 +24,10 @@ namespace IXRARIX.Core.Mesher
 			Area = 0.5 * twice;
 		}
 
-		public int Index { get; }
-
 		public MeshNode Node(int index) => mNodes[index];
 
 		public IReadOnlyList<IPoint3D> CornerPoints => mNodes;
 
 		public double Area { get; }
-
-		public int NodeCount => mNodes.Length;
 	}
 }

@@ -33,8 +33,6 @@ namespace IXRARIX.Core.Mesher
 			NewTriangle(0, 1, 2, -1, -1, -1);
 		}
 
-		public int PointCount => mX.Count;
-
 		public double X(int i) => mX[i];
 
 		public double Y(int i) => mY[i];

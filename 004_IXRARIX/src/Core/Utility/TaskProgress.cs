@@ -67,10 +67,6 @@ namespace IXRARIX.Core.Utility
 
         public string Title { get; private set; }
 
-        public CancellationToken Token => mSource.Token;
-
-        public bool IsCancelled => mSource.IsCancellationRequested;
-
         public void Cancel() => mSource.Cancel();
 
         public static CancelTaskProgress Build(string title, string message)
