@@ -1,5 +1,3 @@
-using System;
-
 namespace IXRARIX.Core.Utility
 {
     /// <summary>
