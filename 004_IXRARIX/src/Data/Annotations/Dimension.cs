@@ -96,8 +96,6 @@ namespace IXRARIX.Data.Annotations
 
     #region Targets
 
-    public Measure MeasureType => mMeasure;
-
     public DimensionTarget Start => mStart;
 
     public DimensionTarget End => mEnd;

@@ -457,11 +457,6 @@ namespace IXRARIX.Data.Management
             return Command(UndoRedoLevel.Analysis, title, () => operation(a1, a2), expectLong);
         }
 
-        protected bool Command<T1, T2, T3>(string title, Func<T1, T2, T3, TChange> operation, T1 a1, T2 a2, T3 a3, bool expectLong = false)
-        {
-            return Command(UndoRedoLevel.Analysis, title, () => operation(a1, a2, a3), expectLong);
-        }
-
         #endregion
 
         #region Undo and redo

@@ -33,8 +33,6 @@ namespace IXRARIX.Data.Shapes.Database
         /// </summary>
         public static string DataFolder { get; set; } = System.IO.Path.Combine(AppContext.BaseDirectory, "Data", "Shapes");
 
-        public static bool IsLoaded { get; private set; }
-
         #region descriptions
 
         public class Description
@@ -83,7 +81,6 @@ namespace IXRARIX.Data.Shapes.Database
                     databases.Add(database.Item);
                 }
                 smDB = new ShapeDatabase(databases);
-                IsLoaded = true;
                 return null;
             }
             catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is JsonException || e is InvalidCastException)
