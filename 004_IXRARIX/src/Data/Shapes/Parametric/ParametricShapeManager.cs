@@ -1,4 +1,3 @@
-using IXRARIX.Core.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
