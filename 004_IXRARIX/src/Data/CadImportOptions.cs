@@ -5,7 +5,7 @@ namespace IXRARIX.Data
     /// <summary>
     /// How a CAD drawing becomes parts: drawing lengths are multiplied by CadMultiplier, arcs and
     /// circles are split into ArcDivisions straight segments, and every part gets Material.
-    /// Outlines inside others always become holes, whatever importAsAHole says.
+    /// ImportAsAHole is carried as the callers pass it; outlines inside others always become holes.
     /// </summary>
     public sealed class CadImportOptions
     {
@@ -15,12 +15,15 @@ namespace IXRARIX.Data
         {
             CadMultiplier = cadMultiplier;
             ArcDivisions = arcDivisions;
+            ImportAsAHole = importAsAHole;
             Material = material;
         }
 
         public double CadMultiplier { get; }
 
         public int ArcDivisions { get; }
+
+        public bool ImportAsAHole { get; }
 
         public Material Material { get; }
 

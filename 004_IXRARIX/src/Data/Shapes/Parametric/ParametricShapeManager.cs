@@ -1,3 +1,4 @@
+using IXRARIX.Core.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
