@@ -261,6 +261,26 @@ namespace ShapeBuilder.Tests
 		}
 
 		[Fact]
+		public void NestedMaterialsEachKeepTheirOwn()
+		{
+			// Squares of 2, 6 and 10 of steel, aluminum and concrete on one centre, innermost placed first.
+			var session = new Session();
+			var project = session.Project;
+			session.Place(RectangleShape.TryConstruct(2.0, 2.0).Item, A992, 0.0, 0.0);
+			session.Place(RectangleShape.TryConstruct(6.0, 6.0).Item, @"IXRARIX\Aluminum\6061-T6 Sheet", 0.0, 0.0);
+			session.Place(RectangleShape.TryConstruct(10.0, 10.0).Item, @"IXRARIX\Concrete\Normal Weight 4 ksi", 0.0, 0.0);
+			Assert.False(session.Until(() => project.MeshInfo).HasError);
+
+			// Each ring weighted by its E over the base E.
+			double e = project.Model.BaseMaterial.E, steel = 29000.0 / e, aluminum = 10100.0 / e, concrete = 3605.0 / e;
+			double a = steel * 4.0 + aluminum * (36.0 - 4.0) + concrete * (100.0 - 36.0);
+			double ix = (steel * 16.0 + aluminum * (1296.0 - 16.0) + concrete * (10000.0 - 1296.0)) / 12.0;
+			Near(a, project.SimpleSectionProperties.Area, 1e-9);
+			Near(ix, project.SimpleSectionProperties.Ix, 1e-9);
+			Near(a, Enumerable.Range(0, project.Mesh.ElementCount).Sum(i => project.Mesh.Element(i).Area * project.ElementInfo[i].Material.E / e), 1e-9);
+		}
+
+		[Fact]
 		public void ChangeMidRunRestartsPipeline()
 		{
 			var session = new Session();

@@ -557,9 +557,13 @@ public class AutoFlattener
         return newShapeAreas;
     }
 
+    /// <summary>
+    /// The embeds the sub already holds go to the parent with it, nested inside its own.
+    /// </summary>
     private void AddEmbed(MeshArea parent, MeshArea sub)
     {
         parent.AddEmbed(new(sub.Boundary, sub.OwnerID, sub.Name, sub.Material, sub.Thickness, true), true, false);
+        TransferEmbedsFromArea(sub, parent);
     }
 
 

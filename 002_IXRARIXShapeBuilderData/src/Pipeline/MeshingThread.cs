@@ -258,11 +258,11 @@ namespace IXRARIX.ShapeBuilder.Data.Pipeline
       private static Material DetermineMaterial(IPoint3D centroid, MeshingInput input)
       {
          // The element's centroid picks the area that contains it and lies in none of its holes.
-         // First throws if no area qualifies. A centroid lying inside an embedded sub-area takes
-         // that sub-area's material instead.
+         // First throws if no area qualifies. A centroid lying inside embedded sub-areas takes
+         // the material of the smallest, the innermost where embeds nest.
          IMeshArea mainArea = input.FlatModel.First(m => m.Boundary.IsPointContained(centroid, true) && (!m.Holes.Any(h => h.IsPointContained(centroid, false))));
          IMeshMaterial useMaterial = mainArea.Material;
-         ISubMeshArea hole = mainArea.EmbeddedAreas.FirstOrDefault(ee => ee.Boundary.IsPointContained(centroid, true));
+         ISubMeshArea hole = mainArea.EmbeddedAreas.Where(ee => ee.Boundary.IsPointContained(centroid, true)).OrderBy(ee => ee.Boundary.Area).FirstOrDefault();
          if (hole != null)
          {
             useMaterial = hole.Material;

@@ -12,7 +12,7 @@ namespace IXRARIX.Core.ShapeCalculator
 {
 	/// <summary>
 	/// Exact section properties of flat models by integration over their polygons: holes are
-	/// taken away and an embedded area replaces the material of the area holding it. Each
+	/// taken away and an embedded area replaces the material of the area or embed holding it. Each
 	/// polygon is weighted by its E over the base E (modular ratio); the plastic values by its
 	/// yield stress over the base yield stress.
 	/// </summary>
@@ -105,8 +105,10 @@ namespace IXRARIX.Core.ShapeCalculator
 				}
 				foreach (ISubMeshArea embed in area.EmbeddedAreas)
 				{
+					// An embed inside another embed replaces that embed's material, not the area's.
+					ISubMeshArea holder = area.EmbeddedAreas.Where(e => e.Boundary.Area > embed.Boundary.Area && e.Boundary.IsPolygonContained(embed.Boundary, true)).OrderBy(e => e.Boundary.Area).FirstOrDefault();
 					Add(embed.Boundary, 1.0, embed.Material);
-					Add(embed.Boundary, -1.0, area.Material);
+					Add(embed.Boundary, -1.0, holder?.Material ?? area.Material);
 				}
 			}
 			return pieces;

@@ -530,6 +530,7 @@ namespace IXRARIX.ShapeBuilder.Data.Flattening
         void AddEmbed(MeshArea parent, MeshArea sub)
         {
             parent.AddEmbed(new SubMeshArea(sub.Boundary, sub.OwnerID, sub.Name, sub.Material, sub.Thickness), true, false);
+            TransferEmbedsFromArea(sub, parent);
         }
 
         /// <summary>

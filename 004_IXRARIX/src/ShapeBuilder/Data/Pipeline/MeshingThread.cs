@@ -119,7 +119,7 @@ namespace IXRARIX.ShapeBuilder.Data.Pipeline
                 // a hole.
                 var area = input.FlatModel.First(m => IsPointContained(m, centroid));
                 var material = area.Material;
-                var embedded = area.EmbeddedAreas.FirstOrDefault(ee => ee.Boundary.IsPointContained(centroid, true));
+                var embedded = area.EmbeddedAreas.Where(ee => ee.Boundary.IsPointContained(centroid, true)).OrderBy(ee => ee.Boundary.Area).FirstOrDefault();
                 if (embedded != null)
                     material = embedded.Material;
                 // Materials that are not of type Material are rejected here rather than later in
