@@ -215,6 +215,21 @@ namespace ShapeBuilder.Tests
 		}
 
 		[Fact]
+		public void SplitKeepsWhatLiesWhollyOnOneSide()
+		{
+			// Two by two pipes cut 0.3 from the first one's left edge: the line crosses the walls of one
+			// column, their bores lie wholly right of it, and so does the other column.
+			ControllerTests.NewProject();
+			Assert.True(SB.Controller.AddShape(PipeShape.TryConstruct(6.0, 5.0).Item, 0, 0, true));
+			Assert.True(SB.Controller.GenerateArrayOfShape());
+			double net = ControllerTests.Area();
+			SB.Controller.ChangeSelection(Parts);
+			Assert.True(SB.Controller.SplitSelectedShapes(0.3, false));
+			Assert.Equal(net, ControllerTests.Area(), 6);
+			Assert.Equal(net, Parts.Sum(p => (p.IsAHole ? -1.0 : 1.0) * p.Geometry.Single().Boundary.Area), 6);
+		}
+
+		[Fact]
 		public async Task LoadsInEachAxisSystemGiveTheExtremeFibreStress()
 		{
 			// 6 wide and 2 deep with a corner at the origin: A = 12, Ix = 4, Iy = 36, centroid (3, 1); the

@@ -785,15 +785,17 @@ namespace IXRARIX.ShapeBuilder.Data.Model
             var part = mSectionParts.First(s => s.IsSelected);
             var material = part.Material;
             var isHole = part.IsAHole;
-            // Only the first boundary sets the clip rectangles, but every geometry piece of the
-            // part is then split with those same rectangles.
+            // Only the first boundary places the split line, but every geometry piece of the part
+            // is then split with the same clip rectangles.
             var original = part.Geometry.First().Boundary;
 
             // Two rectangles that overlap the part on each side of the split line are built.
             // Subtracting one keeps the far side and subtracting the other keeps the near side, so
             // together they give both halves.
-            var clip1 = MakeClip(original, offset, splitHorizontal, true);
-            var clip2 = MakeClip(original, offset, splitHorizontal, false);
+            // They reach past every geometry piece, so each is cut or lies wholly on one side.
+            var padding = 1.05 * Math.Max(part.Right - part.Left, part.Top - part.Bottom);
+            var clip1 = MakeClip(original, offset, splitHorizontal, true, padding);
+            var clip2 = MakeClip(original, offset, splitHorizontal, false, padding);
             if (clip1 == null || clip2 == null)
                 return "Cannot split, input data is invalid.";
 
@@ -850,13 +852,11 @@ namespace IXRARIX.ShapeBuilder.Data.Model
 
         /// <summary>
         /// The offset is measured from the minimum corner of the bounding box. The rectangle
-        /// reaches past the box by 5% of its larger dimension so that edges lying on the box
-        /// boundary are fully covered; for a 100 by 40 box the padding is 5.
+        /// reaches past the box by the padding on its other three sides.
         /// </summary>
-        private Polygon3D MakeClip(IPolygon3D original, double offset, bool splitHorizontal, bool topOrLeft)
+        private Polygon3D MakeClip(IPolygon3D original, double offset, bool splitHorizontal, bool topOrLeft, double padding)
         {
             var originalBox = original.GetBounds();
-            var padding = Math.Max(originalBox.Width(), originalBox.Height()) * 0.05;
             var topLeft = originalBox.MinimumPoint;
             var bottomright = originalBox.MaximumPoint;
             Point3D p1;
@@ -910,25 +910,23 @@ namespace IXRARIX.ShapeBuilder.Data.Model
         /// </summary>
         private string SubtractClip(IPolygon3D original, IPolygon3D clip, Material material, bool originalIsHole)
         {
-            var list = new List<Polygon3D>();
-            if (Polygon3DClipper.Default.Subtract(original, clip, out list))
+            // A clip that misses the polygon leaves a copy of it, one that covers it leaves nothing.
+            Polygon3DClipper.Default.Subtract(original, clip, out var list);
+            foreach (var p in list)
             {
-                foreach (var p in list)
-                {
-                    // Static counter shared across instances; split pieces are named
-                    // "Intersection" with this separate counter, so a name may repeat one made by
-                    // IntersectSelectedShapes. EnsureUniqueNames renames any clash when the part
-                    // is added.
-                    ++nSplit;
-                    var newPart = CreateImportOrRectangle("Intersection " + nSplit, p, material);
-                    if (originalIsHole)
-                        newPart.IsAHole = !newPart.IsAHole;
-                    var error = AddShapePart(newPart);
-                    if (error != null)
-                        return error;
-                }
+                // Static counter shared across instances; split pieces are named
+                // "Intersection" with this separate counter, so a name may repeat one made by
+                // IntersectSelectedShapes. EnsureUniqueNames renames any clash when the part
+                // is added.
+                ++nSplit;
+                var newPart = CreateImportOrRectangle("Intersection " + nSplit, p, material);
+                // A copy keeps the winding of a hole part's boundary, so the status is set, not toggled.
+                newPart.IsAHole = originalIsHole;
+                var error = AddShapePart(newPart);
+                if (error != null)
+                    return error;
             }
-                return null;
+            return null;
         }
 
         static int nSplit = 0;

@@ -790,11 +790,12 @@ namespace IXRARIX.ShapeBuilder.Data.Model
 			var partToSplit = mSectionParts.First( s => s.IsSelected );
 			var material = partToSplit.Material;
 			var originalIsHole = partToSplit.IsAHole;
-			// The clips are sized from the first geometry's boundary only; other geometries are
-			// cut by the same rectangles.
+			// The line is placed from the first geometry's boundary; the clips reach past every
+			// geometry, so each is cut or lies wholly on one side.
 			var original = partToSplit.Geometry.First().Boundary;
-			var clip1 = MakeClip( original, offset, splitHorizontal, true );
-			var clip2 = MakeClip( original, offset, splitHorizontal, false );
+			var tabSize = 1.05 * Math.Max( partToSplit.Right - partToSplit.Left, partToSplit.Top - partToSplit.Bottom );
+			var clip1 = MakeClip( original, offset, splitHorizontal, true, tabSize );
+			var clip2 = MakeClip( original, offset, splitHorizontal, false, tabSize );
 
 			if (clip1 == null || clip2 == null)
 			{
@@ -854,13 +855,9 @@ namespace IXRARIX.ShapeBuilder.Data.Model
 			return SubtractClip( original, clip2, material, originalIsHole );
 		}
 
-		private Polygon3D MakeClip( IPolygon3D original, double offset, bool splitHorizontal, bool topOrLeft )
+		private Polygon3D MakeClip( IPolygon3D original, double offset, bool splitHorizontal, bool topOrLeft, double tabSize )
 		{
 			var extents = original.GetBounds();
-			// The clip rectangle reaches 5% of the larger extent beyond the bounds, so edges lying
-			// on the bounding box are cut cleanly. For example, bounds of 10 by 4 give a margin of
-			// 0.5.
-			var tabSize = Math.Max( extents.Width(), extents.Height() ) * 0.05;
 
 			var minPoint = extents.MinimumPoint;
 			var maxPoint = extents.MaximumPoint;
@@ -913,22 +910,18 @@ namespace IXRARIX.ShapeBuilder.Data.Model
 
 		private string SubtractClip( IPolygon3D original, IPolygon3D clip, Material material, bool originalIsHole )
 		{
-			List<Polygon3D> newPolygons = new List<Polygon3D>();
-			if (Polygon3DClipper.Default.Subtract( original, clip, out newPolygons ))
+			// A clip that misses the polygon leaves a copy of it, one that covers it leaves nothing.
+			Polygon3DClipper.Default.Subtract( original, clip, out List<Polygon3D> newPolygons );
+			foreach (var newPolygon in newPolygons)
 			{
-				foreach (var newPolygon in newPolygons)
-				{
-					var part = CreateImportOrRectangle( $"Intersection {++nSplit}", newPolygon, material );
-					if (originalIsHole)
-					{
-						part.IsAHole = !part.IsAHole;
-					}
+				var part = CreateImportOrRectangle( $"Intersection {++nSplit}", newPolygon, material );
+				// A copy keeps the winding of a hole part's boundary, so the status is set, not toggled.
+				part.IsAHole = originalIsHole;
 
-					var error = AddShapePart( part );
-					if (error != null)
-					{
-						return error;
-					}
+				var error = AddShapePart( part );
+				if (error != null)
+				{
+					return error;
 				}
 			}
 
