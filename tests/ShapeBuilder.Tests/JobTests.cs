@@ -131,6 +131,12 @@ namespace ShapeBuilder.Tests
 
 			Assert.True(SB.Controller.RotateAboutPoint(Math.PI / 2, Point3D.Origin));
 			Assert.Equal(Corners(-4, 0, -4, 3, 2, 0), Outline(Parts[0]));
+			// The turned mirror image keeps its outline through a save and an open.
+			string file = Path.Combine(ControllerTests.Temp, "mirrored.sbf");
+			Assert.True(SB.Controller.SaveProjectAs(file));
+			Assert.True(SB.Controller.OpenProject(file, false, false, false));
+			Assert.Equal(Corners(-4, 0, -4, 3, 2, 0), Outline(Parts[0]));
+			SB.Controller.ChangeSelection(Parts[0]);
 			// Six quick turns of the default 15 degrees about the part's centroid, now (-2, 1).
 			for (int i = 0; i < 6; i++)
 			{

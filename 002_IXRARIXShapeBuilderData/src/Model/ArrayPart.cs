@@ -439,7 +439,7 @@ namespace IXRARIX.ShapeBuilder.Data.Model
                         p.MoveBy(mSpacing1 + j * mSpacing2, 0.0, 0.0);
                         p.RotateAbout(Location, angle, Vector3D.GlobalZ);
                         c.Location = p;
-                        c.RotationAngle = angle;
+                        c.RotationAngle = c.IsMirrored ? -angle : angle;
 
                         rtnValue.Add(c);
                     }

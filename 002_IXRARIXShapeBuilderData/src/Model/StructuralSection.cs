@@ -413,8 +413,9 @@ namespace IXRARIX.ShapeBuilder.Data.Model
             {
                 originalShape.PrivateProjectSuppressIDCheck(true);
                 // The rotation angle is accumulated, and the location is orbited about the pivot,
-                // so a part off the pivot both turns and moves.
-                double newAlpha = originalShape.RotationAngle + alpha;
+                // so a part off the pivot both turns and moves. A mirrored part's angle runs the
+                // other way.
+                double newAlpha = originalShape.RotationAngle + (originalShape.IsMirrored ? -alpha : alpha);
                 originalShape.RotationAngle = newAlpha;
                 if (!originalShape.Location.IsSameLocation(pointOfRotation))
                 {

@@ -177,7 +177,7 @@ namespace IXRARIX.ShapeBuilder.Data.Model
                 // Stored angle is normalized independently of the delta, so setting a value that
                 // differs by a full turn changes nothing.
                 mRotationAngle = DoubleUtility.NormalizeAngleInRadians(value);
-                RotateGeometryPartLocations(delta, Vector3D.GlobalZ);
+                RotateGeometryPartLocations(mIsMirrored ? -delta : delta, Vector3D.GlobalZ);
 	        }
 	    }
 
