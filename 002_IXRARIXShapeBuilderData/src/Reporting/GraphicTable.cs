@@ -87,7 +87,8 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
 			using (MemoryStream stream = new MemoryStream())
 			{
 				png.Save(stream);
-				return new Bitmap(stream);
+				using (Bitmap decoded = new Bitmap(stream))
+					return new Bitmap(decoded);
 			}
 		}
 
