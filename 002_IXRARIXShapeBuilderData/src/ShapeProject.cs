@@ -534,15 +534,17 @@ namespace IXRARIX.ShapeBuilder.Data
 
         public Change RotateToHorizontal()
         {
+            var centroid = this.Centroid();
             StartModelChange();
-            string error = mShapeModel.RotateToHorizontal(this.AllProjectDimensionTargets, this.Centroid());
+            string error = mShapeModel.RotateToHorizontal(this.AllProjectDimensionTargets, centroid);
             return FinishModelChange(error);
         }
 
         public Change RotateToVertical()
         {
+            var centroid = this.Centroid();
             StartModelChange();
-            string error = mShapeModel.RotateToVertical(this.AllProjectDimensionTargets, this.Centroid());
+            string error = mShapeModel.RotateToVertical(this.AllProjectDimensionTargets, centroid);
             return FinishModelChange(error);
         }
 

@@ -507,15 +507,17 @@ namespace IXRARIX.ShapeBuilder.Data
 
 		public Change RotateToHorizontal()
 		{
+			var centroid = this.Centroid();
 			StartModelChange();
-			var error = mShapeModel.RotateToHorizontal(AllProjectDimensionTargets, this.Centroid());
+			var error = mShapeModel.RotateToHorizontal(AllProjectDimensionTargets, centroid);
 			return FinishModelChange(error);
 		}
 
 		public Change RotateToVertical()
 		{
+			var centroid = this.Centroid();
 			StartModelChange();
-			var error = mShapeModel.RotateToVertical(AllProjectDimensionTargets, this.Centroid());
+			var error = mShapeModel.RotateToVertical(AllProjectDimensionTargets, centroid);
 			return FinishModelChange(error);
 		}
 
