@@ -55,7 +55,7 @@ namespace IXRARIX.ShapeBuilder.Data
         {
             mType = note.mType;
             mText = note.mText;
-            mLocation = note.mLocation;
+            mLocation = new Point3D(note.mLocation);
             mConnectedObject = note.mConnectedObject;
             mIsHighlighted = note.mIsHighlighted;
             mLocationInitialized = note.mLocationInitialized;
@@ -87,6 +87,7 @@ namespace IXRARIX.ShapeBuilder.Data
             mConnectedObject = note.mConnectedObject;
             mIsHighlighted = note.mIsHighlighted;
             mLocationInitialized = note.mLocationInitialized;
+            mViewType = note.mViewType;
         }
 
 		public override void Write(BinaryWriter stream)
