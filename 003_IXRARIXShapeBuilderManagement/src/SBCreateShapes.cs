@@ -44,7 +44,7 @@ namespace IXRARIX.ShapeBuilder.Management
 			FileInfo fileInfo = new FileInfo(fileName);
 			if (fileInfo.Exists)
 			{
-				StreamReader sr = fileInfo.OpenText();
+				using (StreamReader sr = fileInfo.OpenText())
 				if (sr != null)
 				{
 					string s;
@@ -109,8 +109,7 @@ namespace IXRARIX.ShapeBuilder.Management
 						var poly = Polygon3D.TryConstructPolygon3D(points);
 						if (poly != null)
 						{
-							FromPolygonList(new List<Polygon3D> {poly});
-							return null;
+							return FromPolygonList(new List<Polygon3D> {poly});
 						}
 						return "Points do not define a valid polygon";
 					}

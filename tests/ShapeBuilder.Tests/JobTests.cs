@@ -110,6 +110,8 @@ namespace ShapeBuilder.Tests
 			File.WriteAllText(text, "mm\n(508, 0)\n558.8\t0\n1 2 3\n508,25.4\n");
 			Assert.Null(SBCreateShapes.FromText(text));
 			Assert.Equal(Corners(20, 0, 22, 0, 20, 1), Outline(Parts[2]));
+			// The import lets go of the file.
+			File.Open(text, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
 			File.WriteAllText(text, "1 1\n2 2\n");
 			Assert.Equal("Not enough points were found to define a polygon", SBCreateShapes.FromText(text));
 
