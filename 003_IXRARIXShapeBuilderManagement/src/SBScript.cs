@@ -261,7 +261,10 @@ namespace IXRARIX.ShapeBuilder.Management
         public void Delete(params string[] names)
         {
             // Make sure they're selected
-            Select(names);
+            if (Select(names) != "Object(s) selected.")
+            {
+                return;
+            }
 
             // Delete them
             DeleteSelected();
@@ -274,7 +277,7 @@ namespace IXRARIX.ShapeBuilder.Management
         {
             CheckCancel();
             // Delete(names) relies on this acting on whatever is selected. If Select finds
-            // nothing, the previous selection is what gets deleted.
+            // nothing, Delete(names) does not call this.
             SB.Controller.DeleteSelected();
         }
 
@@ -550,7 +553,7 @@ namespace IXRARIX.ShapeBuilder.Management
         /// Add a bent zee with lips.
         /// </summary>
         public string AddBentZeeLips(double depth, double width, double thickness, double radius, double lip, double lipAngle)
-            => AddParametric(BentZeeLipsShape.TryConstruct, depth, width, thickness, radius, lip, Conv(ETUnit.Angle, lipAngle));
+            => AddSection(BentZeeLipsShape.TryConstruct(CL(depth), CL(width), CL(thickness), CL(radius), CL(lip), Conv(ETUnit.Angle, lipAngle)));
 
         /// <summary>
         /// Add a bent eave strut.
@@ -864,9 +867,9 @@ namespace IXRARIX.ShapeBuilder.Management
                 {
                     if (point.IsClose(currentLocation, DoubleUtility.Tolerance))
                     {
-                        // x and y go into the point without CL, so they are taken as already being
-                        // in internal units.
-                        yield return new Point3D(x, y).WithSubtract(owner.Location);
+                        // x and y are converted with CL from the current unit style to internal
+                        // units.
+                        yield return new Point3D(CL(x), CL(y)).WithSubtract(owner.Location);
                     }
                     else
                     {

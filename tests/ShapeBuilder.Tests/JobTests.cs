@@ -119,6 +119,30 @@ namespace ShapeBuilder.Tests
 		}
 
 		[Fact]
+		public async Task ScriptEditsTakeTheUnitStyleAndDeleteOnlyWhatTheyName()
+		{
+			ControllerTests.NewProject();
+			var script = new SBScript(null);
+			Assert.Equal("Unit style set to Metric", await script.Evaluate("SetUnits(\"Metric\")"));
+
+			// Millimetres and degrees: the lips stand at a right angle.
+			Assert.Equal("Bent Zee with Lips 1", script.AddBentZeeLips(203.2, 63.5, 2.54, 2.54, 19.05, 90));
+			var zee = Assert.IsType<BentZeeLipsShape>(Assert.IsType<ParametricStructuralSectionPart>(Parts[0]).CopyOfParametricShape());
+			Assert.Equal(Math.PI / 2, zee.LipAngle, 9);
+
+			// The corner at (25.4, 0) mm is moved to (50.8, 0) mm.
+			Assert.Equal("Part 1", script.AddShape(new List<double> { 0, 25.4, 0 }, new List<double> { 0, 0, 25.4 }));
+			SB.Controller.ChangeSelection(Parts[1].DimensionTargets.Single(t => t.CurrentLocation.IsClose(new Point3D(1, 0), 1e-9)));
+			Assert.Equal("Boundary modified", script.MovePointTo(50.8, 0));
+			Assert.Equal(Corners(0, 0, 2, 0, 0, 1), Outline(Parts[1]));
+
+			// A name that matches nothing deletes nothing, whatever is selected.
+			SB.Controller.ChangeSelection(Parts[1]);
+			script.Delete("Part 2");
+			Assert.Equal(2, Parts.Count);
+		}
+
+		[Fact]
 		public void PartsMirrorFlipRotateCopyAndDelete()
 		{
 			ControllerTests.NewProject();

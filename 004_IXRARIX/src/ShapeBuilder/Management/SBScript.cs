@@ -193,10 +193,11 @@ namespace IXRARIX.ShapeBuilder.Management
 
 		public void Delete(params string[] names)
 		{
-			// Select leaves the selection unchanged when no name matches, so this then deletes
-			// whatever was already selected.
-			Select(names);
-			DeleteSelected();
+			// Nothing is deleted when no name matches.
+			if (Select(names) == "Object(s) selected.")
+			{
+				DeleteSelected();
+			}
 		}
 
 		public void DeleteSelected()
@@ -419,9 +420,7 @@ namespace IXRARIX.ShapeBuilder.Management
 
 		public string AddBentZeeLips(double depth, double width, double thickness, double radius, double lip, double lipAngle)
 		{
-			// The last argument is an angle, so it is converted here with the angle unit and then
-			// passed through CL inside AddParametric as well.
-			return AddParametric(BentZeeLipsShape.TryConstruct, depth, width, thickness, radius, lip, Conv(ETUnit.ANGLE_UNIT, lipAngle));
+			return AddSection(BentZeeLipsShape.TryConstruct(CL(depth), CL(width), CL(thickness), CL(radius), CL(lip), Conv(ETUnit.ANGLE_UNIT, lipAngle)));
 		}
 
 		public string AddBentEaveStrut(double depth, double topWidth, double bottomWidth, double thickness, double insideRadius, double lip, double topFlangeAngle, double bottomFlangeAngle, bool lipParallelToWeb)
@@ -701,7 +700,7 @@ namespace IXRARIX.ShapeBuilder.Management
 				return "Selected target must be part of a Generic Section Part's boundary.";
 			}
 			Polygon3D polygon3D = Polygon3D.TryConstructPolygon3D(from p in importedStructuralSectionPart.BoundaryDefinition
-				select (!p.IsClose(currentLocation, DoubleUtility.Tolerance)) ? p : new Point3D(x, y).WithSubtract(importedStructuralSectionPart.Location));
+				select (!p.IsClose(currentLocation, DoubleUtility.Tolerance)) ? p : new Point3D(CL(x), CL(y)).WithSubtract(importedStructuralSectionPart.Location));
 			if (polygon3D == null)
 			{
 				return "Boundary is invalid with the new point location.";
