@@ -29,10 +29,9 @@ namespace IXRARIX.Data.Shapes
         double C { get; }
 
         /// <summary>
-        /// The unit is section modulus even though the description calls the ratio diameter over
-        /// thickness.
+        /// The ratio of diameter over thickness is dimensionless, so it carries no unit.
         /// </summary>
-        [Category("Cross-Section Properties"), Description("Slenderness ratio, diameter / thickness"), DisplayName("D/t"), Units(ETUnit.SECTION_MODULUS_UNIT)]
+        [Category("Cross-Section Properties"), Description("Slenderness ratio, diameter / thickness"), DisplayName("D/t")]
         double D_t {get;}
     }
 }
