@@ -66,7 +66,7 @@ namespace IXRARIX.ShapeBuilder.Controls
             mCurrentOffset = mLastOffset;
 
             StructuralSectionPart shape =
-                SB.Controller.Project.Model.ShapeParts.First(s => s.IsSelected);
+                SB.Controller.Project.Model.ShapeParts.FirstOrDefault(s => s.IsSelected);
             if (shape != null)
             {
                 // Only the first geometry's boundary sets the bounds.
