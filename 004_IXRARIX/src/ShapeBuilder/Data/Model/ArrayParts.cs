@@ -48,6 +48,15 @@ namespace IXRARIX.ShapeBuilder.Data.Model
         }
 
 
+        public ArrayPart(string name, Material material, int count1, int count2, double spacing1, double spacing2)
+            : this(name, material, new Point3D(0, 0), false)
+        {
+            mCount1 = count1;
+            mCount2 = count2;
+            mSpacing1 = spacing1;
+            mSpacing2 = spacing2;
+        }
+
         public ArrayPart(ArrayPart ssa)
             : base(ssa)
         {
