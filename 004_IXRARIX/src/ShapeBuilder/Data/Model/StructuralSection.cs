@@ -1032,10 +1032,9 @@ namespace IXRARIX.ShapeBuilder.Data.Model
 					}
 				}
 
-				// For Horizontal and Vertical the sum of centres is divided by the part count. If
-				// a locked part set the point alone, this divides a single centre by the count as
-				// well.
-				if (AlignmentMethod.Horizontal == type || AlignmentMethod.Vertical == type)
+				// For Horizontal and Vertical the sum of centres is divided by the part count,
+				// unless a locked part set the point alone.
+				if (alignToPart == null && (AlignmentMethod.Horizontal == type || AlignmentMethod.Vertical == type))
 				{
 					alignPoint.X /= parts.Count;
 					alignPoint.Y /= parts.Count;
