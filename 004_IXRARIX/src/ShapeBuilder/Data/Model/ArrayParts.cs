@@ -383,7 +383,7 @@ namespace IXRARIX.ShapeBuilder.Data.Model
                         spt.MoveBy(mSpacing1 + j * mSpacing2, 0.0, 0.0);
                         spt.RotateAbout(this.Location, angle, Vector3D.GlobalZ);
                         newPart.Location = spt;
-                        newPart.RotationAngle = angle;
+                        newPart.RotationAngle = newPart.IsMirrored ? -angle : angle;
 
                         parts.Add(newPart);
                     }

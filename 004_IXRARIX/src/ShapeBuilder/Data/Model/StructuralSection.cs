@@ -394,8 +394,9 @@ namespace IXRARIX.ShapeBuilder.Data.Model
 			{
 				originalShape.PrivateProjectSuppressIDCheck( true );
 				// The part turns by alpha about its own location, and that location is orbited
-				// about the pivot. A part sitting at the pivot only turns.
-				double beta = originalShape.RotationAngle + alpha;
+				// about the pivot. A part sitting at the pivot only turns. A mirrored part's angle
+				// runs the other way.
+				double beta = originalShape.RotationAngle + (originalShape.IsMirrored ? -alpha : alpha);
 				originalShape.RotationAngle = beta;
 				if (!originalShape.Location.IsSameLocation( pointOfRotation ))
 				{

@@ -201,7 +201,8 @@ namespace IXRARIX.ShapeBuilder.Data.Model
                         mRotationAngle = DoubleUtility.NormalizeAngleInRadians(value);
                         // The geometry is rotated about the new location, so the location must be
                         // correct before the angle changes.
-                        RotateGeometryPartLocations(deltaAngle, Vector3D.GlobalZ);
+                        RotateGeometryPartLocations(mIsMirrored ? -deltaAngle : deltaAngle,
+                                                    Vector3D.GlobalZ);
                     }
                 }
             }
