@@ -81,7 +81,7 @@ namespace IXRARIX.ShapeBuilder.Data.Pipeline
                 var centroid = plate.CornerPoints.Centroid();
                 var material = getMaterialFromIMeshAreaAtPoint(centroid);
                 return new ElementInfo(getColor(material), material, centroid);
-            }).ToImmutableArray() as IReadOnlyList<ElementInfo>);
+            }).ToImmutableArray());
 
             IXRARIXColor getColor(Material material)
             {
