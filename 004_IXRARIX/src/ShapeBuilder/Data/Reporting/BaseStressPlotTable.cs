@@ -46,7 +46,8 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
 
         public override bool WouldGenerateRows(ITextReport report)
         {
-            return GenerateTable(report, true);
+            var programReport = report as IProgramTextReport;
+            return programReport != null && GenerateTable(programReport, true);
         }
 
         protected override bool GenerateTable(IProgramTextReport report, bool testOnly)
