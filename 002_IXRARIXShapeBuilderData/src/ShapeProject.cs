@@ -1106,13 +1106,11 @@ namespace IXRARIX.ShapeBuilder.Data
             if (end != null)
             {
                 bool fromLeftToRight = true;
-                // The order is swapped when a non-horizontal dimension's second point is higher,
-                // or otherwise when the first point lies to the right, so start is on the left or
-                // the top.
-                if (Dimension.Measure.Horizontal != type &&
-                    secondY > firstY)
+                // A non-horizontal dimension runs from the lower point to the upper, a horizontal
+                // one from the left point to the right.
+                if (Dimension.Measure.Horizontal != type)
                 {
-                    fromLeftToRight = false;
+                    fromLeftToRight = firstY <= secondY;
                 }
                 else if (firstX > secondX)
                 {

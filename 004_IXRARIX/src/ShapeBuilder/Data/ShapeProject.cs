@@ -1058,8 +1058,8 @@ namespace IXRARIX.ShapeBuilder.Data
 				bool keepOrder = true;
 				// For Y and angle dimensions, the upper point goes second. For X dimensions, the
 				// leftmost point goes first.
-				if (Dimension.Measure.X != type && secondY > firstY)
-					keepOrder = false;
+				if (Dimension.Measure.X != type)
+					keepOrder = firstY <= secondY;
 				else if (firstX > secondX)
 					keepOrder = false;
 
