@@ -63,7 +63,8 @@ namespace IXRARIX.ShapeBuilder.Data
         {
             mType = note.mType;
             mText = note.mText;
-            mLocation = note.mLocation;
+            mLocation = new Point3D();
+            mLocation.MoveTo( note.mLocation );
             mConnectedObject = note.mConnectedObject;
             mIsHighlighted = note.mIsHighlighted;
             mLocationInitialized = note.mLocationInitialized;
@@ -97,6 +98,7 @@ namespace IXRARIX.ShapeBuilder.Data
             mConnectedObject = data.mConnectedObject;
             mIsHighlighted = data.mIsHighlighted;
             mLocationInitialized = data.mLocationInitialized;
+            mViewType = data.mViewType;
         }
 
         /// <summary>
