@@ -640,7 +640,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
             if (mHitTestResult.Count > 0)
             {
                 var result = mHitTestResult[0];
-                if (result.SnappedPointHit != null)
+                if (result.HasSnappedPoint)
                 {
                     return result.SnappedPointHit;
                 }
@@ -1042,7 +1042,10 @@ namespace IXRARIX.ShapeBuilder.Graphics
             public object HitObject;
             private RayMeshGeometry3DHitTestResult mRay;
             private SBBaseVisual3D mShape;
-            public System.Windows.Media.Media3D.Point3D SnappedPointHit;
+            private System.Windows.Media.Media3D.Point3D mSnappedPointHit;
+            private bool mHasSnappedPoint;
+            public System.Windows.Media.Media3D.Point3D SnappedPointHit { get { return mSnappedPointHit; } set { mSnappedPointHit = value; mHasSnappedPoint = true; } }
+            public bool HasSnappedPoint { get { return mHasSnappedPoint; } }
 
             public HitResult()
             {
