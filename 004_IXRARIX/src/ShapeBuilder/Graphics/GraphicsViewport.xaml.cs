@@ -1012,9 +1012,8 @@ namespace IXRARIX.ShapeBuilder.Graphics
                 // width is divided by 4.
                 double scale1 = width / size.X;
                 double scale2 = height / size.Y;
-                double aspect = width / height;
                 double scale3 = scale2;
-                if (aspect * scale1 < scale2)
+                if (scale1 < scale2)
                     scale3 = scale1;
 
                 mCamera.CameraWidth = mCamera.CameraWidth / scale3;
@@ -1179,11 +1178,12 @@ namespace IXRARIX.ShapeBuilder.Graphics
             } else
                 mCamera.CameraWidth = f;
 
-			// These three values are read only to move the stream past them. The camera target is
-			// not restored from them, and x, y and z are reused for the offset below.
+			// These three values restore the camera target, and x, y and z are reused for the
+			// offset below.
 			double x = stream.ReadDouble();
 			double y = stream.ReadDouble();
 			double z = stream.ReadDouble();
+			mCamera.TargetPosition = new Point3D(x, y, z);
 
 			mCamera.Attitude = stream.ReadDouble();
             mCamera.Bank = stream.ReadDouble();
