@@ -218,8 +218,8 @@ namespace IXRARIX.ShapeBuilder.Graphics
                         }
                         e.Handled = true;
                     };
-                    // moveX and moveY are captured by reference and keep their values between
-                    // gestures. The commit threshold of 8 px is larger than the 4 px visual
+                    // moveX and moveY are captured by reference and are reset on each press.
+                    // The commit threshold of 8 px is larger than the 4 px visual
                     // threshold, so a drag of 5 to 8 px moves the text on screen but is treated as
                     // a click on release.
                     tb.MouseLeftButtonUp += delegate (object s, MouseButtonEventArgs e)
@@ -253,6 +253,8 @@ namespace IXRARIX.ShapeBuilder.Graphics
                     tb.MouseLeftButtonDown += delegate (object s, MouseButtonEventArgs e)
                     {
                         startMouseLocation = e.GetPosition(this);
+                        moveX = 0;
+                        moveY = 0;
 
                         // If the user has double-clicked, then edit
                         if (e.ClickCount == 2)
