@@ -128,6 +128,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
             }
             #endregion
 
+            mPlot0.PeFunction.ReinitializeResetImage();
             mPlot0.Invalidate();
             mPlot0.UpdateLayout();
         }
