@@ -91,9 +91,9 @@ namespace IXRARIX.ShapeBuilder.Inspectors
         {
             if (propertyName == nameof(UISectionPart.Material))
             {
-                // Material opens its own dialog, and the base dialog is still called afterwards
-                // for the same property name.
+                // Material opens its own dialog in place of the base dialog.
                 ShowMaterialDialog(mObjects);
+                return;
             }
             base.ShowDialog(propertyName);
         }
