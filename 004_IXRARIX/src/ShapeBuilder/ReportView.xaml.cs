@@ -252,7 +252,7 @@ namespace IXRARIX.ShapeBuilder
                     {
                         IProgramTextReport curComponent = SB.Controller.ActiveTextReport;
                         // Other changes regenerate only when the active report says it needs it.
-                        if (curComponent.NeedsGeneration)
+                        if (curComponent != null && curComponent.NeedsGeneration)
                             mNeedReportGeneration = true;
                     }
                     break;
@@ -1619,10 +1619,10 @@ namespace IXRARIX.ShapeBuilder
         /// </summary>
         IReadOnlyList<TableLocation> ArrangeInput()
         {
-            return mReportTables.Select(table =>
+            return mReportTables.Where(table => mPanelIDs.ContainsKey(table)).Select(table =>
             {
-                // Every table in mReportTables needs an entry in mPanelIDs and in both height
-                // dictionaries, or the lookup throws.
+                // Only tables with an entry in mPanelIDs are arranged. Each of those also has an
+                // entry in both height dictionaries.
                 int panelID = mPanelIDs[table];
                 // 15 is added as horizontal room between tables, and 7 below the header height.
                 var width = GetSti(table).Width + 15;
