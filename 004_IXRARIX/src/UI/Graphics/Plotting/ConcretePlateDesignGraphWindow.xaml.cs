@@ -224,6 +224,7 @@ namespace IXRARIX.UI.Graphics.Plotting
                 plot.PeData.Y[0, i] = (float)yDataPoints[i];
             }
 
+            plot.PeFunction.ReinitializeResetImage();
             plot.Invalidate();
             plot.UpdateLayout();
         }
