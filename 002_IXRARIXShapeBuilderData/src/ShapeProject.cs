@@ -534,15 +534,17 @@ namespace IXRARIX.ShapeBuilder.Data
 
         public Change RotateToHorizontal()
         {
+            var centroid = this.Centroid();
             StartModelChange();
-            string error = mShapeModel.RotateToHorizontal(this.AllProjectDimensionTargets, this.Centroid());
+            string error = mShapeModel.RotateToHorizontal(this.AllProjectDimensionTargets, centroid);
             return FinishModelChange(error);
         }
 
         public Change RotateToVertical()
         {
+            var centroid = this.Centroid();
             StartModelChange();
-            string error = mShapeModel.RotateToVertical(this.AllProjectDimensionTargets, this.Centroid());
+            string error = mShapeModel.RotateToVertical(this.AllProjectDimensionTargets, centroid);
             return FinishModelChange(error);
         }
 
@@ -1104,13 +1106,11 @@ namespace IXRARIX.ShapeBuilder.Data
             if (end != null)
             {
                 bool fromLeftToRight = true;
-                // The order is swapped when a non-horizontal dimension's second point is higher,
-                // or otherwise when the first point lies to the right, so start is on the left or
-                // the top.
-                if (Dimension.Measure.Horizontal != type &&
-                    secondY > firstY)
+                // A non-horizontal dimension runs from the lower point to the upper, a horizontal
+                // one from the left point to the right.
+                if (Dimension.Measure.Horizontal != type)
                 {
-                    fromLeftToRight = false;
+                    fromLeftToRight = firstY <= secondY;
                 }
                 else if (firstX > secondX)
                 {

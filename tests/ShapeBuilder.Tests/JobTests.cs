@@ -110,10 +110,36 @@ namespace ShapeBuilder.Tests
 			File.WriteAllText(text, "mm\n(508, 0)\n558.8\t0\n1 2 3\n508,25.4\n");
 			Assert.Null(SBCreateShapes.FromText(text));
 			Assert.Equal(Corners(20, 0, 22, 0, 20, 1), Outline(Parts[2]));
+			// The import lets go of the file.
+			File.Open(text, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
 			File.WriteAllText(text, "1 1\n2 2\n");
 			Assert.Equal("Not enough points were found to define a polygon", SBCreateShapes.FromText(text));
 
 			Assert.Equal(6.0 + 4.0 + 1.0, ControllerTests.Area(), 9);
+		}
+
+		[Fact]
+		public async Task ScriptEditsTakeTheUnitStyleAndDeleteOnlyWhatTheyName()
+		{
+			ControllerTests.NewProject();
+			var script = new SBScript(null);
+			Assert.Equal("Unit style set to Metric", await script.Evaluate("SetUnits(\"Metric\")"));
+
+			// Millimetres and degrees: the lips stand at a right angle.
+			Assert.Equal("Bent Zee with Lips 1", script.AddBentZeeLips(203.2, 63.5, 2.54, 2.54, 19.05, 90));
+			var zee = Assert.IsType<BentZeeLipsShape>(Assert.IsType<ParametricStructuralSectionPart>(Parts[0]).CopyOfParametricShape());
+			Assert.Equal(Math.PI / 2, zee.LipAngle, 9);
+
+			// The corner at (25.4, 0) mm is moved to (50.8, 0) mm.
+			Assert.Equal("Part 1", script.AddShape(new List<double> { 0, 25.4, 0 }, new List<double> { 0, 0, 25.4 }));
+			SB.Controller.ChangeSelection(Parts[1].DimensionTargets.Single(t => t.CurrentLocation.IsClose(new Point3D(1, 0), 1e-9)));
+			Assert.Equal("Boundary modified", script.MovePointTo(50.8, 0));
+			Assert.Equal(Corners(0, 0, 2, 0, 0, 1), Outline(Parts[1]));
+
+			// A name that matches nothing deletes nothing, whatever is selected.
+			SB.Controller.ChangeSelection(Parts[1]);
+			script.Delete("Part 2");
+			Assert.Equal(2, Parts.Count);
 		}
 
 		[Fact]
@@ -131,6 +157,12 @@ namespace ShapeBuilder.Tests
 
 			Assert.True(SB.Controller.RotateAboutPoint(Math.PI / 2, Point3D.Origin));
 			Assert.Equal(Corners(-4, 0, -4, 3, 2, 0), Outline(Parts[0]));
+			// The turned mirror image keeps its outline through a save and an open.
+			string file = Path.Combine(ControllerTests.Temp, "mirrored.sbf");
+			Assert.True(SB.Controller.SaveProjectAs(file));
+			Assert.True(SB.Controller.OpenProject(file, false, false, false));
+			Assert.Equal(Corners(-4, 0, -4, 3, 2, 0), Outline(Parts[0]));
+			SB.Controller.ChangeSelection(Parts[0]);
 			// Six quick turns of the default 15 degrees about the part's centroid, now (-2, 1).
 			for (int i = 0; i < 6; i++)
 			{
@@ -212,6 +244,21 @@ namespace ShapeBuilder.Tests
 			SB.Controller.ChangeSelection(Parts);
 			Assert.True(SB.Controller.SplitSelectedShapes(1, false));
 			Assert.Equal(new[] { Corners(-1, -1, 1, -1, 1, 1, -1, 1), Corners(-2, -1, -1, -1, -1, 1, -2, 1) }, Parts.Select(Outline).OrderBy(o => o, StringComparer.Ordinal));
+		}
+
+		[Fact]
+		public void SplitKeepsWhatLiesWhollyOnOneSide()
+		{
+			// Two by two pipes cut 0.3 from the first one's left edge: the line crosses the walls of one
+			// column, their bores lie wholly right of it, and so does the other column.
+			ControllerTests.NewProject();
+			Assert.True(SB.Controller.AddShape(PipeShape.TryConstruct(6.0, 5.0).Item, 0, 0, true));
+			Assert.True(SB.Controller.GenerateArrayOfShape());
+			double net = ControllerTests.Area();
+			SB.Controller.ChangeSelection(Parts);
+			Assert.True(SB.Controller.SplitSelectedShapes(0.3, false));
+			Assert.Equal(net, ControllerTests.Area(), 6);
+			Assert.Equal(net, Parts.Sum(p => (p.IsAHole ? -1.0 : 1.0) * p.Geometry.Single().Boundary.Area), 6);
 		}
 
 		[Fact]

@@ -507,15 +507,17 @@ namespace IXRARIX.ShapeBuilder.Data
 
 		public Change RotateToHorizontal()
 		{
+			var centroid = this.Centroid();
 			StartModelChange();
-			var error = mShapeModel.RotateToHorizontal(AllProjectDimensionTargets, this.Centroid());
+			var error = mShapeModel.RotateToHorizontal(AllProjectDimensionTargets, centroid);
 			return FinishModelChange(error);
 		}
 
 		public Change RotateToVertical()
 		{
+			var centroid = this.Centroid();
 			StartModelChange();
-			var error = mShapeModel.RotateToVertical(AllProjectDimensionTargets, this.Centroid());
+			var error = mShapeModel.RotateToVertical(AllProjectDimensionTargets, centroid);
 			return FinishModelChange(error);
 		}
 
@@ -1056,8 +1058,8 @@ namespace IXRARIX.ShapeBuilder.Data
 				bool keepOrder = true;
 				// For Y and angle dimensions, the upper point goes second. For X dimensions, the
 				// leftmost point goes first.
-				if (Dimension.Measure.X != type && secondY > firstY)
-					keepOrder = false;
+				if (Dimension.Measure.X != type)
+					keepOrder = firstY <= secondY;
 				else if (firstX > secondX)
 					keepOrder = false;
 

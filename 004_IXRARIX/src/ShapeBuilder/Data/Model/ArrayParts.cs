@@ -48,6 +48,15 @@ namespace IXRARIX.ShapeBuilder.Data.Model
         }
 
 
+        public ArrayPart(string name, Material material, int count1, int count2, double spacing1, double spacing2)
+            : this(name, material, new Point3D(0, 0), false)
+        {
+            mCount1 = count1;
+            mCount2 = count2;
+            mSpacing1 = spacing1;
+            mSpacing2 = spacing2;
+        }
+
         public ArrayPart(ArrayPart ssa)
             : base(ssa)
         {
@@ -374,7 +383,7 @@ namespace IXRARIX.ShapeBuilder.Data.Model
                         spt.MoveBy(mSpacing1 + j * mSpacing2, 0.0, 0.0);
                         spt.RotateAbout(this.Location, angle, Vector3D.GlobalZ);
                         newPart.Location = spt;
-                        newPart.RotationAngle = angle;
+                        newPart.RotationAngle = newPart.IsMirrored ? -angle : angle;
 
                         parts.Add(newPart);
                     }
