@@ -37,7 +37,7 @@ namespace ShapeBuilder.Tests
 		/// <summary>
 		/// The data shipped in the source tree; tests read it and never write to it.
 		/// </summary>
-		internal static readonly string Data = Path.Combine(Path.GetDirectoryName(Source()), "..", "..", "004_IXRARIX", "Data");
+		internal static readonly string Data = Path.Combine(Path.GetDirectoryName(Source()), "..", "..", "IXRARIX", "Data");
 
 		internal static readonly string Temp = Start();
 

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ShapeBuilder.Tests
 {
-	// Needs the native library occlink (001_part/native/build.sh); without it these fail with DllNotFoundException.
+	// Needs the native library occlink (OCCLink/native/build.sh); without it these fail with DllNotFoundException.
 	// The reader's buffers are the program's, shared by every OCCLink.
 	[Collection(ControllerTests.ProgramState)]
 	public class OccTests

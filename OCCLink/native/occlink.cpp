@@ -1,4 +1,4 @@
-// occlink: the native half of the OCCLink class (001_part/src). It reads an IGES, STEP or BREP file with
+// occlink: the native half of the OCCLink class (OCCLink/src). It reads an IGES, STEP or BREP file with
 // OpenCASCADE, turns every planar face that is not edge-on to the XY plane into its outline (the outer wire) and
 // holes (the inner wires) as closed point loops projected on the XY plane, curved edges sampled, and keeps them in a numbered buffer that the managed side reads through
 // DllImport. Closed curves that bound no face (2D drawings) become outlines without holes.
