@@ -1,52 +1,67 @@
-using System.Collections.Generic;
 using System.Linq;
-using IXRARIX.Core.Interfaces;
-using IXRARIX.ShapeBuilder.Management.ViewModels;
-using IXRARIX.Data;
+using IXRARIX.ShapeBuilder.Data;
+using IXRARIX.ShapeBuilder.Management;
+using IXRARIX.UI.Inspector;
+using Inspector = IXRARIX.UI.Inspector.Inspector;
 
 namespace IXRARIX.ShapeBuilder.Inspectors
 {
-   /// <summary>Abstraction of inspectors that are specific to ShapeBuilder</summary>
-   public abstract class SBBaseInspector<T> : SBBaseInspector where T : IXRARIX.Data.UIObject
-   {
-      /// <summary>
-      /// Owned list, refilled in place on reset so existing references stay valid.
-      /// </summary>
-      protected readonly List<T> mObjects;
-      protected abstract IEnumerable<T> GetUIObjects();
-      protected override IEnumerable<IXRARIX.Data.UIObject> Objects => mObjects;
-      public IEnumerable<T> UIObjects => mObjects;
+    /// <summary>
+    /// Inspector with addition fields and methods useful for SBApplication.
+    /// </summary>
+    public abstract class SBBaseInspector : Inspector
+    {
+        /// <summary>
+        /// Resets the current objects which are wrapping the underlying
+        /// model in the property inspector. This was initially created
+        /// to deal with the case where an object is deleted, but the inspector
+        /// holds onto the pointer and attempts to write out the information on
+        /// refresh. This method makes it so that this condition is handled
+        /// and can be in the inspector handle change method.
+        /// </summary>
+        protected abstract bool ResetObjects();
 
-      #region Construction
+        /// <summary>
+        /// Indicates whether or not the inspector includes a delete
+        /// operation so that it can by disabled when the project is not
+        /// open.
+        /// </summary>
+        protected abstract bool IncludesDelete();
 
-      protected SBBaseInspector(IEnumerable<T> uiObjects)
-      {
-         mObjects = uiObjects.ToList();
-      }
-
-      #endregion
-      #region Refresh Data
-
-      /// <summary>Reset the UI objects and refresh the inspector</summary>
-      protected override bool ResetObjects()
-      {
-         // The list is cleared first, so an empty gather leaves the inspector with no objects.
-         mObjects.Clear();
-         // The gather may be deferred, so it is enumerated twice, by Any and by AddRange.
-         var gather = GetUIObjects();
-         if (gather.Any())
-         {
-            mObjects.AddRange(gather);
-            // Categories are invalidated before the refresh, since the new objects may carry
-            // different categories.
-            OnCategoriesInvalid();
-            Refresh();
-            return true;
-         }
-         // False signals that there is nothing left to inspect.
-         return false;
-      }
-
-      #endregion
-   };
+        /// <summary>
+        /// Handles a data change for the inspector (i.e. attempts to regenerate itself)
+        /// 
+        /// If the inspector fails to handle the change and returns false it is removed from
+        /// the cache.
+        /// </summary>
+        internal virtual bool HandleChange(ChangeType change)
+        {
+            switch (change)
+            {
+                // A data change can remove wrapped items; then the objects are rebuilt, otherwise
+                // a plain refresh is enough.
+                case ChangeType.Data:
+                    if (IncludesDelete())
+                    {
+                        return ResetObjects();
+                    }
+                    Refresh();
+                    return true;
+                // Analysis and meshing results do not change the inspected objects, so the
+                // inspector is kept unchanged.
+                case ChangeType.FlatteningDone:
+                case ChangeType.SimpleAnalysisDone:
+                case ChangeType.MeshingDone:
+                case ChangeType.AdvancedAnalysisDone:
+                case ChangeType.NormalStressDone:
+                case ChangeType.ShearFlowDone:
+                    return true;
+                case ChangeType.Project:
+                // A project change, or any change not listed, resets objects, and a false result
+                // drops the inspector from the cache.
+                default:
+                    return ResetObjects();
+            }
+        }
+    }
 }
