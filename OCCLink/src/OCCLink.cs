@@ -18,17 +18,17 @@ public partial class OCCLink:IDisposable
 
     /// <summary>
     /// Simplification runs only when CouldSimplifyComplexShape accepts the shape. The factors come
-    /// from Module1.ey (border) and Module1.fd (angle), and the count returned by
+    /// from CadImportSimplification (BorderFactor and AngleFactor), and the count returned by
     /// SimplifyComplexShape is discarded.
     /// </summary>
     unsafe void SimplifyImportedShape(CShapeClass* pS, bool bResetAsk)
     {
         if (CouldSimplifyComplexShape(pS))
         {
-            // Module1.dq is set to true only when asked, and before simplifying. When bResetAsk is
-            // false, dq keeps whatever value it had.
-            if (bResetAsk) Module1.dq = true;
-           SimplifyComplexShape(pS, Module1.ey, Module1.fd);
+            // CadImportSimplification.Ask is set to true only when asked, and before simplifying.
+            // When bResetAsk is false, Ask keeps whatever value it had.
+            if (bResetAsk) CadImportSimplification.Ask = true;
+           SimplifyComplexShape(pS, CadImportSimplification.BorderFactor, CadImportSimplification.AngleFactor);
         }
     }
 
@@ -45,7 +45,7 @@ public partial class OCCLink:IDisposable
 
     /// <summary>
     /// Turns user factors, nominally 0 to 100, into the tolerances passed to RemoveTinySegments. As
-    /// a side effect it also updates Module1.ej.
+    /// a side effect it also updates CadImportSimplification.BorderLevel.
     /// </summary>
     unsafe Int32 SimplifyComplexShape(CShapeClass* pS, Int32 borderFactor, Int32 angleFactor)
     {
@@ -56,16 +56,16 @@ public partial class OCCLink:IDisposable
         double borderTolerance = ((100.0 - borderFactor) / 100) * 7.000000000000001e-05 + 1e-05;
 
         // The factor is mapped into four buckets: 75 and up gives 4, 50 to 74 gives 3, 25 to 49
-        // gives 2, and anything lower, including negatives, gives 1. Module1.ej is set before
+        // gives 2, and anything lower, including negatives, gives 1. BorderLevel is set before
         // RemoveTinySegments is called, so it already holds the new bucket when that call starts.
         if (borderFactor > 74)
-            Module1.ej = 4;
+            CadImportSimplification.BorderLevel = 4;
         else if (borderFactor > 49)
-            Module1.ej = 3;
+            CadImportSimplification.BorderLevel = 3;
         else if (borderFactor > 24)
-            Module1.ej = 2;
+            CadImportSimplification.BorderLevel = 2;
         else
-            Module1.ej = 1;
+            CadImportSimplification.BorderLevel = 1;
 
         // Unlike the border tolerance, this one grows with its factor. A factor of 0 gives about
         // 0.2094 and 100 gives about 0.3927. Dividing by 100.0 avoids integer truncation, so a
