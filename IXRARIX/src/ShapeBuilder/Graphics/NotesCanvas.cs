@@ -152,11 +152,11 @@ namespace IXRARIX.ShapeBuilder.Graphics
                     {
                         CacheMode = new BitmapCache(),
                         Text = sn.Text,
-                        FontFamily = TextCanvas.ff,
+                        FontFamily = TextCanvas.FontFamily,
                         FontSize = sn.FontPointSize,
-                        FontStyle = TextCanvas.fs,
-                        FontStretch = TextCanvas.fst,
-                        FontWeight = TextCanvas.fw
+                        FontStyle = TextCanvas.FontStyle,
+                        FontStretch = TextCanvas.FontStretch,
+                        FontWeight = TextCanvas.FontWeight
                     };
 
                     if (sn.IsSelected)
@@ -331,11 +331,11 @@ namespace IXRARIX.ShapeBuilder.Graphics
             TextBlock label = new TextBlock();
             label.CacheMode = new BitmapCache();
             label.Text = note;
-            label.FontFamily = TextCanvas.ff;
+            label.FontFamily = TextCanvas.FontFamily;
             label.FontSize = TextCanvas.FontSize;
-            label.FontStyle = TextCanvas.fs;
-            label.FontStretch = TextCanvas.fst;
-            label.FontWeight = TextCanvas.fw;
+            label.FontStyle = TextCanvas.FontStyle;
+            label.FontStretch = TextCanvas.FontStretch;
+            label.FontWeight = TextCanvas.FontWeight;
             label.Foreground = brush;
             label.Background = Brushes.Transparent;
             label.HorizontalAlignment = HorizontalAlignment.Center;

@@ -12,10 +12,10 @@ namespace IXRARIX.UI.Graphics
     /// </summary>
     public class TextCanvas : Canvas
     {
-        public static FontFamily ff = new FontFamily("Segoe UI");
-        public static FontStyle fs = FontStyles.Normal;
-        public static FontStretch fst = FontStretches.Normal;
-        public static FontWeight fw = FontWeights.Normal;
+        public static FontFamily FontFamily = new FontFamily("Segoe UI");
+        public static FontStyle FontStyle = FontStyles.Normal;
+        public static FontStretch FontStretch = FontStretches.Normal;
+        public static FontWeight FontWeight = FontWeights.Normal;
         public static double FontSize = 12;
 
         private Viewport3DVisual mViewport;
@@ -30,16 +30,16 @@ namespace IXRARIX.UI.Graphics
         /// </summary>
         public static void SetFont(FontFamily family, double size, bool bold, bool italic)
         {
-            ff = family;
+            FontFamily = family;
             FontSize = size;
-            fw = bold ? FontWeights.Bold : FontWeights.Normal;
-            fs = italic ? FontStyles.Italic : FontStyles.Normal;
+            FontWeight = bold ? FontWeights.Bold : FontWeights.Normal;
+            FontStyle = italic ? FontStyles.Italic : FontStyles.Normal;
         }
 
         public Size MeasureText(string text)
         {
             var formatted = new FormattedText(text ?? string.Empty, CultureInfo.CurrentCulture, FlowDirection.LeftToRight,
-                new Typeface(ff, fs, fw, fst), FontSize, Brushes.Black, VisualTreeHelper.GetDpi(this).PixelsPerDip);
+                new Typeface(FontFamily, FontStyle, FontWeight, FontStretch), FontSize, Brushes.Black, VisualTreeHelper.GetDpi(this).PixelsPerDip);
             return new Size(formatted.WidthIncludingTrailingWhitespace, formatted.Height);
         }
 
@@ -62,11 +62,11 @@ namespace IXRARIX.UI.Graphics
                 var block = new TextBlock
                 {
                     Text = string.Join("\n", text.Paragraph ?? new string[0]),
-                    FontFamily = ff,
+                    FontFamily = FontFamily,
                     FontSize = FontSize,
-                    FontStyle = fs,
-                    FontStretch = fst,
-                    FontWeight = fw
+                    FontStyle = FontStyle,
+                    FontStretch = FontStretch,
+                    FontWeight = FontWeight
                 };
                 SetLeft(block, p.X + 4);
                 SetTop(block, p.Y - FontSize - 2);
