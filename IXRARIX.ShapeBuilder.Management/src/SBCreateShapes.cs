@@ -255,10 +255,10 @@ namespace IXRARIX.ShapeBuilder.Management
 			// Null entries are removed before First() is used below.
 			all.RemoveAll(p => p == null);
 
-			// Despite its name, isXYplane is true when any corner has Z off zero by more than
-			// 0.01; when every Z is already near zero the polygons are left as they are.
-			bool isXYplane = all.Any(poly => poly.CornerPoints.Any(p => p.Z.NotZeroWithTolerance(0.01)));
-			if (isXYplane)
+			// isOffXYPlane is true when any corner has Z off zero by more than 0.01; when every
+			// Z is already near zero the polygons are left as they are.
+			bool isOffXYPlane = all.Any(poly => poly.CornerPoints.Any(p => p.Z.NotZeroWithTolerance(0.01)));
+			if (isOffXYPlane)
 			{
 				// Get the plane from the first polygon, then check the others
 				bool isFlat = true;
