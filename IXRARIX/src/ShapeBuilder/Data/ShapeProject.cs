@@ -1421,11 +1421,11 @@ namespace IXRARIX.ShapeBuilder.Data
 				}
 			}
 
-			var gagadoo = val as T;
+			var retValue = val as T;
 
-			Debugging.AssertCondition(val == null || gagadoo != null, "object is wrong type?");
+			Debugging.AssertCondition(val == null || retValue != null, "object is wrong type?");
 
-			return gagadoo;
+			return retValue;
 		}
 
 		public T ReadProjectID<T>(BinaryReader stream) where T : class, IID

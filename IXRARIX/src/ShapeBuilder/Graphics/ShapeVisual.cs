@@ -160,23 +160,23 @@ namespace IXRARIX.ShapeBuilder.Graphics
 			this.mWireFrame.Children.Clear();
 			if (SBFilter.Filter.ShowWireFrame)
 			{
-				System.Collections.Generic.List<System.Collections.Generic.List<Point>> list = new System.Collections.Generic.List<System.Collections.Generic.List<Point>>();
-				foreach (IGeometryPart current in this.mShape.Geometry)
+				System.Collections.Generic.List<System.Collections.Generic.List<Point>> outlines = new System.Collections.Generic.List<System.Collections.Generic.List<Point>>();
+				foreach (IGeometryPart part in this.mShape.Geometry)
 				{
-					System.Collections.Generic.List<Point> list2 = new System.Collections.Generic.List<Point>();
-					foreach (IPoint3D current2 in current.Boundary.CornerPoints)
+					System.Collections.Generic.List<Point> boundary = new System.Collections.Generic.List<Point>();
+					foreach (IPoint3D corner in part.Boundary.CornerPoints)
 					{
-						list2.Add(new Point(current2.X, current2.Y));
+						boundary.Add(new Point(corner.X, corner.Y));
 					}
-					list.Add(list2);
-					foreach (IPolygon3D current3 in current.Holes)
+					outlines.Add(boundary);
+					foreach (IPolygon3D holePolygon in part.Holes)
 					{
-						System.Collections.Generic.List<Point> list3 = new System.Collections.Generic.List<Point>();
-						foreach (IPoint3D current4 in current3.CornerPoints)
+						System.Collections.Generic.List<Point> hole = new System.Collections.Generic.List<Point>();
+						foreach (IPoint3D corner in holePolygon.CornerPoints)
 						{
-							list3.Add(new Point(current4.X, current4.Y));
+							hole.Add(new Point(corner.X, corner.Y));
 						}
-						list.Add(list3);
+						outlines.Add(hole);
 					}
 				}
 				Point3D sb;
@@ -185,8 +185,8 @@ namespace IXRARIX.ShapeBuilder.Graphics
 				// Max throws on an empty list, so this assumes the part has at least one boundary.
 				// Outlines with more than 20 corners switch on the dense-outline option of the
 				// base wireframe.
-				int jitbase = list.Max((System.Collections.Generic.List<Point> p) => p.Count);
-				base.AddWireFrame(list, sb, eb, Vector3D.GlobalY, jitbase > 20,8,true);
+				int maxCorners = outlines.Max((System.Collections.Generic.List<Point> p) => p.Count);
+				base.AddWireFrame(outlines, sb, eb, Vector3D.GlobalY, maxCorners > 20,8,true);
 			}
 		}
 

@@ -67,11 +67,11 @@ namespace IXRARIX.ShapeBuilder.Management
 			{
 				return ex.Message;
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				return string.Join(Environment.NewLine, new string[3]
 				{
-					ex2.Message,
+					ex.Message,
 					"Type Help() for a command line overview.",
 					"Type Help(\"name of command\") to get help with a particular command"
 				});

@@ -48,15 +48,15 @@ namespace IXRARIX.ShapeBuilder.Validation
                 // returned.
                 return new Point3D();
             }
-            double? num = DoubleUtility.TryParse(array[0]);
-            double? num2 = DoubleUtility.TryParse(array[1]);
-            if ( !num.HasValue || !num2.HasValue )
+            double? x = DoubleUtility.TryParse(array[0]);
+            double? y = DoubleUtility.TryParse(array[1]);
+            if ( !x.HasValue || !y.HasValue )
             {
                 failMessage = Fail("Unable to convert " + point + " to a point. Format should be (0.0, 0.0), where first value is 'x' and second is 'y' location.");
             }
             // A part that fails to parse becomes 0.0. The point is still returned, and failMessage
             // has been set.
-            return new Point3D(num ?? 0.0, num2 ?? 0.0);
+            return new Point3D(x ?? 0.0, y ?? 0.0);
         }
 
         /// <summary>

@@ -34,17 +34,17 @@ namespace IXRARIX.ShapeBuilder.Validation
             }
             // double.TryParse uses the current culture, so decimal separators follow the machine's
             // locale.
-            if ( !double.TryParse(tokens[2], out var result) )
+            if ( !double.TryParse(tokens[2], out var dx) )
             {
                 return "Syntax Error " + Command + ": Expecting number for dX at '" + tokens[2] + "'";
             }
-            if ( !double.TryParse(tokens[3], out var result2) )
+            if ( !double.TryParse(tokens[3], out var dy) )
             {
                 return "Syntax Error " + Command + ": Expecting number for dY at '" + tokens[3] + "'";
             }
             // The move happens only after every token has parsed, so a syntax error never leaves a
             // part half-changed.
-            if ( !SB.Controller.MoveShape(structuralSectionPart, result, result2) )
+            if ( !SB.Controller.MoveShape(structuralSectionPart, dx, dy) )
             {
                 return "Failed " + Command + ": shape '" + tokens[1] + "' failed to move.";
             }

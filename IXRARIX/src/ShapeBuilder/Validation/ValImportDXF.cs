@@ -53,17 +53,17 @@ namespace IXRARIX.ShapeBuilder.Validation
                 return Fail($"Syntax Error: Expecting 4 or more tokens, had {num}");
             }
 
-            if (!double.TryParse(tokens[1], out var result))
+            if (!double.TryParse(tokens[1], out var cadMultiplier))
             {
                 return "Syntax Error " + Command + ": Expecting a number at '" + tokens[1] + "'";
             }
 
-            if (!int.TryParse(tokens[2], out var result2))
+            if (!int.TryParse(tokens[2], out var arcDivisions))
             {
                 return "Syntax Error " + Command + ": Expecting an intiger at '" + tokens[2] + "'";
             }
 
-            if (!bool.TryParse(tokens[3], out var result3))
+            if (!bool.TryParse(tokens[3], out var importAsAHole))
             {
                 return "Syntax Error " + Command + ": Expecting a boolean at '" + tokens[3] + "'";
             }
@@ -80,7 +80,7 @@ namespace IXRARIX.ShapeBuilder.Validation
                 list.RemoveRange(0, 4);
             }
 
-            return SBCadUtility.ImportDxf(mCurrentFile, new CadImportOptions(result, result2, result3, Steel.Default), list);
+            return SBCadUtility.ImportDxf(mCurrentFile, new CadImportOptions(cadMultiplier, arcDivisions, importAsAHole, Steel.Default), list);
         }
     }
 }

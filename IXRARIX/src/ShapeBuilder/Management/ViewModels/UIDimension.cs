@@ -109,9 +109,9 @@ namespace IXRARIX.ShapeBuilder.Management.ViewModels
         {
             // Both coordinates use the small length unit, a fixed format and no unit suffix, so
             // the pair reads as bare numbers separated by a comma.
-            string text = Unit.report(ETUnit.LENGTH_SMALL_UNIT, pt.X, 0, ETUnitFormat.FIXED_UNIT, -1, ETShowUnit.NO_UNIT);
-            string text2 = Unit.report(ETUnit.LENGTH_SMALL_UNIT, pt.Y, 0, ETUnitFormat.FIXED_UNIT, -1, ETShowUnit.NO_UNIT);
-            return text + ", " + text2;
+            string x = Unit.report(ETUnit.LENGTH_SMALL_UNIT, pt.X, 0, ETUnitFormat.FIXED_UNIT, -1, ETShowUnit.NO_UNIT);
+            string y = Unit.report(ETUnit.LENGTH_SMALL_UNIT, pt.Y, 0, ETUnitFormat.FIXED_UNIT, -1, ETShowUnit.NO_UNIT);
+            return x + ", " + y;
         }
     }
     [DisplayName("Point")]
