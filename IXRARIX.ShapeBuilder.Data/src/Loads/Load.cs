@@ -371,7 +371,7 @@ namespace IXRARIX.ShapeBuilder.Data.Loads
             Load ret = new Load(this);
             ret.OtherLocationX = OtherLocationX + dx;
             ret.OtherLocationY = OtherLocationY + dy;
-            return ret as IEngineLoadSource;
+            return ret;
         }
         #endregion
 

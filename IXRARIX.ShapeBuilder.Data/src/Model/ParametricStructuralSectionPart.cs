@@ -34,7 +34,7 @@ namespace IXRARIX.ShapeBuilder.Data.Model
 		}
 
 		public ParametricStructuralSectionPart(ParametricStructuralSectionPart ssa)
-			: base((ArrayPart)ssa)
+			: base(ssa)
 		{
 			// The source's shape is cloned here too, so the copy and the original never share a
 			// shape instance.

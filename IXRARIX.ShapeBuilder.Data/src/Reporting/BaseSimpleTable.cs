@@ -106,7 +106,7 @@ namespace IXRARIX.ShapeBuilder.Data.Reporting
 		{
 			var intRes = result as IntReportResult;
 			if (intRes != null)
-				return Build((double?) intRes.NumericValue, ETUnit.unitless);
+				return Build(intRes.NumericValue, ETUnit.unitless);
 			var doubRes = result as DoubleReportResult;
 			if (doubRes != null) return Build(doubRes.NumericValue, doubRes.Dimension);
 			throw new ArgumentException("Unsupported result type", nameof(result));

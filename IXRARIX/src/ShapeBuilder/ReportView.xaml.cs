@@ -913,10 +913,10 @@ namespace IXRARIX.ShapeBuilder
             if (Printers.PaperSize == null)
                 return;
 
-            mReport.Pages[0].Margins.Left = (double)Printers.Margins.Left;
-            mReport.Pages[0].Margins.Right = (double)Printers.Margins.Right;
-            mReport.Pages[0].Margins.Top = (double)Printers.Margins.Top;
-            mReport.Pages[0].Margins.Bottom = (double)Printers.Margins.Bottom;
+            mReport.Pages[0].Margins.Left = Printers.Margins.Left;
+            mReport.Pages[0].Margins.Right = Printers.Margins.Right;
+            mReport.Pages[0].Margins.Top = Printers.Margins.Top;
+            mReport.Pages[0].Margins.Bottom = Printers.Margins.Bottom;
             PaperSize paperSize = Printers.PaperSize;
             Margins margins = Printers.Margins;
 
@@ -927,14 +927,14 @@ namespace IXRARIX.ShapeBuilder
                 // In landscape the paper's width and height are swapped. Letter at 850x1100 with
                 // 50 margins all round gives 1000 wide by 750 high; portrait gives 750 by 1000.
                 // PaperSize is in hundredths of an inch, the same as the report unit.
-                mReport.Pages[0].Height = (double)(paperSize.Width - margins.Top - margins.Bottom);
-                mReport.Pages[0].Width = (double)(paperSize.Height - margins.Left - margins.Right);
+                mReport.Pages[0].Height = paperSize.Width - margins.Top - margins.Bottom;
+                mReport.Pages[0].Width = paperSize.Height - margins.Left - margins.Right;
             }
             else
             {
                 mReport.Pages[0].Orientation = StiPageOrientation.Portrait;
-                mReport.Pages[0].Height = (double)(paperSize.Height - margins.Top - margins.Bottom);
-                mReport.Pages[0].Width = (double)(paperSize.Width - margins.Left - margins.Right);
+                mReport.Pages[0].Height = paperSize.Height - margins.Top - margins.Bottom;
+                mReport.Pages[0].Width = paperSize.Width - margins.Left - margins.Right;
             }
         }
 

@@ -302,7 +302,7 @@ namespace IXRARIX.Data.Annotations
       stream.Write( mLocation.X );
       stream.Write( mLocation.Y );
       stream.Write( mLocation.Z );
-      stream.Write( (string) mText );
+      stream.Write( mText );
 
       stream.Write( (double)mFont.Size );
       stream.Write( mFont.Name );

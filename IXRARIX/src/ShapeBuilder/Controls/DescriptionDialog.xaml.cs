@@ -59,7 +59,7 @@ namespace IXRARIX.ShapeBuilder.Controls
         {
             // Cancel, or closing the window, leaves ShowDialog false or null, so the caller gets
             // null and no description is built.
-            if ((bool?)dlg.ShowDialog() != true)
+            if (dlg.ShowDialog() != true)
                 return null;
 
             return dlg.GetResult();
@@ -176,7 +176,7 @@ namespace IXRARIX.ShapeBuilder.Controls
                         Filter = "Portable Graphics Image|*.png",
                         CheckFileExists = true,
                     };
-                    if ((bool?) dlg.ShowDialog() == true)
+                    if (dlg.ShowDialog() == true)
                         this.Image = dlg.FileName;
                 }
 

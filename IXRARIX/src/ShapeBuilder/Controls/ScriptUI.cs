@@ -114,7 +114,7 @@ namespace IXRARIX.ShapeBuilder.Controls
         string IScriptUI.PickMaterial()
         {
             // Null when the dialog returns no material, and the script then gets null.
-            Material material = MaterialDialog.Show((Material)null);
+            Material material = MaterialDialog.Show(null);
             return material?.Path;
         }
 
@@ -141,7 +141,7 @@ namespace IXRARIX.ShapeBuilder.Controls
 
         string IScriptUI.PickDatabaseSection()
         {
-            var section = ShapeDialog.Show((DB_Base)null);
+            var section = ShapeDialog.Show(null);
             return section?.Path;
         }
 

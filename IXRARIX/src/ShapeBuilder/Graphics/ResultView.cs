@@ -71,7 +71,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
                     // Z is zeroed so the line lies on the x-y plane.
                     pt.Z = 0.0f; // because this plot shows only results in 2 dimensions (on the x-y plane)
 
-                    mRubberBanding.DragLineTo((Point3D)pt);
+                    mRubberBanding.DragLineTo(pt);
                 }
             }
             else if (!mRubberBanding.DraggingLine)

@@ -125,7 +125,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
 			}
 			var areas = from part in this.mShape.Geometry
 					   select this.ToMeshArea(part);
-			this.pictureViewObject.Geometry = (Geometry3D)CreateMeshGeometry.Create(areas, 1.0);
+			this.pictureViewObject.Geometry = CreateMeshGeometry.Create(areas, 1.0);
 			this.pictureViewObject.Material = base.Material;
 			this.pictureViewObject.Transform = this.pictureViewTransform.Transform;
 			this.pictureViewVisuals.Children.Clear();

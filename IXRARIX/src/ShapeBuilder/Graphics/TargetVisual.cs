@@ -97,7 +97,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
 				this.mLongName = "Plastic Neutral Axis";
 				this.mType = TargetVisual.TargetType.PlasticNeutralAxis;
 			}
-			this.mPreferences = new IXRARIX.UI.Graphics.BaseVisual3D.PreferenceData((double)TargetVisual.sphereRadius, new SolidColorBrush(black), new SolidColorBrush(black));
+			this.mPreferences = new IXRARIX.UI.Graphics.BaseVisual3D.PreferenceData(TargetVisual.sphereRadius, new SolidColorBrush(black), new SolidColorBrush(black));
 		}
 
 		public override bool CanHaveFlyBy

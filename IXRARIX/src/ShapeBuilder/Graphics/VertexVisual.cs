@@ -72,8 +72,8 @@ namespace IXRARIX.ShapeBuilder.Graphics
             // The constructor reads mSphere directly, so the sphere must already be built by
             // InitializeClass or Preferences, or the model gets null geometry.
             pictureViewLines = new GeometryModel3D();
-            ((GeometryModel3D)pictureViewLines).Geometry = mSphere;
-            ((GeometryModel3D)pictureViewLines).Material = Material;
+            pictureViewLines.Geometry = mSphere;
+            pictureViewLines.Material = Material;
             pictureViewVisuals.Children.Add(pictureViewLines);
 
             // The line view and the picture view share the same visual group and the same

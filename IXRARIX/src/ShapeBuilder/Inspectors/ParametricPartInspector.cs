@@ -32,7 +32,7 @@ namespace IXRARIX.ShapeBuilder.Inspectors
 					parts =>
 						!SameParametricType(parts) ?
 							Enumerable.Empty<UIParametricSectionPart>() :
-							parts.Select(p => new UIParametricSectionPart(p)).ToList() as IEnumerable<UIParametricSectionPart>
+							parts.Select(p => new UIParametricSectionPart(p)).ToList()
 				);
 		}
 

@@ -77,7 +77,7 @@ namespace IXRARIX.ShapeBuilder.Inspectors
 
       private bool? Touching()
       {
-         return !HaveTwoSingleBoundaryParts ? (bool?)null : Clipper.Touch(FirstBoundary(mParts[0]), FirstBoundary(mParts[1]));
+         return !HaveTwoSingleBoundaryParts ? null : Clipper.Touch(FirstBoundary(mParts[0]), FirstBoundary(mParts[1]));
       }
 
       private double? OverlapArea()

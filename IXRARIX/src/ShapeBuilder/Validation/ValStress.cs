@@ -102,7 +102,7 @@ namespace IXRARIX.ShapeBuilder.Validation
 
         private static AdvResult? ParseResultType(string sKey)
         {
-            return mQuadResult.ContainsKey(sKey) ? mQuadResult[sKey] : (AdvResult?)null;
+            return mQuadResult.ContainsKey(sKey) ? mQuadResult[sKey] : null;
         }
 
         static ValStress()

@@ -107,9 +107,9 @@ namespace IXRARIX.Data.Shapes.Database
 
         private double ScSquared => Math.Pow(ShearCenterX ?? 0.0, 2) + Math.Pow(ShearCenterY ?? 0.0, 2);
 
-        public double? Ro => mRo ?? (ShearCenterX.HasValue && ShearCenterY.HasValue ? Math.Sqrt(ScSquared + Ip / Area) : (double?)null);
+        public double? Ro => mRo ?? (ShearCenterX.HasValue && ShearCenterY.HasValue ? Math.Sqrt(ScSquared + Ip / Area) : null);
 
-        public double? H => Ro.HasValue ? 1.0 - ScSquared / (Ro.Value * Ro.Value) : (double?)null;
+        public double? H => Ro.HasValue ? 1.0 - ScSquared / (Ro.Value * Ro.Value) : null;
 
         public IPoint3D PrincipalShearCenter
         {
