@@ -735,7 +735,6 @@ namespace IXRARIX.ShapeBuilder
             List<double> columnRights = new List<double>();
             double columnLeft = 0;
             int columnNum = 0;
-            int activeColumnCount = mReport.Dictionary.DataSources[data.TableName].Columns.Count;
             foreach (StiDataColumn c in mReport.Dictionary.DataSources[data.TableName].Columns)
             {
                 // Data-source columns and IncludedColumns are walked in step, so IncludedColumns
@@ -1230,9 +1229,6 @@ namespace IXRARIX.ShapeBuilder
                 {
                     return false;
                 }
-
-                pos = e.GetPosition(r);
-                var res = VisualTreeHelper.HitTest(r, pos);
 
                 // Necessary durign Multiple Page Design mode
                 foreach (var tool in mReportViewer.MainToolBar.Items)

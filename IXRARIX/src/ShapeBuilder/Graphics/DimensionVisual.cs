@@ -287,10 +287,8 @@ namespace IXRARIX.ShapeBuilder.Graphics
             System.Drawing.Font f = new System.Drawing.Font(font.Name, font.Size);
             int ascent = ff.GetCellAscent(f.Style);
             // d1 is the ascent in font units, for example size 10 with ascent 1854 on an em of
-            // 2048 gives about 9.05. d2 is not used in the result.
+            // 2048 gives about 9.05.
             var d1 = f.Size * ascent / ff.GetEmHeight(f.Style);
-            int descent = ff.GetCellDescent(f.Style);
-            var d2 = f.Size * descent / ff.GetEmHeight(f.Style);
             double factor = d1 * GraphicsMathUtils.GetCurrentZoomFactor(visual);
             double multiplier = 1.1;
 

@@ -145,16 +145,12 @@ namespace IXRARIX.ShapeBuilder.Graphics
             }
             else
             {
-                Point3D? tmp = WorldFromScreen(mouseDownPoint, false);
-                mStartDragPoint = tmp;
+                mStartDragPoint = WorldFromScreen(mouseDownPoint, false);
             }
-            bool extendSelection = Keyboard.IsKeyDown(Key.LeftShift)
-                                      || Keyboard.IsKeyDown(Key.RightShift);
             // A shape hit keeps the current selection; otherwise the selection is cleared unless
             // Ctrl is held.
             if (mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.Shape)
             {
-                SBBaseVisual3D shape = mHitTestResult[0].Shape;
                 return;
             }
             else if (!Keyboard.IsKeyDown(Key.LeftCtrl) && !Keyboard.IsKeyDown(Key.RightCtrl))

@@ -40,7 +40,6 @@ namespace IXRARIX.ShapeBuilder.Graphics
 
         public void UpdateText(Ab3d.Cameras.TargetPositionCamera camera)
         {
-            bool visible = Visible;
         }
         private void UpdateVisibilityOfAllLayers()
         {
