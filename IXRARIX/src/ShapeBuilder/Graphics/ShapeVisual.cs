@@ -125,7 +125,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
 			}
 			var areas = from part in this.mShape.Geometry
 					   select this.ToMeshArea(part);
-			this.pictureViewObject.Geometry = CreateMeshGeometry.Create(areas, 1.0);
+			this.pictureViewObject.Geometry = CreateMeshGeometry.Create(areas, EXTRUDED_LENGTH);
 			this.pictureViewObject.Material = base.Material;
 			this.pictureViewObject.Transform = this.pictureViewTransform.Transform;
 			this.pictureViewVisuals.Children.Clear();
@@ -198,7 +198,7 @@ namespace IXRARIX.ShapeBuilder.Graphics
 		{
 			double num = this.ExtrusionDepth();
 			p1 = new Point3D(0.0, 0.0, -num);
-			p2 = new Point3D(0.0, 0.0, -num + 1.0);
+			p2 = new Point3D(0.0, 0.0, -num + EXTRUDED_LENGTH);
 		}
 
 		protected override void SetTransformation(BaseVisual3D.ETGraphicChangeType type = BaseVisual3D.ETGraphicChangeType.Everything)
