@@ -120,8 +120,8 @@ namespace IXRARIX.ShapeBuilder.Graphics
             // source; both controllers use it.
             MouseCameraController.EventsSourceElementRotationChange = 180;
             MouseCameraController.IsManipulationEnabled = false;
-            MouseCameraController1.EventsSourceElementRotationChange = 180;
-            MouseCameraController1.IsManipulationEnabled = false;
+            ViewCubeCameraController.EventsSourceElementRotationChange = 180;
+            ViewCubeCameraController.IsManipulationEnabled = false;
 
          	UpdateTitleBlock();
 
@@ -142,9 +142,9 @@ namespace IXRARIX.ShapeBuilder.Graphics
 			// mDXViewportView.Update or where the camera is updated explicitly.
 			mDXViewportView.IsAutomaticallyUpdatingDXScene = false;
 
-			MouseCameraController1.IsTouchMoveEnabled = false;
-			MouseCameraController1.IsTouchRotateEnabled = false;
-			MouseCameraController1.IsTouchZoomEnabled = false;
+			ViewCubeCameraController.IsTouchMoveEnabled = false;
+			ViewCubeCameraController.IsTouchRotateEnabled = false;
+			ViewCubeCameraController.IsTouchZoomEnabled = false;
 
         }
 
@@ -474,10 +474,10 @@ namespace IXRARIX.ShapeBuilder.Graphics
             MouseCameraController.IsTouchRotateEnabled = true;
             MouseCameraController.IsTouchZoomEnabled = true;
 
-            MouseCameraController1.IsRotateCursorShownOnMouseOver = false;
-            MouseCameraController1.IsMouseWheelZoomEnabled = false;
-            MouseCameraController1.MoveCameraConditions = Ab3d.Controls.MouseCameraController.MouseAndKeyboardConditions.RightMouseButtonPressed;
-            MouseCameraController1.RotateCameraConditions = Ab3d.Controls.MouseCameraController.MouseAndKeyboardConditions.ControlKey
+            ViewCubeCameraController.IsRotateCursorShownOnMouseOver = false;
+            ViewCubeCameraController.IsMouseWheelZoomEnabled = false;
+            ViewCubeCameraController.MoveCameraConditions = Ab3d.Controls.MouseCameraController.MouseAndKeyboardConditions.RightMouseButtonPressed;
+            ViewCubeCameraController.RotateCameraConditions = Ab3d.Controls.MouseCameraController.MouseAndKeyboardConditions.ControlKey
                                                           | Ab3d.Controls.MouseCameraController.MouseAndKeyboardConditions.RightMouseButtonPressed;
 
             mCoordinateAxes = new UI.Graphics.Objects.CoordinateAxisSystem(mTransparentGrids, null, null, null,
