@@ -27,8 +27,8 @@ namespace IXRARIX.Core.ShapeCalculator
 			public double[] Y;
 			public double Sign;
 			public IMeshMaterial Material;
-			public double N;
-			public double F;
+			public double ModularRatio;
+			public double YieldRatio;
 		}
 
 		public static SimpleProperties Calculate(IEnumerable<IMeshArea> areas, IMeshMaterial baseMaterial, EventTaskProgress progress, Action checkCancel)
@@ -91,8 +91,8 @@ namespace IXRARIX.Core.ShapeCalculator
 					Y = y,
 					Sign = sign,
 					Material = material,
-					N = material != null && eBase > 0.0 ? material.E / eBase : 1.0,
-					F = material is IYield yield && fyBase > 0.0 ? yield.FyMin / fyBase : 1.0,
+					ModularRatio = material != null && eBase > 0.0 ? material.E / eBase : 1.0,
+					YieldRatio = material is IYield yield && fyBase > 0.0 ? yield.FyMin / fyBase : 1.0,
 				});
 			}
 			foreach (IMeshArea area in areas)
@@ -146,7 +146,7 @@ namespace IXRARIX.Core.ShapeCalculator
 			foreach (Piece p in pieces)
 			{
 				Integrals(p.X, p.Y, out double pa, out double psx, out double psy, out double pixx, out double piyy, out double pixy);
-				double w = p.Sign * p.N;
+				double w = p.Sign * p.ModularRatio;
 				a += w * pa;
 				sx += w * psx;
 				sy += w * psy;
@@ -186,8 +186,8 @@ namespace IXRARIX.Core.ShapeCalculator
 			b.S2Plus = Modulus(b.I2, u.Max());
 			b.S2Minus = Modulus(b.I2, -u.Min());
 
-			b.HadMultipleModuli = pieces.Any(p => !DoubleUtility.Equals(p.N, 1.0));
-			b.HadMultipleFy = pieces.Any(p => !DoubleUtility.Equals(p.F, 1.0));
+			b.HadMultipleModuli = pieces.Any(p => !DoubleUtility.Equals(p.ModularRatio, 1.0));
+			b.HadMultipleFy = pieces.Any(p => !DoubleUtility.Equals(p.YieldRatio, 1.0));
 			// Plastic values need every material to yield, or none (then the section is taken as
 			// one material).
 			int yielding = pieces.Count(p => p.Material is IYield);
@@ -216,8 +216,8 @@ namespace IXRARIX.Core.ShapeCalculator
 			foreach (Piece p in pieces)
 			{
 				Integrals(p.X, p.Y, out double pa, out double psx, out double psy, out _, out _, out _);
-				total += p.Sign * p.F * pa;
-				totalMoment += p.Sign * p.F * (ax * psy + ay * psx);
+				total += p.Sign * p.YieldRatio * pa;
+				totalMoment += p.Sign * p.YieldRatio * (ax * psy + ay * psx);
 			}
 			(double Area, double Moment) Below(double d)
 			{
@@ -230,8 +230,8 @@ namespace IXRARIX.Core.ShapeCalculator
 						continue;
 					}
 					Integrals(cx, cy, out double pa, out double psx, out double psy, out _, out _, out _);
-					area += p.Sign * p.F * pa;
-					moment += p.Sign * p.F * (ax * psy + ay * psx);
+					area += p.Sign * p.YieldRatio * pa;
+					moment += p.Sign * p.YieldRatio * (ax * psy + ay * psx);
 				}
 				return (area, moment);
 			}
