@@ -12,8 +12,8 @@ namespace IXRARIX.Core.Mesher
 	{
 		private readonly List<double> mX = new List<double>();
 		private readonly List<double> mY = new List<double>();
-		private readonly List<int> mV = new List<int>();
-		private readonly List<int> mN = new List<int>();
+		private readonly List<int> mVertices = new List<int>();
+		private readonly List<int> mNeighbours = new List<int>();
 		private readonly List<bool> mAlive = new List<bool>();
 		private readonly List<int> mMark = new List<int>();
 		private readonly List<int> mFree = new List<int>();
@@ -56,7 +56,7 @@ namespace IXRARIX.Core.Mesher
 			}
 			for (int k = 0; k < 3; k++)
 			{
-				int v = mV[3 * t0 + k];
+				int v = mVertices[3 * t0 + k];
 				if (Math.Abs(mX[v] - x) <= mTolerance && Math.Abs(mY[v] - y) <= mTolerance)
 				{
 					return v;
@@ -72,7 +72,7 @@ namespace IXRARIX.Core.Mesher
 				int t = cavity[i];
 				for (int k = 0; k < 3; k++)
 				{
-					int n = mN[3 * t + k];
+					int n = mNeighbours[3 * t + k];
 					if (n >= 0 && mMark[n] != mStamp && InCircle(n, x, y))
 					{
 						mMark[n] = mStamp;
@@ -89,11 +89,11 @@ namespace IXRARIX.Core.Mesher
 			{
 				for (int k = 0; k < 3; k++)
 				{
-					int n = mN[3 * t + k];
+					int n = mNeighbours[3 * t + k];
 					if (n < 0 || mMark[n] != mStamp)
 					{
-						edgeA.Add(mV[3 * t + (k + 1) % 3]);
-						edgeB.Add(mV[3 * t + (k + 2) % 3]);
+						edgeA.Add(mVertices[3 * t + (k + 1) % 3]);
+						edgeB.Add(mVertices[3 * t + (k + 2) % 3]);
 						outside.Add(n);
 					}
 				}
@@ -113,9 +113,9 @@ namespace IXRARIX.Core.Mesher
 				{
 					for (int k = 0; k < 3; k++)
 					{
-						if (mV[3 * n + (k + 1) % 3] == edgeB[e] && mV[3 * n + (k + 2) % 3] == edgeA[e])
+						if (mVertices[3 * n + (k + 1) % 3] == edgeB[e] && mVertices[3 * n + (k + 2) % 3] == edgeA[e])
 						{
-							mN[3 * n + k] = created[e];
+							mNeighbours[3 * n + k] = created[e];
 						}
 					}
 				}
@@ -128,11 +128,11 @@ namespace IXRARIX.Core.Mesher
 				{
 					if (edgeB[f] == edgeA[e])
 					{
-						mN[3 * created[e] + 2] = created[f];
+						mNeighbours[3 * created[e] + 2] = created[f];
 					}
 					if (edgeA[f] == edgeB[e])
 					{
-						mN[3 * created[e] + 1] = created[f];
+						mNeighbours[3 * created[e] + 1] = created[f];
 					}
 				}
 			}
@@ -152,7 +152,7 @@ namespace IXRARIX.Core.Mesher
 				{
 					for (int k = 0; k < 3; k++)
 					{
-						edges.Add(EdgeKey(mV[3 * t + k], mV[3 * t + (k + 1) % 3]));
+						edges.Add(EdgeKey(mVertices[3 * t + k], mVertices[3 * t + (k + 1) % 3]));
 					}
 				}
 			}
@@ -172,9 +172,9 @@ namespace IXRARIX.Core.Mesher
 			var result = new List<int[]>();
 			for (int t = 0; t < mAlive.Count; t++)
 			{
-				if (mAlive[t] && mV[3 * t] > 2 && mV[3 * t + 1] > 2 && mV[3 * t + 2] > 2)
+				if (mAlive[t] && mVertices[3 * t] > 2 && mVertices[3 * t + 1] > 2 && mVertices[3 * t + 2] > 2)
 				{
-					result.Add(new[] { mV[3 * t], mV[3 * t + 1], mV[3 * t + 2] });
+					result.Add(new[] { mVertices[3 * t], mVertices[3 * t + 1], mVertices[3 * t + 2] });
 				}
 			}
 			return result;
@@ -194,15 +194,15 @@ namespace IXRARIX.Core.Mesher
 			{
 				t = mFree[mFree.Count - 1];
 				mFree.RemoveAt(mFree.Count - 1);
-				mV[3 * t] = a; mV[3 * t + 1] = b; mV[3 * t + 2] = c;
-				mN[3 * t] = na; mN[3 * t + 1] = nb; mN[3 * t + 2] = nc;
+				mVertices[3 * t] = a; mVertices[3 * t + 1] = b; mVertices[3 * t + 2] = c;
+				mNeighbours[3 * t] = na; mNeighbours[3 * t + 1] = nb; mNeighbours[3 * t + 2] = nc;
 				mAlive[t] = true;
 			}
 			else
 			{
 				t = mAlive.Count;
-				mV.Add(a); mV.Add(b); mV.Add(c);
-				mN.Add(na); mN.Add(nb); mN.Add(nc);
+				mVertices.Add(a); mVertices.Add(b); mVertices.Add(c);
+				mNeighbours.Add(na); mNeighbours.Add(nb); mNeighbours.Add(nc);
 				mAlive.Add(true);
 				mMark.Add(0);
 			}
@@ -220,7 +220,7 @@ namespace IXRARIX.Core.Mesher
 
 		private bool InCircle(int t, double x, double y)
 		{
-			int a = mV[3 * t], b = mV[3 * t + 1], c = mV[3 * t + 2];
+			int a = mVertices[3 * t], b = mVertices[3 * t + 1], c = mVertices[3 * t + 2];
 			double adx = mX[a] - x, ady = mY[a] - y;
 			double bdx = mX[b] - x, bdy = mY[b] - y;
 			double cdx = mX[c] - x, cdy = mY[c] - y;
@@ -242,9 +242,9 @@ namespace IXRARIX.Core.Mesher
 					// Starting at a different edge each step keeps the walk from cycling; a point within
 					// the tolerance of an edge belongs to both its triangles, so rounding cannot cycle it.
 					int k = (j + step) % 3;
-					if (Orient(mV[3 * t + (k + 1) % 3], mV[3 * t + (k + 2) % 3], x, y) < -mTolerance)
+					if (Orient(mVertices[3 * t + (k + 1) % 3], mVertices[3 * t + (k + 2) % 3], x, y) < -mTolerance)
 					{
-						next = mN[3 * t + k];
+						next = mNeighbours[3 * t + k];
 						if (next < 0)
 						{
 							return -1;
@@ -259,7 +259,7 @@ namespace IXRARIX.Core.Mesher
 			}
 			for (t = 0; t < mAlive.Count; t++)
 			{
-				if (mAlive[t] && Orient(mV[3 * t], mV[3 * t + 1], x, y) >= -mTolerance && Orient(mV[3 * t + 1], mV[3 * t + 2], x, y) >= -mTolerance && Orient(mV[3 * t + 2], mV[3 * t], x, y) >= -mTolerance)
+				if (mAlive[t] && Orient(mVertices[3 * t], mVertices[3 * t + 1], x, y) >= -mTolerance && Orient(mVertices[3 * t + 1], mVertices[3 * t + 2], x, y) >= -mTolerance && Orient(mVertices[3 * t + 2], mVertices[3 * t], x, y) >= -mTolerance)
 				{
 					return t;
 				}

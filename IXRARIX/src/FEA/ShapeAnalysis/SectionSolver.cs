@@ -13,7 +13,7 @@ namespace IXRARIX.FEA.ShapeAnalysis
     /// </summary>
     internal class SectionSolver
     {
-        private static readonly double smG = 1.0 / Math.Sqrt(3.0);
+        private static readonly double smGaussPoint = 1.0 / Math.Sqrt(3.0);
         private static readonly double[] smXi = { -1.0, 1.0, 1.0, -1.0 };
         private static readonly double[] smEta = { -1.0, -1.0, 1.0, 1.0 };
 
@@ -91,7 +91,7 @@ namespace IXRARIX.FEA.ShapeAnalysis
                 for (int g = 0; g < 4; g++)
                 {
                     double[] n = new double[4], dx = new double[4], dy = new double[4];
-                    double w = Shape(e, smXi[g] * smG, smEta[g] * smG, n, dx, dy);
+                    double w = Shape(e, smXi[g] * smGaussPoint, smEta[g] * smGaussPoint, n, dx, dy);
                     double x = 0, y = 0;
                     for (int i = 0; i < 4; i++)
                     {
