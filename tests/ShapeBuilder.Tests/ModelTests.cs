@@ -233,6 +233,10 @@ namespace ShapeBuilder.Tests
 			Assert.True(table.Generate(new TextReport(project)));
 			Assert.Equal(project.Model.ShapeParts.Select(p => p.Name).OrderBy(n => n), table.GeneratedRows.Select(r => r.Cells[0].Text).OrderBy(n => n));
 			Near(a, table.GeneratedRows.Sum(r => r.Cells[4].Value.Value), 1e-6);
+
+			// Twice the squash load is past what the section can carry: no stress balances it.
+			session.SetLoad(l => l.P = 2.0 * fy * a);
+			Assert.True(session.Until(() => project.NormalStressInfo).HasError);
 		}
 
 		[Fact]

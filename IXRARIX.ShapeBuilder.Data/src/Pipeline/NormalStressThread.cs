@@ -128,6 +128,10 @@ namespace IXRARIX.ShapeBuilder.Data.Pipeline
             // The elastic result is replaced completely by the plastic calculation. It is only run
             // when some node has gone past the minimum yield.
             mr = PlasticNormalStress.CalcStress(load, input, cancel);
+            if (mr == null)
+            {
+               return Fail("No plastic stress distribution balances the load; it is beyond what the section can carry.");
+            }
          }
 
          return new NormalStressResult(mr);

@@ -37,9 +37,10 @@ namespace IXRARIX.ShapeBuilder.Data.Pipeline
 
 		private MeshResult Work(EngineShapeLoad load)
 		{
-			// A null field means no strain plane could be found, and every quad then keeps zero
-			// stress.
+			// A null field means no strain plane balances the load, and no result is returned.
 			var field = FindStrainField(load.P, load.CentroidalMx, load.CentroidalMy);
+			if (!field.HasValue)
+				return null;
 			QuadResult calcPlate(int plate)
 			{
 				QuadResult kernel(QuadResult result, int inode)

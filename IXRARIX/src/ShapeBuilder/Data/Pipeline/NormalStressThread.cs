@@ -90,6 +90,8 @@ namespace IXRARIX.ShapeBuilder.Data.Pipeline
             // past its element's minimum yield. Otherwise the elastic result stands.
             if (input.WantPlastic && Yielded(mr, input.ElementInfo))
                 mr = PlasticNormalStress.CalcStress(load, input, cancel);
+            if (mr == null)
+                return Fail("No plastic stress distribution balances the load; it is beyond what the section can carry.");
 
             return new NormalStressResult(mr);
         }

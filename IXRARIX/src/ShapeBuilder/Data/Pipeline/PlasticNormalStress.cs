@@ -28,9 +28,10 @@ namespace IXRARIX.ShapeBuilder.Data.Pipeline {
             mCancel = cancel;
         }
         MeshResult Work(EngineShapeLoad load) {
-            // Null when the solver fails or its answer misses the loads; every element then gets
-            // QuadResult.Zero.
+            // Null when the solver fails or its answer misses the loads; no result is returned then.
             var field = FindStrainField(load.P, load.CentroidalMx, load.CentroidalMy);
+            if (field == null)
+                return null;
             return new MeshResult(mInput.Mesh,
                                   Enumerable.Range(0, mInput.Mesh.ElementCount)
                                             .Select(plate => CalcPlateResult(plate)).ToImmutableList());
