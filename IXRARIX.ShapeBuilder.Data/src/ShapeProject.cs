@@ -1389,7 +1389,7 @@ namespace IXRARIX.ShapeBuilder.Data
             mMeshOptions = version >= 20180123 ? new MesherOptions(stream) : MesherOptions.Default;
 
             // Include the want plastic or elastic boolean
-            mWantPlastic = version >= CURRENT_VERSION && stream.ReadBoolean();
+            mWantPlastic = version >= 20250915 && stream.ReadBoolean();
 
             // Make sure the end of the project is included
             Core.Interfaces.ReadFile.DoubleCheckVersion(stream, version);
