@@ -58,13 +58,15 @@ namespace IXRARIX.ShapeBuilder.Management
 						{
 							firstLine = false;
 
-							// Only the first line may be a header. Text with no digits is taken as
-							// the unit for every value that follows, so a title line with no
-							// digits is also used as the unit. Without a header the values are
-							// read as inches.
+							// A header line has no digits. One that names a length unit sets the
+							// unit for every value that follows; any other is a title, and the
+							// line after it may still be the unit line. Without a unit line the
+							// values are read as inches.
 							if (!s.Any(char.IsDigit) && !string.IsNullOrWhiteSpace(s))
 							{
-								unit = s;
+								firstLine = Parse("1", s, out _) != null;
+								if (!firstLine)
+									unit = s;
 								continue;
 							}
 						}

@@ -116,6 +116,11 @@ namespace ShapeBuilder.Tests
 			Assert.Equal("Not enough points were found to define a polygon", SBCreateShapes.FromText(text));
 
 			Assert.Equal(6.0 + 4.0 + 1.0, ControllerTests.Area(), 9);
+
+			// A title line may come before the unit line.
+			File.WriteAllText(text, "Bracket\nmm\n0 0\n25.4 0\n0 25.4\n");
+			Assert.Null(SBCreateShapes.FromText(text));
+			Assert.Equal(Corners(0, 0, 1, 0, 0, 1), Outline(Parts[3]));
 		}
 
 		[Fact]
