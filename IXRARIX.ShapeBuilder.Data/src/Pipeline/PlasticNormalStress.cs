@@ -41,15 +41,11 @@ namespace IXRARIX.ShapeBuilder.Data.Pipeline
 			var field = FindStrainField(load.P, load.CentroidalMx, load.CentroidalMy);
 			if (!field.HasValue)
 				return null;
+			var (ea, kx, ky) = field.Value;
 			QuadResult calcPlate(int plate)
 			{
 				QuadResult kernel(QuadResult result, int inode)
 				{
-					if (!field.HasValue)
-						return result;
-
-					var (ea, kx, ky) = field.Value;
-
 					var stress = Stress(ea, kx, ky, plate, inode);
 
 					return result.With(inode, stress);

@@ -32,6 +32,7 @@ namespace IXRARIX.ShapeBuilder.Data.Pipeline {
             var field = FindStrainField(load.P, load.CentroidalMx, load.CentroidalMy);
             if (field == null)
                 return null;
+            var (ea, kx, ky) = field.Value;
             return new MeshResult(mInput.Mesh,
                                   Enumerable.Range(0, mInput.Mesh.ElementCount)
                                             .Select(plate => CalcPlateResult(plate)).ToImmutableList());
@@ -40,9 +41,7 @@ namespace IXRARIX.ShapeBuilder.Data.Pipeline {
                 => Enumerable.Range(0, 4)
                              .Aggregate(QuadResult.Zero,
                                         (result, inode)
-                                            => field is {} v
-                                                ? result.With(inode, Stress(v.ea, v.kx, v.ky, iPlate, inode))
-                                                : result);
+                                            => result.With(inode, Stress(ea, kx, ky, iPlate, inode)));
         }
 
         (double ea, double kx, double ky)? FindStrainField(double pTarget, double mxTarget, double myTarget) {
